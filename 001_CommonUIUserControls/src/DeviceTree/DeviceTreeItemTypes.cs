@@ -1,0 +1,13 @@
+namespace CommonUI.UserControls.DeviceTree
+{
+	public enum DeviceTreeItemTypes
+	{
+		/// <summary>
+		/// Zero is the default value when no type has been set.
+		/// </summary>
+		Unknown = 0,
+		Parent = 1,
+		Child = 2,
+		MonitoringObject = 3,
+	}
+}

@@ -1,0 +1,12 @@
+namespace CommonUI.UserControls.DeviceTree
+{
+	public enum DisplayLightingSize
+	{
+		/// <summary>
+		/// Size options in ascending order.
+		/// </summary>
+		Small,
+		Medium,
+		Big,
+	}
+}

@@ -1,0 +1,67 @@
+using SolriroCommon.Logs;
+using System.Diagnostics;
+
+namespace DordeLin
+{
+    /// <summary>
+    /// Info, warning and error go through [Conditional("DEBUG")], so in builds without DEBUG the
+    /// compiler drops each call site, including evaluation of its argument. Only PrintCritical
+    /// survives in every build.
+    /// </summary>
+    static class DordeLinLog
+    {
+        /// <summary>
+        /// Ausgabe von Debugmeldungen
+        /// </summary>
+        [Conditional("DEBUG")]
+        public static void PrintInfo(object msg)
+        {
+            // The message is passed on as object, so the log decides how it is turned into text.
+            SolriroLog.Print(LogLevels.Info, LogTypes.Database, msg);
+        }
+
+        /// <summary>
+        /// Ausgabe von Warnungen
+        /// </summary>
+        [Conditional("DEBUG")]
+        public static void PrintWarning(object msg)
+        {
+            SolriroLog.Print(LogLevels.Warning, LogTypes.Database, msg);
+        }
+
+        /// <summary>
+        /// Ausgabe von Fehlern
+        /// </summary>
+        [Conditional("DEBUG")]
+        public static void PrintError(object msg)
+        {
+            SolriroLog.Print(LogLevels.Error, LogTypes.Database, msg);
+        }
+
+        /// <summary>
+        /// Ausgabe von Fehlern - Release auch
+        /// </summary>
+        public static void PrintCritical(object msg)
+        {
+            // Not conditional, so this call and its argument expression always run, even in
+            // release builds.
+            SolriroLog.Print(LogLevels.Critical, LogTypes.Database, msg);
+        }
+
+        /// <summary>
+        /// Zeitmessung von Funktionen starten
+        /// </summary>
+        [Conditional("DEBUG")]
+        public static void CounterStart(string name)
+        {
+        }
+
+        /// <summary>
+        ///  Zeitmessung von Funktionen stoppen
+        /// </summary>
+        [Conditional("DEBUG")]
+        public static void CounterStop(string name)
+        {
+        }
+    }
+}

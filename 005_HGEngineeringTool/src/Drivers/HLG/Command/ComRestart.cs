@@ -1,0 +1,35 @@
+using System;
+
+namespace HGEngineeringTool.Drivers.HLG.Command
+{
+    /// <summary>
+    /// Writes 1 to register 5000. There is no reply to decode, and there is no simulation override.
+    /// </summary>
+    public class ComRestart : CommandBase
+    {
+        public ComRestart()
+        {
+            CodeType = FunctionCodeTypes.PresetSingleRegister;
+            StartAddres = 5000;
+        }
+
+
+
+        public override bool SetData(byte[] data)
+        {
+            return true;
+        }
+
+        public override byte[] GetData()
+        {
+            var result = CreateCommandBuffer();
+            // GetBytes(1) on an int gives four host-order bytes; only the first two are used.
+            var value = BitConverter.GetBytes(1);
+
+            result[2] = value[0];
+            result[3] = value[1];
+
+            return result;
+        }
+    }
+}
