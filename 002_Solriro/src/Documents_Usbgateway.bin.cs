@@ -1,4 +1,4 @@
-using SolriroCommon.Utilities.Helpers;
+using ConetCommon.Utilities.Helpers;
 using System;
 using System.Security;
 using System.Security.AccessControl;
@@ -9,12 +9,12 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Runtime.Serialization;
 using Solriro.Models;
 using Solriro.Types;
-using SolriroCommon.Logs;
-using OperationTypes = Solriro.Types.SolriroEnums.OperationTypes;
-using DeviceNotifyTypes = Solriro.Types.SolriroEnums.DeviceNotifyTypes;
-using ConnectionTypes = Solriro.Types.SolriroEnums.ConnectionTypes;
-using RegisterId = Solriro.Types.SolriroEnums.RegisterId;
-using DeviceTypes = Solriro.Types.SolriroEnums.DeviceTypes;
+using ConetCommon.Logs;
+using OperationTypes = Solriro.Types.ConetEnums.OperationTypes;
+using DeviceNotifyTypes = Solriro.Types.ConetEnums.DeviceNotifyTypes;
+using ConnectionTypes = Solriro.Types.ConetEnums.ConnectionTypes;
+using RegisterId = Solriro.Types.ConetEnums.RegisterId;
+using DeviceTypes = Solriro.Types.ConetEnums.DeviceTypes;
 
 namespace Solriro
 {
@@ -662,7 +662,7 @@ namespace Solriro
                     retVal = readDev.ConnectionInfo.SerialOptions;
                     break;
                 default:
-                    SolriroLog.Print(LogLevels.ERROR, LogTypes.System, "定義されていない値、または処理が作成されていません。regId[" + regId + "]");
+                    ConetLog.Print(LogLevels.ERROR, LogTypes.System, "定義されていない値、または処理が作成されていません。regId[" + regId + "]");
                     break;
             }
             return retVal;
@@ -729,8 +729,8 @@ namespace Solriro
                 eo.Port1.Number = (ushort)rnd.Next(65535);
                 eo.Port2.Number = (ushort)rnd.Next(65535);
                 eo.Subnet = "255.255.255.0";
-                eo.Dhcp = Solriro.Types.SolriroEnums.DhcpMode.Disabled;
-                eo.Dns = Solriro.Types.SolriroEnums.DnsMode.Enabled;
+                eo.Dhcp = Solriro.Types.ConetEnums.DhcpMode.Disabled;
+                eo.Dns = Solriro.Types.ConetEnums.DnsMode.Enabled;
             }
             return eo;
         }

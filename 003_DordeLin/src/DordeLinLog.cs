@@ -1,4 +1,4 @@
-using SolriroCommon.Logs;
+using ConetCommon.Logs;
 using System.Diagnostics;
 
 namespace DordeLin
@@ -17,7 +17,7 @@ namespace DordeLin
         public static void PrintInfo(object msg)
         {
             // The message is passed on as object, so the log decides how it is turned into text.
-            SolriroLog.Print(LogLevels.Info, LogTypes.Database, msg);
+            ConetLog.Print(LogLevels.Info, LogTypes.Database, msg);
         }
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace DordeLin
         [Conditional("DEBUG")]
         public static void PrintWarning(object msg)
         {
-            SolriroLog.Print(LogLevels.Warning, LogTypes.Database, msg);
+            ConetLog.Print(LogLevels.Warning, LogTypes.Database, msg);
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace DordeLin
         [Conditional("DEBUG")]
         public static void PrintError(object msg)
         {
-            SolriroLog.Print(LogLevels.Error, LogTypes.Database, msg);
+            ConetLog.Print(LogLevels.Error, LogTypes.Database, msg);
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace DordeLin
         {
             // Not conditional, so this call and its argument expression always run, even in
             // release builds.
-            SolriroLog.Print(LogLevels.Critical, LogTypes.Database, msg);
+            ConetLog.Print(LogLevels.Critical, LogTypes.Database, msg);
         }
 
         /// <summary>

@@ -89,7 +89,7 @@ namespace SolveRex
                 default:
                     // None and any unlisted value reach this branch. They are logged and null is
                     // returned, so callers must check the result before use.
-                    SolriroCommon.Logs.SolriroLog.Print(SolriroCommon.Logs.LogLevels.ERROR, SolriroCommon.Logs.LogTypes.WORK, "未実装のアニメーションが指定されました。");
+                    ConetCommon.Logs.ConetLog.Print(ConetCommon.Logs.LogLevels.ERROR, ConetCommon.Logs.LogTypes.WORK, "未実装のアニメーションが指定されました。");
                     return null;
             }
         }
@@ -280,7 +280,7 @@ namespace SolveRex
             // relies on WPF having done so before invoking it.
             if (!IsEnabled)
             {
-                SolriroCommon.Logs.SolriroLog.Print(SolriroCommon.Logs.LogLevels.INFO, SolriroCommon.Logs.LogTypes.WORK, "1つのコマンドのDelegateCommand.Execute()呼び出しが、コマンド無効状態のため破棄されました。");
+                ConetCommon.Logs.ConetLog.Print(ConetCommon.Logs.LogLevels.INFO, ConetCommon.Logs.LogTypes.WORK, "1つのコマンドのDelegateCommand.Execute()呼び出しが、コマンド無効状態のため破棄されました。");
                 return;
             }
 
@@ -288,7 +288,7 @@ namespace SolveRex
             // while another call is still being processed.
             if (IsExclusion && isProcessing)
             {
-                SolriroCommon.Logs.SolriroLog.Print(SolriroCommon.Logs.LogLevels.INFO, SolriroCommon.Logs.LogTypes.WORK, "1つのコマンドのDelegateCommand.Execute()呼び出しが、別のコマンドが実行中のため破棄されました。");
+                ConetCommon.Logs.ConetLog.Print(ConetCommon.Logs.LogLevels.INFO, ConetCommon.Logs.LogTypes.WORK, "1つのコマンドのDelegateCommand.Execute()呼び出しが、別のコマンドが実行中のため破棄されました。");
                 return;
             }
 

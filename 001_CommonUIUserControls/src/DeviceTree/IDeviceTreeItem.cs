@@ -1,5 +1,5 @@
 using Solriro.Models;
-using Solriro.Types.SolriroEnums;
+using static Solriro.Types.ConetEnums;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Runtime.Serialization;
-using SolriroCommon.Logs;
+using ConetCommon.Logs;
 using SolveRex;
 
 namespace CommonUI.UserControls.PropertyGrid
@@ -302,7 +302,7 @@ namespace CommonUI.UserControls.PropertyGrid
                 }
 
                 // 処理が未定義。
-                SolriroLog.Assert(false, LogTypes.ERROR, "処理が未定義です。");
+                ConetLog.Assert(false, LogTypes.ERROR, "処理が未定義です。");
             }
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using SolriroCommon.Logs;
+using ConetCommon.Logs;
 
 namespace CommonUI.UserControls.PropertyGrid
 {
@@ -69,7 +69,7 @@ namespace CommonUI.UserControls.PropertyGrid
             int intValue;
             if (!int.TryParse(value, out intValue))
             {
-                SolriroLog.Assert(false, LogTypes.ERROR, "Bool値への変換時に、int型に変換できないvalueが指定されました。");
+                ConetLog.Assert(false, LogTypes.ERROR, "Bool値への変換時に、int型に変換できないvalueが指定されました。");
                 // Non-numeric text such as "yes" is logged and treated as false.
                 return false;
             }

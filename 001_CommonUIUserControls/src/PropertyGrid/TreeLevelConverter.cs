@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 using System.Windows.Data;
-using SolriroCommon.Logs;
+using ConetCommon.Logs;
 
 namespace CommonUI.UserControls.PropertyGrid
 {
@@ -15,7 +15,7 @@ namespace CommonUI.UserControls.PropertyGrid
             var item = value as TreeViewItem;
             if (item == null)
             {
-                SolriroLog.Assert(false, SolriroCommon.Logs.LogTypes.DialogOk, "TreeViewItem以外のvalueが来ることは想定されていない。" );
+                ConetLog.Assert(false, ConetCommon.Logs.LogTypes.DialogOk, "TreeViewItem以外のvalueが来ることは想定されていない。" );
                 return null;
             }
 

@@ -1,7 +1,7 @@
 using Solriro.Drivers.EZSocket;
 using Conet.Extensions;
 using Solriro.Models;
-using Solriro.Types.ConetEnums;
+using static Solriro.Types.ConetEnums;
 using ConetCommon.Logs;
 using SolveRex;
 using HGEngineeringTool.Utilities.BitExtractors;

@@ -1,4 +1,4 @@
-using Solriro.Types.ConetEnums;
+using static Solriro.Types.ConetEnums;
 using ConetCommon.Logs;
 using HGEngineeringTool.Drivers.HGT.Command;
 using HGEngineeringTool.Model;

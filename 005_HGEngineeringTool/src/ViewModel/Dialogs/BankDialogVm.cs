@@ -1,5 +1,5 @@
 using Solriro.Models;
-using Solriro.Types.ConetEnums;
+using static Solriro.Types.ConetEnums;
 using ConetCommon.Utilities.Attributes;
 using HGEngineeringTool.Model;
 using HGEngineeringTool.Model.Managers;

@@ -1,6 +1,6 @@
 using ConetCommon.Logs;
 using SolveRex;
-using SolveRex.MessageDialog;
+using static SolveRex.MessageDialog;
 using HGEngineeringTool.Properties;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using ConetCommon.Logs;
 using SolveRex;
-using SolveRex.MessageDialog;
+using static SolveRex.MessageDialog;
 using HGEngineeringTool.Model.Managers;
 using HGEngineeringTool.Properties;
 using Microsoft.Win32;

@@ -1,7 +1,7 @@
 using ConetCommon.Logs;
 using ConetCommon.Utilities.Helpers;
 using SolveRex;
-using SolveRex.MessageDialog;
+using static SolveRex.MessageDialog;
 using HGEngineeringTool.Model;
 using HGEngineeringTool.Model.Managers;
 using HGEngineeringTool.ViewModel.Items;

@@ -1,7 +1,7 @@
 using ConetCommon.Logs;
 using DordeLin;
 using SolveRex;
-using SolveRex.MessageDialog;
+using static SolveRex.MessageDialog;
 using HGEngineeringTool.Model;
 using System;
 using System.Collections.ObjectModel;

@@ -1,5 +1,5 @@
 using SolveRex;
-using SolveRex.MessageDialog;
+using static SolveRex.MessageDialog;
 using HGEngineeringTool.Model;
 using HGEngineeringTool.Properties;
 using System;

@@ -12,7 +12,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using Solriro.Types.ConetEnums;
+using static Solriro.Types.ConetEnums;
 
 namespace HGEngineeringTool.ViewModel.Dialogs
 {

@@ -15,10 +15,10 @@ namespace HGEngineeringTool.ViewModel.Pages
     using System.Windows.Media.Effects;
     using CommonUI.Utilities.Helpers;
     using Solriro.Models;
-    using Solriro.Types.ConetEnums;
+    using static Solriro.Types.ConetEnums;
     using ConetCommon.Logs;
     using SolveRex;
-    using SolveRex.MessageDialog;
+    using static SolveRex.MessageDialog;
     using HGEngineeringTool.Drivers.HLG.Command;
     using HGEngineeringTool.Model;
     using HGEngineeringTool.Model.Managers;

@@ -2,7 +2,7 @@ using Solriro.Types;
 using ConetCommon.Logs;
 using ConetCommon.Utilities.Helpers;
 using SolveRex;
-using SolveRex.MessageDialog;
+using static SolveRex.MessageDialog;
 using HGEngineeringTool.Drivers.HLG;
 using HGEngineeringTool.Drivers.HLG.Command;
 using HGEngineeringTool.Model;

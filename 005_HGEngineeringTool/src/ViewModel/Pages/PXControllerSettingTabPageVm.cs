@@ -10,7 +10,7 @@ using System.Windows.Input;
 using ConetCommon.Logs;
 using ConetCommon.Utilities.Helpers;
 using SolveRex;
-using SolveRex.MessageDialog;
+using static SolveRex.MessageDialog;
 using HGEngineeringTool.Drivers.HGT.Command;
 using HGEngineeringTool.Drivers.PX.Commnad;
 using HGEngineeringTool.Model;

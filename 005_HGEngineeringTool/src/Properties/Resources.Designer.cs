@@ -1,0 +1,1685 @@
+namespace HGEngineeringTool.Properties {
+    
+    
+    /// <summary>
+    ///  ローカライズ文字列などを検索する、型指定されたリソース クラスです。
+    /// </summary>
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    public class Resources {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal Resources() {
+        }
+        
+        /// <summary>
+        ///  このクラスで使用されるキャッシュされた ResourceManager インスタンスを返します。
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        public static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("HGEngineeringTool.Properties.Resources", typeof(Resources).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+        
+        /// <summary>
+        ///  すべてについて、現在のスレッドの CurrentUICulture プロパティをオーバーライドします。
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        public static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+        
+        /// <summary>
+        ///  BootMenuRadioButtonOnlineSelect に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string BootMenuRadioButtonOnlineSelect {
+            get {
+                return ResourceManager.GetString("BootMenuRadioButtonOnlineSelect", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerForcedOutputModeOffChangedFailure に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerForcedOutputModeOffChangedFailure {
+            get {
+                return ResourceManager.GetString("ControllerForcedOutputModeOffChangedFailure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerForcedOutputModeOnChangedFailure に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerForcedOutputModeOnChangedFailure {
+            get {
+                return ResourceManager.GetString("ControllerForcedOutputModeOnChangedFailure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerForcedOutputOffCheck に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerForcedOutputOffCheck {
+            get {
+                return ResourceManager.GetString("ControllerForcedOutputOffCheck", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerForcedOutputOnCheck に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerForcedOutputOnCheck {
+            get {
+                return ResourceManager.GetString("ControllerForcedOutputOnCheck", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerInitializeButtonTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerInitializeButtonTitle {
+            get {
+                return ResourceManager.GetString("ControllerInitializeButtonTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerOperatingTimeTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerOperatingTimeTitle {
+            get {
+                return ResourceManager.GetString("ControllerOperatingTimeTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerStatusAlarm に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerStatusAlarm {
+            get {
+                return ResourceManager.GetString("ControllerStatusAlarm", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerStatusError に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerStatusError {
+            get {
+                return ResourceManager.GetString("ControllerStatusError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerStatusGo に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerStatusGo {
+            get {
+                return ResourceManager.GetString("ControllerStatusGo", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerStatusHigh に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerStatusHigh {
+            get {
+                return ResourceManager.GetString("ControllerStatusHigh", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerStatusLow に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerStatusLow {
+            get {
+                return ResourceManager.GetString("ControllerStatusLow", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerStatusOff に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerStatusOff {
+            get {
+                return ResourceManager.GetString("ControllerStatusOff", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerStatusOverMinus に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerStatusOverMinus {
+            get {
+                return ResourceManager.GetString("ControllerStatusOverMinus", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerStatusOverPlus に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerStatusOverPlus {
+            get {
+                return ResourceManager.GetString("ControllerStatusOverPlus", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerZoneSwitchingFailure に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerZoneSwitchingFailure {
+            get {
+                return ResourceManager.GetString("ControllerZoneSwitchingFailure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerZoneSwitchingModeEndFailure に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerZoneSwitchingModeEndFailure {
+            get {
+                return ResourceManager.GetString("ControllerZoneSwitchingModeEndFailure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerZoneSwitchingModeStartFailure に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerZoneSwitchingModeStartFailure {
+            get {
+                return ResourceManager.GetString("ControllerZoneSwitchingModeStartFailure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerZoneSwitchingOffCheck に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerZoneSwitchingOffCheck {
+            get {
+                return ResourceManager.GetString("ControllerZoneSwitchingOffCheck", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ControllerZoneSwitchingOnCheck に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ControllerZoneSwitchingOnCheck {
+            get {
+                return ResourceManager.GetString("ControllerZoneSwitchingOnCheck", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  DefultSaveFileName に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string DefultSaveFileName {
+            get {
+                return ResourceManager.GetString("DefultSaveFileName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ErrorPopupExternalOutput に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ErrorPopupExternalOutput {
+            get {
+                return ResourceManager.GetString("ErrorPopupExternalOutput", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ErrorPopupIsMeasuredValueReverse に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ErrorPopupIsMeasuredValueReverse {
+            get {
+                return ResourceManager.GetString("ErrorPopupIsMeasuredValueReverse", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ErrorPopupIsReverseInsertionCheck に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ErrorPopupIsReverseInsertionCheck {
+            get {
+                return ResourceManager.GetString("ErrorPopupIsReverseInsertionCheck", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ErrorPopupOperationMode に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ErrorPopupOperationMode {
+            get {
+                return ResourceManager.GetString("ErrorPopupOperationMode", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ErrorPopupTabCancel に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ErrorPopupTabCancel {
+            get {
+                return ResourceManager.GetString("ErrorPopupTabCancel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ErrorPopupThreshold に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ErrorPopupThreshold {
+            get {
+                return ResourceManager.GetString("ErrorPopupThreshold", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  FileSaveOverwriteProhibition に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string FileSaveOverwriteProhibition {
+            get {
+                return ResourceManager.GetString("FileSaveOverwriteProhibition", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  FileSaveReadOnly に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string FileSaveReadOnly {
+            get {
+                return ResourceManager.GetString("FileSaveReadOnly", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  HLG2ControllerInfomationTabPageTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string HLG2ControllerInfomationTabPageTitle {
+            get {
+                return ResourceManager.GetString("HLG2ControllerInfomationTabPageTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  HgtComUnitInfomationTabPageTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string HgtComUnitInfomationTabPageTitle {
+            get {
+                return ResourceManager.GetString("HgtComUnitInfomationTabPageTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  HgtControllerInfomationTabPageTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string HgtControllerInfomationTabPageTitle {
+            get {
+                return ResourceManager.GetString("HgtControllerInfomationTabPageTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkDeviceDisplayStateCaution に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkDeviceDisplayStateCaution {
+            get {
+                return ResourceManager.GetString("IOLinkDeviceDisplayStateCaution", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkDeviceDisplayStateDisconnect に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkDeviceDisplayStateDisconnect {
+            get {
+                return ResourceManager.GetString("IOLinkDeviceDisplayStateDisconnect", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkDeviceDisplayStateError に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkDeviceDisplayStateError {
+            get {
+                return ResourceManager.GetString("IOLinkDeviceDisplayStateError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkDeviceDisplayStateEvent に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkDeviceDisplayStateEvent {
+            get {
+                return ResourceManager.GetString("IOLinkDeviceDisplayStateEvent", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkDeviceDisplayStateNormal に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkDeviceDisplayStateNormal {
+            get {
+                return ResourceManager.GetString("IOLinkDeviceDisplayStateNormal", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkDeviceDisplayStateNotification に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkDeviceDisplayStateNotification {
+            get {
+                return ResourceManager.GetString("IOLinkDeviceDisplayStateNotification", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkDeviceDisplayStateWarning に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkDeviceDisplayStateWarning {
+            get {
+                return ResourceManager.GetString("IOLinkDeviceDisplayStateWarning", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkIODDImportDeleteCheck に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkIODDImportDeleteCheck {
+            get {
+                return ResourceManager.GetString("IOLinkIODDImportDeleteCheck", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkIODDImportFailure に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkIODDImportFailure {
+            get {
+                return ResourceManager.GetString("IOLinkIODDImportFailure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkIODDImportSuccess に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkIODDImportSuccess {
+            get {
+                return ResourceManager.GetString("IOLinkIODDImportSuccess", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkIODDOlderAvailable に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkIODDOlderAvailable {
+            get {
+                return ResourceManager.GetString("IOLinkIODDOlderAvailable", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkIODDOlderNewerAvailable に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkIODDOlderNewerAvailable {
+            get {
+                return ResourceManager.GetString("IOLinkIODDOlderNewerAvailable", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkIODDOlderRegistered に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkIODDOlderRegistered {
+            get {
+                return ResourceManager.GetString("IOLinkIODDOlderRegistered", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelWaterMarkText に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelWaterMarkText {
+            get {
+                return ResourceManager.GetString("LabelWaterMarkText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuCopy に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuCopy {
+            get {
+                return ResourceManager.GetString("MainMenuCopy", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuFromComUnitLoad に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuFromComUnitLoad {
+            get {
+                return ResourceManager.GetString("MainMenuFromComUnitLoad", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuManual に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuManual {
+            get {
+                return ResourceManager.GetString("MainMenuManual", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuNewFile に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuNewFile {
+            get {
+                return ResourceManager.GetString("MainMenuNewFile", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuOpenFile に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuOpenFile {
+            get {
+                return ResourceManager.GetString("MainMenuOpenFile", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuPaste に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuPaste {
+            get {
+                return ResourceManager.GetString("MainMenuPaste", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuPasteSpecified に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuPasteSpecified {
+            get {
+                return ResourceManager.GetString("MainMenuPasteSpecified", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuSave に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuSave {
+            get {
+                return ResourceManager.GetString("MainMenuSave", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuSaveAs に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuSaveAs {
+            get {
+                return ResourceManager.GetString("MainMenuSaveAs", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MonitorGraphComError に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MonitorGraphComError {
+            get {
+                return ResourceManager.GetString("MonitorGraphComError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MonitorGraphMesureModeError に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MonitorGraphMesureModeError {
+            get {
+                return ResourceManager.GetString("MonitorGraphMesureModeError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgAdjustmentRegistFailure に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgAdjustmentRegistFailure {
+            get {
+                return ResourceManager.GetString("MsgAdjustmentRegistFailure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgAdjustmentRegistSuccess に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgAdjustmentRegistSuccess {
+            get {
+                return ResourceManager.GetString("MsgAdjustmentRegistSuccess", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgAdjustmentRegistration に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgAdjustmentRegistration {
+            get {
+                return ResourceManager.GetString("MsgAdjustmentRegistration", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgBankLoad に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgBankLoad {
+            get {
+                return ResourceManager.GetString("MsgBankLoad", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgBankSave に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgBankSave {
+            get {
+                return ResourceManager.GetString("MsgBankSave", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgCalibrationDoing に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgCalibrationDoing {
+            get {
+                return ResourceManager.GetString("MsgCalibrationDoing", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgComErrorController に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgComErrorController {
+            get {
+                return ResourceManager.GetString("MsgComErrorController", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgComErrorSensor に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgComErrorSensor {
+            get {
+                return ResourceManager.GetString("MsgComErrorSensor", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgConnectAsk に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgConnectAsk {
+            get {
+                return ResourceManager.GetString("MsgConnectAsk", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgConnectComUnitTypeError に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgConnectComUnitTypeError {
+            get {
+                return ResourceManager.GetString("MsgConnectComUnitTypeError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgConnectConnectCountError に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgConnectConnectCountError {
+            get {
+                return ResourceManager.GetString("MsgConnectConnectCountError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgConnectControllerTypeError に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgConnectControllerTypeError {
+            get {
+                return ResourceManager.GetString("MsgConnectControllerTypeError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgConnectProductTypeError に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgConnectProductTypeError {
+            get {
+                return ResourceManager.GetString("MsgConnectProductTypeError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgConnectSendSetting に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgConnectSendSetting {
+            get {
+                return ResourceManager.GetString("MsgConnectSendSetting", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgControllerDelete に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgControllerDelete {
+            get {
+                return ResourceManager.GetString("MsgControllerDelete", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgControllerDeleteParent に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgControllerDeleteParent {
+            get {
+                return ResourceManager.GetString("MsgControllerDeleteParent", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgControllerLabelInvalid に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgControllerLabelInvalid {
+            get {
+                return ResourceManager.GetString("MsgControllerLabelInvalid", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgDeleteComUnit に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgDeleteComUnit {
+            get {
+                return ResourceManager.GetString("MsgDeleteComUnit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgDeletingComUnit に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgDeletingComUnit {
+            get {
+                return ResourceManager.GetString("MsgDeletingComUnit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgDeviceLabelSave に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgDeviceLabelSave {
+            get {
+                return ResourceManager.GetString("MsgDeviceLabelSave", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgDialogError に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgDialogError {
+            get {
+                return ResourceManager.GetString("MsgDialogError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgDialogWriteLockPasswordInputMismatch に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgDialogWriteLockPasswordInputMismatch {
+            get {
+                return ResourceManager.GetString("MsgDialogWriteLockPasswordInputMismatch", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgExitOfflineEdit に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgExitOfflineEdit {
+            get {
+                return ResourceManager.GetString("MsgExitOfflineEdit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgExitOnlineEdit に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgExitOnlineEdit {
+            get {
+                return ResourceManager.GetString("MsgExitOnlineEdit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgFileLoadFailure に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgFileLoadFailure {
+            get {
+                return ResourceManager.GetString("MsgFileLoadFailure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgFileMinorNewVersionMissing に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgFileMinorNewVersionMissing {
+            get {
+                return ResourceManager.GetString("MsgFileMinorNewVersionMissing", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgFileMinorOldVersionMissing に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgFileMinorOldVersionMissing {
+            get {
+                return ResourceManager.GetString("MsgFileMinorOldVersionMissing", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgFileNewVersionMissing に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgFileNewVersionMissing {
+            get {
+                return ResourceManager.GetString("MsgFileNewVersionMissing", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgFileOpenFailure に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgFileOpenFailure {
+            get {
+                return ResourceManager.GetString("MsgFileOpenFailure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgFileSaveFailure に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgFileSaveFailure {
+            get {
+                return ResourceManager.GetString("MsgFileSaveFailure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgFileTampering に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgFileTampering {
+            get {
+                return ResourceManager.GetString("MsgFileTampering", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgHLGSearchingComUnit に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgHLGSearchingComUnit {
+            get {
+                return ResourceManager.GetString("MsgHLGSearchingComUnit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgHLGSerialUnitSearch に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgHLGSerialUnitSearch {
+            get {
+                return ResourceManager.GetString("MsgHLGSerialUnitSearch", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgHLGSerialUnitSearchFailure に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgHLGSerialUnitSearchFailure {
+            get {
+                return ResourceManager.GetString("MsgHLGSerialUnitSearchFailure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgHLGSerialUnitSearchSuccess に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgHLGSerialUnitSearchSuccess {
+            get {
+                return ResourceManager.GetString("MsgHLGSerialUnitSearchSuccess", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgHeadVersionOld に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgHeadVersionOld {
+            get {
+                return ResourceManager.GetString("MsgHeadVersionOld", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgInitController に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgInitController {
+            get {
+                return ResourceManager.GetString("MsgInitController", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgInitControllerSuccess に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgInitControllerSuccess {
+            get {
+                return ResourceManager.GetString("MsgInitControllerSuccess", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgInitSensor に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgInitSensor {
+            get {
+                return ResourceManager.GetString("MsgInitSensor", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgInitSensorFailure に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgInitSensorFailure {
+            get {
+                return ResourceManager.GetString("MsgInitSensorFailure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgInitSensorFileSave に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgInitSensorFileSave {
+            get {
+                return ResourceManager.GetString("MsgInitSensorFileSave", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgInitSensorSuccess に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgInitSensorSuccess {
+            get {
+                return ResourceManager.GetString("MsgInitSensorSuccess", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgInitializingController に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgInitializingController {
+            get {
+                return ResourceManager.GetString("MsgInitializingController", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgLanguageChangeReboot に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgLanguageChangeReboot {
+            get {
+                return ResourceManager.GetString("MsgLanguageChangeReboot", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgLoggingBufferFull に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgLoggingBufferFull {
+            get {
+                return ResourceManager.GetString("MsgLoggingBufferFull", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgLoggingStopSave に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgLoggingStopSave {
+            get {
+                return ResourceManager.GetString("MsgLoggingStopSave", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgManualNotExists に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgManualNotExists {
+            get {
+                return ResourceManager.GetString("MsgManualNotExists", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgMaxConnectCount に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgMaxConnectCount {
+            get {
+                return ResourceManager.GetString("MsgMaxConnectCount", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgMeasureGraphSamplingChange に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgMeasureGraphSamplingChange {
+            get {
+                return ResourceManager.GetString("MsgMeasureGraphSamplingChange", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgOpticalAxisAdjustmentDoing に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgOpticalAxisAdjustmentDoing {
+            get {
+                return ResourceManager.GetString("MsgOpticalAxisAdjustmentDoing", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgOpticalAxisAdjustmentLeave に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgOpticalAxisAdjustmentLeave {
+            get {
+                return ResourceManager.GetString("MsgOpticalAxisAdjustmentLeave", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgOpticalAxisAdjustmentStartFailure に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgOpticalAxisAdjustmentStartFailure {
+            get {
+                return ResourceManager.GetString("MsgOpticalAxisAdjustmentStartFailure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgOptionCurrentPassInvalid に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgOptionCurrentPassInvalid {
+            get {
+                return ResourceManager.GetString("MsgOptionCurrentPassInvalid", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgOptionInputNewPasswordNotInput に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgOptionInputNewPasswordNotInput {
+            get {
+                return ResourceManager.GetString("MsgOptionInputNewPasswordNotInput", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgOptionInputNewPasswordUnMatch に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgOptionInputNewPasswordUnMatch {
+            get {
+                return ResourceManager.GetString("MsgOptionInputNewPasswordUnMatch", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgOptionWriteLocked に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgOptionWriteLocked {
+            get {
+                return ResourceManager.GetString("MsgOptionWriteLocked", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgOptionWriteUnLocked に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgOptionWriteUnLocked {
+            get {
+                return ResourceManager.GetString("MsgOptionWriteUnLocked", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgPCEthernetSetting に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgPCEthernetSetting {
+            get {
+                return ResourceManager.GetString("MsgPCEthernetSetting", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgPCEthernetSettingChanging に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgPCEthernetSettingChanging {
+            get {
+                return ResourceManager.GetString("MsgPCEthernetSettingChanging", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgPCEthernetSettingFailure に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgPCEthernetSettingFailure {
+            get {
+                return ResourceManager.GetString("MsgPCEthernetSettingFailure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgPCEthernetSettingSuccess に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgPCEthernetSettingSuccess {
+            get {
+                return ResourceManager.GetString("MsgPCEthernetSettingSuccess", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgPXTeachingEnter に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgPXTeachingEnter {
+            get {
+                return ResourceManager.GetString("MsgPXTeachingEnter", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgPXTeachingError に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgPXTeachingError {
+            get {
+                return ResourceManager.GetString("MsgPXTeachingError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgPXTeachingFailure に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgPXTeachingFailure {
+            get {
+                return ResourceManager.GetString("MsgPXTeachingFailure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgPXTeachingLeave に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgPXTeachingLeave {
+            get {
+                return ResourceManager.GetString("MsgPXTeachingLeave", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgPXUserZoneSetEmpty に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgPXUserZoneSetEmpty {
+            get {
+                return ResourceManager.GetString("MsgPXUserZoneSetEmpty", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgPXUserZoneSetReference に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgPXUserZoneSetReference {
+            get {
+                return ResourceManager.GetString("MsgPXUserZoneSetReference", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgPXUserZoneSetRegist に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgPXUserZoneSetRegist {
+            get {
+                return ResourceManager.GetString("MsgPXUserZoneSetRegist", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgPassInitInvalid に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgPassInitInvalid {
+            get {
+                return ResourceManager.GetString("MsgPassInitInvalid", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgPassInitNoInput に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgPassInitNoInput {
+            get {
+                return ResourceManager.GetString("MsgPassInitNoInput", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgPassInitSuccess に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgPassInitSuccess {
+            get {
+                return ResourceManager.GetString("MsgPassInitSuccess", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgPasted に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgPasted {
+            get {
+                return ResourceManager.GetString("MsgPasted", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgPasting に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgPasting {
+            get {
+                return ResourceManager.GetString("MsgPasting", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgReadingSetting に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgReadingSetting {
+            get {
+                return ResourceManager.GetString("MsgReadingSetting", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgRecvSetting に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgRecvSetting {
+            get {
+                return ResourceManager.GetString("MsgRecvSetting", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgRestartSensor に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgRestartSensor {
+            get {
+                return ResourceManager.GetString("MsgRestartSensor", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgRestartSensorSuccess に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgRestartSensorSuccess {
+            get {
+                return ResourceManager.GetString("MsgRestartSensorSuccess", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgRestartingController に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgRestartingController {
+            get {
+                return ResourceManager.GetString("MsgRestartingController", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgSearchingComUnit に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgSearchingComUnit {
+            get {
+                return ResourceManager.GetString("MsgSearchingComUnit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgSendSettingHighLowValueError に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgSendSettingHighLowValueError {
+            get {
+                return ResourceManager.GetString("MsgSendSettingHighLowValueError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgSendSettingSelectController に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgSendSettingSelectController {
+            get {
+                return ResourceManager.GetString("MsgSendSettingSelectController", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgSerialUnitSearch に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgSerialUnitSearch {
+            get {
+                return ResourceManager.GetString("MsgSerialUnitSearch", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgSerialUnitSearchFailure に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgSerialUnitSearchFailure {
+            get {
+                return ResourceManager.GetString("MsgSerialUnitSearchFailure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgSerialUnitSearchSuccess に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgSerialUnitSearchSuccess {
+            get {
+                return ResourceManager.GetString("MsgSerialUnitSearchSuccess", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgUpdateMaintenanceInfo に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgUpdateMaintenanceInfo {
+            get {
+                return ResourceManager.GetString("MsgUpdateMaintenanceInfo", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgUpdateSensor に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgUpdateSensor {
+            get {
+                return ResourceManager.GetString("MsgUpdateSensor", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgUpdateSensorFailure に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgUpdateSensorFailure {
+            get {
+                return ResourceManager.GetString("MsgUpdateSensorFailure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgUpdateSensorSuccess に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgUpdateSensorSuccess {
+            get {
+                return ResourceManager.GetString("MsgUpdateSensorSuccess", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgUpdatingSensor に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgUpdatingSensor {
+            get {
+                return ResourceManager.GetString("MsgUpdatingSensor", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgWorkInsertDirectionGetError に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgWorkInsertDirectionGetError {
+            get {
+                return ResourceManager.GetString("MsgWorkInsertDirectionGetError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgWorkInsertDirectionMismatch に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgWorkInsertDirectionMismatch {
+            get {
+                return ResourceManager.GetString("MsgWorkInsertDirectionMismatch", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgWriteBanParameterWarrning に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgWriteBanParameterWarrning {
+            get {
+                return ResourceManager.GetString("MsgWriteBanParameterWarrning", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgWriteBanParameterWarrningWithSequence に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgWriteBanParameterWarrningWithSequence {
+            get {
+                return ResourceManager.GetString("MsgWriteBanParameterWarrningWithSequence", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgWriteLock に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgWriteLock {
+            get {
+                return ResourceManager.GetString("MsgWriteLock", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgWritingSetting に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgWritingSetting {
+            get {
+                return ResourceManager.GetString("MsgWritingSetting", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgZeroSetOff に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgZeroSetOff {
+            get {
+                return ResourceManager.GetString("MsgZeroSetOff", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MsgZeroSetOn に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MsgZeroSetOn {
+            get {
+                return ResourceManager.GetString("MsgZeroSetOn", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OfflineDeviceSelectDialogTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OfflineDeviceSelectDialogTitle {
+            get {
+                return ResourceManager.GetString("OfflineDeviceSelectDialogTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OfflineDeviceSelectTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OfflineDeviceSelectTitle {
+            get {
+                return ResourceManager.GetString("OfflineDeviceSelectTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OnlineDeviceSelectTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OnlineDeviceSelectTitle {
+            get {
+                return ResourceManager.GetString("OnlineDeviceSelectTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OnlineNotFoundText に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OnlineNotFoundText {
+            get {
+                return ResourceManager.GetString("OnlineNotFoundText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OtherCSVOutputHeaderMeasure1 に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OtherCSVOutputHeaderMeasure1 {
+            get {
+                return ResourceManager.GetString("OtherCSVOutputHeaderMeasure1", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OtherCSVOutputHeaderMeasure2 に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OtherCSVOutputHeaderMeasure2 {
+            get {
+                return ResourceManager.GetString("OtherCSVOutputHeaderMeasure2", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OtherCSVOutputHeaderWave1 に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OtherCSVOutputHeaderWave1 {
+            get {
+                return ResourceManager.GetString("OtherCSVOutputHeaderWave1", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OtherCSVOutputHeaderWave2 に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OtherCSVOutputHeaderWave2 {
+            get {
+                return ResourceManager.GetString("OtherCSVOutputHeaderWave2", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OtherCSVOutputTitleMeasure に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OtherCSVOutputTitleMeasure {
+            get {
+                return ResourceManager.GetString("OtherCSVOutputTitleMeasure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OtherCSVOutputTitleMeasureSamplingCycle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OtherCSVOutputTitleMeasureSamplingCycle {
+            get {
+                return ResourceManager.GetString("OtherCSVOutputTitleMeasureSamplingCycle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OtherCSVOutputTitleWave に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OtherCSVOutputTitleWave {
+            get {
+                return ResourceManager.GetString("OtherCSVOutputTitleWave", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OtherFileDialogBinaryFilter に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OtherFileDialogBinaryFilter {
+            get {
+                return ResourceManager.GetString("OtherFileDialogBinaryFilter", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OtherFileDialogCSVFilter に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OtherFileDialogCSVFilter {
+            get {
+                return ResourceManager.GetString("OtherFileDialogCSVFilter", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OtherFileDialogFilter に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OtherFileDialogFilter {
+            get {
+                return ResourceManager.GetString("OtherFileDialogFilter", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OtherHGPasteTarget に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OtherHGPasteTarget {
+            get {
+                return ResourceManager.GetString("OtherHGPasteTarget", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OtherLightReceivingWaveFormButtonContentCSVOutput に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OtherLightReceivingWaveFormButtonContentCSVOutput {
+            get {
+                return ResourceManager.GetString("OtherLightReceivingWaveFormButtonContentCSVOutput", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OtherLightReceivingWaveFormButtonContentImageOutput に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OtherLightReceivingWaveFormButtonContentImageOutput {
+            get {
+                return ResourceManager.GetString("OtherLightReceivingWaveFormButtonContentImageOutput", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OtherLightReceivingWaveFormYAxisTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OtherLightReceivingWaveFormYAxisTitle {
+            get {
+                return ResourceManager.GetString("OtherLightReceivingWaveFormYAxisTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OtherMainteCumulativeOperatingTimeController に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OtherMainteCumulativeOperatingTimeController {
+            get {
+                return ResourceManager.GetString("OtherMainteCumulativeOperatingTimeController", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OtherMainteCumulativeOperatingTimeHead に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OtherMainteCumulativeOperatingTimeHead {
+            get {
+                return ResourceManager.GetString("OtherMainteCumulativeOperatingTimeHead", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OtherMeasuredValueTimeLineSamplingCycle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OtherMeasuredValueTimeLineSamplingCycle {
+            get {
+                return ResourceManager.GetString("OtherMeasuredValueTimeLineSamplingCycle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  OtherPXPasteTarget に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OtherPXPasteTarget {
+            get {
+                return ResourceManager.GetString("OtherPXPasteTarget", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  PXControllerInfomationTabPageTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string PXControllerInfomationTabPageTitle {
+            get {
+                return ResourceManager.GetString("PXControllerInfomationTabPageTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  SensorInitializeButtonTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string SensorInitializeButtonTitle {
+            get {
+                return ResourceManager.GetString("SensorInitializeButtonTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  SettingTabName に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string SettingTabName {
+            get {
+                return ResourceManager.GetString("SettingTabName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  SettingTabNameForIOLink に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string SettingTabNameForIOLink {
+            get {
+                return ResourceManager.GetString("SettingTabNameForIOLink", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  Tools に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string Tools {
+            get {
+                return ResourceManager.GetString("Tools", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  UnitSearchDialogTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string UnitSearchDialogTitle {
+            get {
+                return ResourceManager.GetString("UnitSearchDialogTitle", resourceCulture);
+            }
+        }
+    }
+}
