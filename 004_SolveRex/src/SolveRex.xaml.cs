@@ -437,7 +437,8 @@ namespace SolveRex
                 case MessageTypes.OkCancel:
                     YesCommand = null;
                     NoCommand = null;
-                    OkCommand = new DelegateCommand(ExecuteOkCommand);
+                    // OK on a confirmation answers Yes: every caller goes ahead only on MessageBoxResult.Yes.
+                    OkCommand = new DelegateCommand(ExecuteYesCommand);
                     CancelCommand = new DelegateCommand(ExecuteCancelCommand);
                     OKButton.Focus();
                     break;
@@ -674,7 +675,16 @@ namespace SolveRex
             OK,
             YesNo,
             OkCancel,
-            YesNoCancel
+            YesNoCancel,
+            // 画面側で使う名前（同じボタン構成の種類と同じ値）
+            Ok = OK,
+            Error = OK,
+            Warning = OK,
+            Information = OK,
+            Yes = OK,
+            Question = YesNo,
+            OKCancel = OkCancel,
+            OkNg = OkCancel
         }
 
         /// <summary>

@@ -18,7 +18,6 @@ namespace SolveRex
     using System.Windows.Media.Imaging;
     using SolriroCommon.Utilities.PInvoke;
     using SolveRex.CustomControls;
-    using SolveRex.Properties;
     using SolveRex.Utilities.Adorners;
 
     /// <summary>

@@ -252,6 +252,7 @@ namespace SolveRex
 			/// </summary>
 			AllButton = 7,        // closebutton + maximumbutton + minimumbutton
 			CloseButtonOnly = 1,  // closebutton
+			Close = CloseButtonOnly,  // closebutton (the name the dialogs pass)
 			NoButton = 0          // no
 		}
 

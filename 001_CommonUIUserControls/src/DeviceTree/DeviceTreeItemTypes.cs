@@ -9,5 +9,8 @@ namespace CommonUI.UserControls.DeviceTree
 		Parent = 1,
 		Child = 2,
 		MonitoringObject = 3,
+		// Names the application uses: a controller is a parent entry, a device under it a child.
+		Controller = Parent,
+		Device = Child,
 	}
 }

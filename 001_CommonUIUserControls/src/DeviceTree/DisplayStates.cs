@@ -15,5 +15,10 @@ namespace CommonUI.UserControls.DeviceTree
 		Error		=  4,
 		Notification=  5,
 		Event       =  6,
+		Disable     =  7,
+		Success     =  8,
+		// Spellings the application uses for the two values above.
+		None        =  Non,
+		Warning     =  Warrning,
 	}
 }

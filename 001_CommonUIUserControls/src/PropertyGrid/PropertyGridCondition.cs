@@ -21,6 +21,10 @@ namespace CommonUI.UserControls.PropertyGrid
             /// </summary>
             Visiblity,
             Enable,
+            /// <summary>
+            /// IODD conditions: the item is shown only while the watched value matches.
+            /// </summary>
+            EnableOrVisible,
         }
 
         /// <summary>

@@ -288,6 +288,7 @@ namespace CommonUI.UserControls.PropertyGrid
                 switch (Condition.Action)
                 {
                     case PropertyGridCondition.ChangeActions.Visiblity:
+                    case PropertyGridCondition.ChangeActions.EnableOrVisible:
                         {
                             // Shown only while the watched value's text equals the decision value;
                             // both null also counts as equal.

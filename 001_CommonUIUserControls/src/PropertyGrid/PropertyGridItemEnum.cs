@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using SolriroCommon.MyAttributes;
-using SolriroCommon.Types;
 
 namespace CommonUI.UserControls.PropertyGrid
 {

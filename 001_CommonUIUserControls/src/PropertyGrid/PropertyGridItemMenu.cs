@@ -1,7 +1,5 @@
 using System;
 using System.Windows;
-using SolriroCommon.MyAttributes;
-using SolriroCommon.Types;
 using System.Runtime.Serialization;
 
 namespace CommonUI.UserControls.PropertyGrid

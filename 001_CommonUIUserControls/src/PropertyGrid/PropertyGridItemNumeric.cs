@@ -1,7 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using SolriroCommon.MyAttributes;
-using SolriroCommon.Types;
 
 namespace CommonUI.UserControls.PropertyGrid
 {
@@ -29,7 +27,7 @@ namespace CommonUI.UserControls.PropertyGrid
 
 			if ( !string.IsNullOrEmpty ( unit ) )
 			{
-				Name = Name + Name + "[" + unit + "]";
+				Name = Name + "[" + unit + "]";
 				Unit = "[" + unit + "]";
 			}
 		}
@@ -43,8 +41,6 @@ namespace CommonUI.UserControls.PropertyGrid
             // The copy shares the same limits array as the source.
             Limits = source.Limits;
             Unit = source.Unit;
-
-            Name = Name + Name + "[" + Unit + "]";
         }
 
         /// <summary>

@@ -1,7 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using SolriroCommon.MyAttributes;
-using SolriroCommon.Types;
 
 namespace CommonUI.UserControls.PropertyGrid
 {

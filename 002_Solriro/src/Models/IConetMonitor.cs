@@ -22,7 +22,9 @@ namespace Solriro.Models
         Continue = 0,
         Stop = 1,
         DataMax = 2,
-        Error = 3
+        Error = 3,
+        GetComplete = Continue,
+        BufferFull = DataMax
     }
     public enum IoTFlagTypes
     {
@@ -30,6 +32,10 @@ namespace Solriro.Models
         Notification,
         Attention,
         Error,
-        Unsupported
+        Unsupported,
+        None = Normal,
+        Information = Notification,
+        Warning = Attention,
+        NotTarget = Unsupported
     }
 }

@@ -36,13 +36,16 @@ namespace Solriro.Models
     {
         Possibility,
         ConvertPossibility,
-        Impossible
+        Impossible,
+        Possible = Possibility
     }
     public enum PasteStatus
     {
         Possibility,
         ConvertPossibility,
-        Impossible
+        Impossible,
+        Possible = Possibility,
+        Disabled = Impossible
     }
     /// <summary>
     /// Bank numbers are sent to the device as a byte. Only banks 0 to 3 are defined.
@@ -53,6 +56,10 @@ namespace Solriro.Models
         [ConetEnumDisplayName("EnumBankNumbersBank1")] Bank1 = 1,
         [ConetEnumDisplayName("EnumBankNumbersBank2")] Bank2 = 2,
         [ConetEnumDisplayName("EnumBankNumbersBank3")] Bank3 = 3,
+        /// <summary>
+        /// HLG's fully initialized preset, offered in bank 0's place.
+        /// </summary>
+        [ConetEnumDisplayName("EnumBankNumbersBankFullInitialized")] BankFullInitialized = Bank0,
     }
 
 }

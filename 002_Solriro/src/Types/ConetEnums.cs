@@ -8,6 +8,20 @@ namespace Solriro.Types
 {
     public static class ConetEnums
     {
+        /// <summary>
+        /// Product keys (Product.Key, DeviceId.ProductId) of the units the tool can add offline.
+        /// </summary>
+        public enum ProductTypes
+        {
+            IOL_HG = 131584,
+            EIP_HG = 131840,
+            PX = 262912,
+            HLG2_M14 = 25344,
+            HLG2_M18 = 212992,
+            HLG2_SQ25 = 208896,
+            IOL_WORLD = 790274,
+        }
+
         //Constants
         public enum ConetCommandCode : byte
         {
@@ -29,7 +43,15 @@ namespace Solriro.Types
             FileDelete = 0x16,
             FileDelete_Res = 0x17,
             Link = 0x20,
-            SimpleLink = 0x22
+            SimpleLink = 0x22,
+            ConetSearchCommand = Search,
+            ConetSimpleSearchCommand = SimpleSearch,
+            ConetRegisterReadCommand = RegRead,
+            ConetRegisterWriteCommand = RegWrite,
+            ConetFileUploadCommand = FileUpload,
+            ConetFileDownloadCommand = FileDownload,
+            ConetFileGetListCommand = FileGetList,
+            ConetFileDeleteCommand = FileDelete,
 
         }
 
@@ -54,6 +76,8 @@ namespace Solriro.Types
             SetWriteV101 = 0x53,
             SearchRes = 0xC0,
             IpRes = 0xC1,
+            WdSearchCommand = Search,
+            WdIpSettingCommand = Ip,
         }
 
         /// <summary>
@@ -113,6 +137,10 @@ namespace Solriro.Types
             Zh_TW = 0x0404,
             Zh_MO = 0x1404,
             Ko_KR = 0x0412,
+            Japanese = Ja_JP,
+            English = En_US,
+            SimpliedChinese = Zh_CN,
+            Korean = Ko_KR,
         }
 
         /// <summary>
@@ -121,9 +149,9 @@ namespace Solriro.Types
         /// </summary>
         public enum DataBits : byte
         {
-            [ConetEnumDisplayName("EnumDataBitsBit7")] Bit7 = 0x00,
-            [ConetEnumDisplayName("EnumDataBitsBit8")] Bit8 = 0x01,
-            Unuspported = 0xFF,
+            [ConetEnumDisplayName("EnumDataBitsBit7")] SEVEN = 0x00,
+            [ConetEnumDisplayName("EnumDataBitsBit8")] EIGTH = 0x01,
+            HARDWARE_DATA_BIT = 0xFF,
         }
         public enum Baudrates : byte
         {
@@ -143,6 +171,17 @@ namespace Solriro.Types
             [ConetEnumDisplayName("EnumBaudratesBr230400bps")] Br230400bps = 0x08,
             [ConetEnumDisplayName("EnumBaudratesBr460800bps")] Br460800bps = 0x09,
             [ConetEnumDisplayName("EnumBaudratesBr921600bps")] Br921600bps = 0x0A,
+            BAUD_250000 = 0x0B,
+            BAUD_500000 = 0x0C,
+            BAUD_1000000 = 0x0D,
+            BAUD_1200 = Br1200bps,
+            BAUD_2400 = Br2400bps,
+            BAUD_4800 = Br4800bps,
+            BAUD_9600 = Br9600bps,
+            BAUD_19200 = Br19200bps,
+            BAUD_38400 = Br38400bps,
+            BAUD_57600 = Br57600bps,
+            BAUD_115200 = Br115200bps,
             Unuspported = 0xFF,
         }
         public enum CharacterCodes : byte
@@ -217,6 +256,8 @@ namespace Solriro.Types
             Mock = 0x00000002,
             Wd = 0x00000004,
             Conet = 0x00000008,
+            Real = 0x00000010,
+            Virtual = Mock,
         }
         /// <summary>
         /// The notify types are bit flags, so one device can raise several kinds at once.
@@ -252,10 +293,11 @@ namespace Solriro.Types
         }
         public enum StopBits : byte
         {
-            [ConetEnumDisplayName("EnumStopBitsOne")] One = 0x00,
+            [ConetEnumDisplayName("EnumStopBitsOne")] ONE = 0x00,
             [ConetEnumDisplayName("EnumStopBitsOnePointFive")] OnePointFive = 0x01,
-            [ConetEnumDisplayName("EnumStopBitsTwo")] Two = 0x02,
-            Unuspported = 0xFF,
+            [ConetEnumDisplayName("EnumStopBitsTwo")] TWO = 0x02,
+            NONE = 0x03,
+            HARDWARE_STOP_BITS = 0xFF,
         }
 
         /// <summary>
@@ -290,6 +332,10 @@ namespace Solriro.Types
             Hlc2 = 0x0C,
             ModbusRTU = 0x0D,
             ModbusASCII = 0x0E,
+            HLG2 = 0x0F,
+            MEWTOCOL485 = 0x10,
+            MEWTOCOL485ASCII = 0x11,
+            MEWTOCOLMODBUS = 0x12,
             /// <summary>
             /// Other (0xFE) and Unsupported (0xFF) follow the same convention as in the other
             /// device enums.
@@ -312,10 +358,10 @@ namespace Solriro.Types
         }
         public enum ParityBits : byte
         {
-            [ConetEnumDisplayName("EnumParityBitsInvalid")] Invalid = 0x00,
-            [ConetEnumDisplayName("EnumParityBitsOdd")] Odd = 0x01,
-            [ConetEnumDisplayName("EnumParityBitsEven")] Even = 0x02,
-            Unuspported = 0xFF,
+            [ConetEnumDisplayName("EnumParityBitsInvalid")] NO_PARITY = 0x00,
+            [ConetEnumDisplayName("EnumParityBitsOdd")] ODD = 0x01,
+            [ConetEnumDisplayName("EnumParityBitsEven")] EVEN = 0x02,
+            HARDWARE_PARITY = 0xFF,
         }
         public enum LinkModes : byte
         {
@@ -344,6 +390,19 @@ namespace Solriro.Types
             [ConetEnumDisplayName("EnumConnectionStatusTypesDisconnecting")] Disconnecting = 0x02,
             [ConetEnumDisplayName("EnumConnectionStatusTypesDisconnected")] Disconnected = 0x03,
             [ConetEnumDisplayName("EnumConnectionStatusTypesUnsupported")] Unsupported = 0xFF,
+            Ok = Connected,
+            Open = Connected,
+            Online = Connected,
+            ConnectionSucceeded = Connected,
+            None = 0x04,
+            Error = 0x05,
+            Readable = 0x06,
+            Writable = 0x07,
+            Timeout = 0x08,
+            UsbConvertor = 0x09,
+            MCModule = 0x0A,
+            NotCompensation = 0x0B,
+            ConnectionFailed = 0x0C,
         }
         /// <summary>
         /// Other uses bit 0x8000, away from the named transports, so it can be combined with any of
@@ -367,6 +426,28 @@ namespace Solriro.Types
             [ConetEnumDisplayName("EnumConnectionTypesProfinet")] Profinet = 0x00000800,
             [ConetEnumDisplayName("EnumConnectionTypesCCLinkIEField")] CCLinkIEField = 0x00001000,
             [ConetEnumDisplayName("EnumConnectionTypesEtherNetIp")] EtherNetIp = 0x00002000,
+            /// <summary>
+            /// The names below are the ones the tool uses. A plain alias names the same medium;
+            /// a combined value carries its medium's flag as well, so HasFlag on the medium holds.
+            /// </summary>
+            Loop = Mock,
+            Tcp = IPv4,
+            IPv4FE1 = IPv4,
+            Serial = Rs232c,
+            COM = Rs232c,
+            USB = Usb,
+            RS485 = Rs485,
+            IOLink = IoLink,
+            IO_LINK = IoLink,
+            HG = 0x00004000,
+            MonitoringObject = 0x00010000,
+            IPv4GIG1 = IPv4 | 0x00020000,
+            RS485_T2 = Rs485 | 0x00040000,
+            RS485_T2_Without34Gds = Rs485 | 0x00080000,
+            SC_HG1_485 = Rs485 | 0x00100000,
+            UsbHLG2 = Usb | 0x00200000,
+            Usb_Hgt = Usb | 0x00400000,
+            SiriusWin_IOLink = IoLink | 0x00800000,
         }
 
         [Flags]

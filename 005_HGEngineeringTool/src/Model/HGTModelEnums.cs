@@ -261,4 +261,91 @@ namespace HGEngineeringTool.Model
         [Utilities.Attributes.EnumDisplayName("100%")]
         Speed31
     }
+
+    /// <summary>
+    /// バンク切換
+    /// </summary>
+    public enum BankModes
+    {
+        SaveAll,
+    }
+
+    /// <summary>
+    /// 演算モード
+    /// </summary>
+    public enum CalculationModes
+    {
+        NonSelect,
+        Stand,
+        Average,
+        Max,
+        Min,
+        Thick,
+    }
+
+    /// <summary>
+    /// ユーザーエッジ番号
+    /// </summary>
+    public enum EdgeNums
+    {
+        Val01,
+        Val02,
+    }
+
+    /// <summary>
+    /// 出力ディレイタイマー
+    /// </summary>
+    public enum DelayTimerTypes
+    {
+        Off,
+    }
+
+    /// <summary>
+    /// 汚れチェック
+    /// </summary>
+    public enum DirtyCheckTypes
+    {
+        Off,
+    }
+
+    /// <summary>
+    /// ホールドトリガー
+    /// </summary>
+    public enum HoldTriggerModes
+    {
+        Hold,
+    }
+
+    /// <summary>
+    /// アナログ出力
+    /// </summary>
+    public enum AnalogOutputTypes
+    {
+        Current,
+    }
+
+    /// <summary>
+    /// 疑似エラー設定
+    /// </summary>
+    public enum AlarmSelectionStates
+    {
+        Alarm,
+    }
+
+    /// <summary>
+    /// ディスプレイの桁数
+    /// </summary>
+    public enum DigitTypes
+    {
+        Digit1,
+    }
+
+    /// <summary>
+    /// 校正
+    /// </summary>
+    public enum CalibrationTypes
+    {
+        Default,
+        User,
+    }
 }

@@ -28,7 +28,12 @@ namespace Solriro.Drivers.Conet
         /// <summary>
         /// All commands are broadcast to UDP port 9090.
         /// </summary>
-        IPEndPoint remoteEp = new IPEndPoint(IPAddress.Broadcast, 9090);
+        IPEndPoint remoteEp = new IPEndPoint(BroadcastAddress, 9090);
+
+        /// <summary>
+        /// The address the commands are sent to; the limited broadcast address unless set.
+        /// </summary>
+        public static IPAddress BroadcastAddress { get; set; } = IPAddress.Broadcast;
 
         /// <summary>
         /// Every command kind that CommThread can route must have its queue created here. Otherwise
@@ -78,7 +83,7 @@ namespace Solriro.Drivers.Conet
                     return false;
                 }
                 client.Client.EnableBroadcast = true;
-                thread = new Thread(CommThread);
+                thread = new Thread(CommThread) { IsBackground = true };
                 thread.Start();
             }
             catch(Exception e)

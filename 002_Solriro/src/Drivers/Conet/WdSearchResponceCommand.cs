@@ -55,10 +55,10 @@ namespace Solriro.Drivers.Conet
             // The Ipv4ToBytes output starts with DHCP, IP, subnet and gateway, which fill frame
             // bytes 3-15.
             Array.Copy(ip, 0, cmdArray, 3, 13);
-            // This skips the DNS fields in the Ipv4ToBytes output and copies MAC, Port1 and Port2
-            // from offset 23 into frame bytes 18 onward. Bytes 27 and 28 are then overwritten with
-            // the device code.
-            Array.Copy(ip, 23, cmdArray, 18, 10);
+            // This skips the DNS fields in the Ipv4ToBytes output and copies the MAC (offset 22)
+            // into frame bytes 16-21 and Port1 (offset 28) into frame bytes 24-25.
+            Array.Copy(ip, 22, cmdArray, 16, 6);
+            Array.Copy(ip, 28, cmdArray, 24, 2);
 
             cmdArray[27] = dev.DeviceId.DeviceCode[1];
             cmdArray[28] = dev.DeviceId.DeviceCode[0];
@@ -72,7 +72,7 @@ namespace Solriro.Drivers.Conet
             }
 
             // Port2 follows the name, matching the position the parser reads it from.
-            Array.Copy(ip, 24, cmdArray, indexBase, 2);
+            Array.Copy(ip, 30, cmdArray, indexBase, 2);
 
             return cmdArray;
         }

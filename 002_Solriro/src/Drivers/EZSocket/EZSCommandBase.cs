@@ -17,7 +17,11 @@ namespace Solriro.Drivers.EZSocket
             /// <summary>Read</summary> 
             RD,
             /// <summary>Write</summary>
-            WD
+            WD,
+            /// <summary>Read (RD)</summary>
+            Read = RD,
+            /// <summary>Write (WD)</summary>
+            Write = WD
         }
         /// <summary>
         /// 通信種類

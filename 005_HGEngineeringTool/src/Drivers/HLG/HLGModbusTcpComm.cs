@@ -97,7 +97,7 @@ namespace HGEngineeringTool.Drivers.HLG
                 Buffer.BlockCopy( resultBytes, 0, result, 0, dataSize );
 
                 //受信データ長のデータ長部分を見て異常がないか確認
-                if ( GetDataLength( result ) != result.Length )
+                if ( GetDataLength( result ) != result.Length - 6 )
                 {
                     command.Result = CommandBase.CommandResultTypes.DataLengthError;
                     ConetLog.Print( LogLevels.Error, LogTypes.Debag, "データ長の異常発生" );

@@ -8,7 +8,7 @@ using System.Text;
 namespace HGEngineeringTool.Drivers.HLG.Command
 {
     /// <summary>
-    /// Label block of 10 registers at 260. The payload is one character-code byte followed by
+    /// Label block of 62 registers at 260. The payload is one character-code byte followed by
     /// LabelByteSize bytes of text.
     /// </summary>
     public class ComLabel : CommandBase
@@ -26,7 +26,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
         {
             CodeType = FunctionCodeTypes.ReadHoldingRegister;
             StartAddres = 260;
-            RegisterCount = 10;
+            RegisterCount = 62;
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
         {
             CodeType = FunctionCodeTypes.ForceMultipleRegisters;
             StartAddres = 260;
-            RegisterCount = 10;
+            RegisterCount = 62;
             Label = label;
         }
 

@@ -182,7 +182,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
         /// <returns></returns>
         public virtual byte[] GetData()
         {
-            return null;
+            return CreateCommandBuffer();
         }
 
         /// <summary>

@@ -53,9 +53,8 @@ namespace HGEngineeringTool.Drivers.PX.Commnad
         /// </summary>
         public ComTestOutput( bool[] outputs, bool isEnabled )
         {
-            // Only a count under three is logged; the write path still indexes Outputs[3], so the
-            // array must hold at least four entries.
-            if ( outputs.Length < 3 )
+            // A count under four is logged; the write path indexes Outputs[3].
+            if ( outputs.Length < 4 )
             {
                 ConetCommon.Logs.ConetLog.Assert( true, ConetCommon.Logs.LogTypes.Debag, $"テスト出力の出力点数が間違っています Cnt:{outputs.Length}" );
             }
@@ -108,8 +107,7 @@ namespace HGEngineeringTool.Drivers.PX.Commnad
             var buf = CreateCommandBuffer();
             switch ( CodeType )
             {
-                // Only the write form carries parameters; the read form sends the bare command
-                // buffer without a CRC.
+                // Only the write form carries parameters.
                 case CommandCodeTypes.WD:
                     byte data = 0;
                     data |= ( Outputs[0] ) ? output1Mask : (byte)0;
@@ -124,14 +122,14 @@ namespace HGEngineeringTool.Drivers.PX.Commnad
                     // The parameter is two bytes wide (ParameterSize 2); the second byte is always
                     // zero.
                     buf[9] = 0x00;
-                    //CRC
-                    var crc = ConetCommon.Utilities.Helpers.CRCHelper.GetCRC( buf, 0, buf.Length - 2, 0xFFFF );
-                    // The CRC covers everything before the last two bytes and is placed straight
-                    // after the parameter area.
-                    buf[8 + ParameterSize] = crc[0];
-                    buf[8 + ParameterSize + 1] = crc[1];
                     break;
             }
+            //CRC
+            var crc = ConetCommon.Utilities.Helpers.CRCHelper.GetCRC( buf, 0, buf.Length - 2, 0xFFFF );
+            // The CRC covers everything before the last two bytes and is placed straight
+            // after the parameter area.
+            buf[8 + ParameterSize] = crc[0];
+            buf[8 + ParameterSize + 1] = crc[1];
             return buf;
         }
 

@@ -1,0 +1,86 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Solriro;
+using Solriro.Drivers.Conet;
+using Solriro.Models;
+using Solriro.Types;
+using Xunit;
+
+namespace HGEngineeringTool.Tests
+{
+    public class SolriroTests
+    {
+        /// <summary>
+        /// A peer on 127.0.0.1 answers the search request with the reply frame built by
+        /// WdSearchResponceCommand; WdSearchCommand must read every field back.
+        /// </summary>
+        [Fact]
+        public void WdSearchCommandParsesReplyFromPeer()
+        {
+            var eo = new EthernetOptions
+            {
+                IpAddress = "192.168.1.10", Subnet = "255.255.255.0", Gateway = "192.168.1.1",
+                PreferredDns = "0.0.0.0", AlternateDns = "0.0.0.0", MacAddress = "00:11:22:33:44:55",
+                Port1 = { Number = 502 }, Port2 = { Number = 8080 },
+            };
+            var ci = new ConnectionInfo { IPv4 = { [0] = eo } };
+            var dev = new Device(new DeviceId(new byte[] { 0x00, 0x63, 0, 0, 0, 0, 0x00, 0x11, 0x22, 0x33, 0x44, 0x55 }), "HL-G2", ci, new HardwareInfo(), new DeviceStatus());
+
+            using (var peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            using (var client = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                peer.Client.ReceiveTimeout = client.Client.ReceiveTimeout = 3000;
+                byte[] request = new WdSearchCommand().GetBytes();
+                client.Send(request, request.Length, (IPEndPoint)peer.Client.LocalEndPoint);
+
+                IPEndPoint from = null;
+                Assert.True(WdSearchResponceCommand.ValidCommand(peer.Receive(ref from)));
+                byte[] reply = new WdSearchResponceCommand(dev).GetBytes();
+                peer.Send(reply, reply.Length, from);
+
+                byte[] received = client.Receive(ref from);
+                Assert.True(WdSearchCommand.ValidResponse(received));
+                var res = new WdSearchCommand(received, DateTime.Now);
+
+                var ip = res.ConnectionInfo.IPv4[0];
+                Assert.Equal("192.168.1.10", ip.IpAddress);
+                Assert.Equal("192.168.1.1", ip.Gateway);
+                Assert.Equal("00:11:22:33:44:55", ip.MacAddress);
+                Assert.Equal(502, ip.Port1.Number);
+                Assert.Equal(8080, ip.Port2.Number);
+                Assert.Equal("HL-G2", res.UnitName);
+                Assert.Equal(25344, res.DeviceId.ProductId);
+            }
+        }
+
+        /// <summary>
+        /// ConetManager lists the mocks DeviceMockManager saved, and drops one that is no longer
+        /// found after reporting it twice as not found.
+        /// </summary>
+        [Fact]
+        public void ConetManagerListsMockDevicesAndDropsLostOnes()
+        {
+            ConetComm.BroadcastAddress = IPAddress.Loopback;
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            DeviceMockManager.CreateComMocks(dir, new byte[] { 0x02, 0x02, 0, 0, 0x31, 0x32, 0x33, 0x34, 0x35, 0x36, 0x37, 0x38 }, ConetEnums.ConnectionTypes.Usb);
+            ConetManager.MockPath = dir;
+            DeviceMockManager.UnloadMocks();
+            var types = ConetManager.UpdateTypes.Existence | ConetManager.UpdateTypes.State;
+
+            var devices = ConetManager.Instance.UpdateDevices(types);
+
+            var dev = devices["020200003132333435363738"];
+            Assert.Equal(131584, dev.DeviceId.ProductId);
+            Assert.Equal("COM0", dev.ConnectionInfo.SerialOptions.Port);
+            Assert.Equal(0, dev.NotFoundCnt);
+
+            Directory.Delete(dir, true);
+            DeviceMockManager.UnloadMocks();
+            Assert.Equal(1, ConetManager.Instance.UpdateDevices(types)[dev.DeviceId.DeviceCodeString].NotFoundCnt);
+            Assert.Equal(2, ConetManager.Instance.UpdateDevices(types)[dev.DeviceId.DeviceCodeString].NotFoundCnt);
+            Assert.False(ConetManager.Instance.UpdateDevices(types).ContainsKey(dev.DeviceId.DeviceCodeString));
+        }
+    }
+}
