@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.Serialization.Formatters.Binary;
 using Solriro;
 using Solriro.Drivers.Conet;
 using Solriro.Models;
@@ -56,7 +57,7 @@ namespace HGEngineeringTool.Tests
         }
 
         /// <summary>
-        /// ConetManager lists the mocks DeviceMockManager saved, and drops one that is no longer
+        /// ConetManager lists the mocks DeviceMockManager loads, and drops one that is no longer
         /// found after reporting it twice as not found.
         /// </summary>
         [Fact]
@@ -64,7 +65,16 @@ namespace HGEngineeringTool.Tests
         {
             ConetComm.BroadcastAddress = IPAddress.Loopback;
             string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-            DeviceMockManager.CreateComMocks(dir, new byte[] { 0x02, 0x02, 0, 0, 0x31, 0x32, 0x33, 0x34, 0x35, 0x36, 0x37, 0x38 }, ConetEnums.ConnectionTypes.Usb);
+            // SaveMock sets a Windows ACL, which Mono lacks, so the mock file is written here in
+            // the BinaryFormatter form that DeviceMockManager.LoadMocks reads (as CreateComMocks
+            // makes it for the HG-T USB unit on COM0).
+            var ci = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.Mock | ConetEnums.ConnectionTypes.Usb, SerialOptions = { Port = "COM0" } };
+            var mock = new Device(new DeviceId(new byte[] { 0x02, 0x02, 0, 0, 0x31, 0x32, 0x33, 0x34, 0x35, 0x36, 0x37, 0x38 }) { Type = ConetEnums.DeviceTypes.Mock }, "サンプル", ci, new HardwareInfo(), new DeviceStatus());
+            Directory.CreateDirectory(dir);
+            using (var fs = File.Create(dir + mock.DeviceId.DeviceCodeString + ".bin"))
+            {
+                new BinaryFormatter().Serialize(fs, mock);
+            }
             ConetManager.MockPath = dir;
             DeviceMockManager.UnloadMocks();
             var types = ConetManager.UpdateTypes.Existence | ConetManager.UpdateTypes.State;

@@ -7,6 +7,7 @@ namespace CommonUI.UserControls.PropertyGrid
     /// <para>SubIndex : サブインデックスです。</para>
     /// <para>SubIndexAccessSupported ： サブインデックスアクセスをサポートしているか。</para>
     /// </summary>
+    [System.Serializable]
     public class IOLinkIdentity
     {
         /// <summary>

@@ -17,6 +17,6 @@ namespace Solriro.Models
         [DataMember] public ConetEnums.ParityBits ParityBit { get; set; }
         [DataMember] public ConetEnums.StopBits StopBit { get; set; }
         [DataMember] public int DeviceAddress { get; set; }
-        [DataMember] public ConetEnums.ProtocolTypes ProtocolType { get; set; }
+        [DataMember] public ConetEnums.ProtocolTypes ProtocolType { get; set; } = ConetEnums.ProtocolTypes.Unsupported;
     }
 }

@@ -47,7 +47,7 @@ namespace HGEngineeringTool.Model
         /// <summary>
         /// 機器本体情報
         /// </summary>
-        public Device DeviceInfo { get; private set; }
+        public Device DeviceInfo { get; protected set; }
 
         /// <summary>
         /// 機器がオンラインであればTrue
@@ -56,8 +56,8 @@ namespace HGEngineeringTool.Model
         {
             get
             {
-                // Only the Device constructor sets DeviceInfo, so only items built from a live
-                // device are online.
+                // DeviceInfo is set by the Device constructor, or by an online unit for its
+                // controllers, so only items built from a live device are online.
                 return DeviceInfo != null;
             }
         }

@@ -138,9 +138,12 @@ namespace HGEngineeringTool.Model
             switch (DeviceInfo.ConnectionInfo.Type)
             {
                 case Solriro.Types.ConetEnums.ConnectionTypes.Tcp:
+                case Solriro.Types.ConetEnums.ConnectionTypes.IPv4FE1:
                     comm = new Drivers.HLG.HLGModbusTcpComm(device.ConnectionInfo.IPv4[0]);
                     break;
                 case Solriro.Types.ConetEnums.ConnectionTypes.Serial:
+                case Solriro.Types.ConetEnums.ConnectionTypes.UsbHLG2:
+                case Solriro.Types.ConetEnums.ConnectionTypes.SC_HG1_485:
                     comm = new Drivers.HLG.HLGModbusRtuComm(DeviceInfo.ConnectionInfo.SerialOptions);
                     break;
             }
@@ -153,7 +156,7 @@ namespace HGEngineeringTool.Model
                 SerialNo = Encoding.ASCII.GetString(DeviceInfo.DeviceId.DeviceCode, 4, 8);
             }
 
-            DeviceInfo.ConnectionInfo.ConnectionState = Solriro.Types.ConetEnums.ConnectionStatus.Ok;
+            DeviceInfo.ConnectionInfo.ConnectionState = Solriro.Types.ConetEnums.ConnectionStatus.Open;
         }
 
         public HLGController(Solriro.Models.Device device, HLGModbusRtuComm serialComm) : base(device)
@@ -1076,7 +1079,7 @@ namespace HGEngineeringTool.Model
             }
 
             // 選択状態かつ波形表示の場合のみ読み込みます
-            if (IsSelected && AppManager.Instance.ControllerGraphType == ControllerGraph.ReceivedWave)
+            if (IsSelected && AppManager.Instance.ControllerGraphType == ViewModel.Pages.GraphTypes.Wave)
             {
                 ReadRecievedWave();
             }
@@ -1198,7 +1201,7 @@ namespace HGEngineeringTool.Model
                 }
             });
 
-            return LoggingStatus.GetComplete;
+            return loggingIndex >= logginDataMax ? LoggingStatus.BufferFull : LoggingStatus.GetComplete;
         }
 
         /// <summary>
@@ -1358,7 +1361,7 @@ namespace HGEngineeringTool.Model
         public void ClearLoggingValue()
         {
             // 10000 slots are set up in advance so that LoggingDataList can be indexed directly by
-            // loggingIndex. A run longer than this will go beyond the list.
+            // loggingIndex. ReadLoggingValue reports BufferFull once they are used up.
             LoggingDataList.Clear();
             loggingIndex = 0;
             measureGraphUpdatingFlg = true;
@@ -1609,10 +1612,7 @@ namespace HGEngineeringTool.Model
         /// <returns></returns>
         public bool WriteBank(BankNumbers number)
         {
-            // The result of WriteSettings is ignored, so this method always returns true.
-            WriteSettings();
-
-            return true;
+            return WriteSettings();
         }
 
         /// <summary>
@@ -2289,7 +2289,44 @@ namespace HGEngineeringTool.Model
         /// <returns></returns>
         public bool Paste(object sourceObject)
         {
+            var target = sourceObject as HLGController;
+            if (target == null)
+            {
+                return false;
+            }
+
+            target.DisplaySettings = DeepCopyHelper.DeepCopy(DisplaySettings);
             return true;
+        }
+
+        /// <summary>
+        /// 指定した項目をペーストする（HLG2は設定全体を1項目として扱う）
+        /// </summary>
+        public bool SelectPaste(object sourceObject, List<Enum> pasteList)
+        {
+            return pasteList.Count > 0 && Paste(sourceObject);
+        }
+
+        public CopyStatus CanCopy()
+        {
+            return CopyStatus.Possible;
+        }
+
+        /// <summary>
+        /// 表示中の設定の複製を返す
+        /// </summary>
+        public object Copy()
+        {
+            return DeepCopyHelper.DeepCopy(DisplaySettings);
+        }
+
+        /// <summary>
+        /// 同じ機種の他のHLG2にペーストできる
+        /// </summary>
+        public PasteStatus CanPaste(object sourceObject)
+        {
+            var target = sourceObject as HLGController;
+            return target != null && target != this && target.ProductType == ProductType ? PasteStatus.Possible : PasteStatus.Disabled;
         }
 
         /// <summary>
@@ -2300,11 +2337,11 @@ namespace HGEngineeringTool.Model
         /// <returns>送信成功ならTrue、失敗ならFalseを返す</returns>
         private bool SendCommand(CommandBase command)
         {
-            Solriro.Types.ConetEnums.ConnectionStatus connectionState = Solriro.Types.ConetEnums.ConnectionStatus.Ok;
+            Solriro.Types.ConetEnums.ConnectionStatus connectionState = Solriro.Types.ConetEnums.ConnectionStatus.Open;
             bool result;
             // Loop connections are simulated. The command builds and consumes its own dummy
             // response, and no driver is used.
-            if (DeviceInfo.ConnectionInfo.Type.HasFlag(Solriro.Types.ConetEnums.ConnectionTypes.Loop))
+            if (DeviceInfo.ConnectionInfo.Type.HasFlag(Solriro.Types.ConetEnums.ConnectionTypes.Mock))
             {
                 // 模擬動作
                 // ダミーレスポンスを作る

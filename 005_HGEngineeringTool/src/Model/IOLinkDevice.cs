@@ -6,6 +6,7 @@ using ConetCommon.Logs;
 using SolveRex;
 using HGEngineeringTool.Utilities.BitExtractors;
 using HGEngineeringTool.Model.Managers;
+using HGEngineeringTool.Model.Classes;
 using HGEngineeringTool.ViewModel;
 using System;
 using System.Collections.Generic;
@@ -839,6 +840,82 @@ namespace HGEngineeringTool.Model
 				return PasteStatus.Possible;
 			}
 			return PasteStatus.Impossible;
+		}
+
+		/// <summary>
+		/// パラメータをIODDの内容で読み直す
+		/// </summary>
+		/// <returns>IODDが無い場合はfalse</returns>
+		public bool ReadSettings()
+		{
+			if (IODD == null)
+			{
+				return false;
+			}
+			RebuildParameters();
+			return true;
+		}
+
+		/// <summary>
+		/// IO-Linkデバイスにバンクは無い
+		/// </summary>
+		public bool ReadBank(BankNumbers number)
+		{
+			return false;
+		}
+
+		/// <summary>
+		/// IO-Linkデバイスにバンクは無い
+		/// </summary>
+		public bool WriteBank(BankNumbers number)
+		{
+			return false;
+		}
+
+		/// <summary>
+		/// コピー元として自身を返す
+		/// </summary>
+		public object Copy()
+		{
+			return this;
+		}
+
+		/// <summary>
+		/// 同一ベンダー・同一デバイスのパラメータの値を、IDが同じ項目に貼り付ける
+		/// </summary>
+		public bool Paste(object sourceObject)
+		{
+			if (CanPaste(sourceObject) != PasteStatus.Possible)
+			{
+				return false;
+			}
+			PasteParameters(((IOLinkDevice)sourceObject).Parameters, Parameters);
+			return true;
+		}
+
+		/// <summary>
+		/// 選択貼り付けの項目(Enum)はIO-Linkのパラメータに無いため貼り付けない
+		/// </summary>
+		public bool SelectPaste(object sourceObject, List<Enum> pasteList)
+		{
+			return false;
+		}
+
+		private static void PasteParameters(ObservableCollection<PropertyGridItemBase> sources, ObservableCollection<PropertyGridItemBase> targets)
+		{
+			foreach (var target in targets ?? new ObservableCollection<PropertyGridItemBase>())
+			{
+				var source = sources?.FirstOrDefault(x => x.Id == target.Id && x.Name == target.Name);
+				if (source == null)
+				{
+					continue;
+				}
+				if (target.Identity != null && target.IsEnabled)
+				{
+					target.DisplayValue = source.DisplayValue;
+				}
+				PasteParameters(source.Children, target.Children);
+			}
 		}
 		#endregion
 
@@ -1675,7 +1752,7 @@ namespace HGEngineeringTool.Model
 					break;
 
 				case Datatypes.String_t _:
-					extractor = new BitExtractorString(((Float32_t)dataType).BitLength, offset, Encoding.UTF8);
+					extractor = new BitExtractorString(dataType.BitLength, offset, Encoding.UTF8);
 					break;
 
 				case Datatypes.Time_t temp:

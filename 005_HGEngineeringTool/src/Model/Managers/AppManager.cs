@@ -386,7 +386,6 @@ namespace HGEngineeringTool.Model.Managers
             bool result = false;
 
             //全変更を通知する時はAllにすること
-            type = ConetManager.UpdateTypes.Existence | ConetManager.UpdateTypes.State;
 
             // 変更された接続機器の情報を取得
             var devices = ConetManager.Instance.UpdateDevices(type);
@@ -532,13 +531,13 @@ namespace HGEngineeringTool.Model.Managers
             bool result;
             lock (fileLockObject)
             {
-                // Every entry is cast to HGUnit for the file format. Any other type throws
-                // InvalidCastException here, after the assertion has been logged.
+                // The file format holds HGUnit entries only; any other type is left out of the
+                // file after the assertion has been logged.
                 var editList = new Dictionary<string, HGUnit>();
                 foreach (var key in this.editDevices)
                 {
                     ConetLog.Assert(key.Value is HGUnit, LogTypes.Application, "editDevicesが必ずHGUnitであることを想定");
-                    editList.Add(key.Key, (HGUnit)key.Value);
+                    if (key.Value is HGUnit unit) editList.Add(key.Key, unit);
                 }
 
                 result = FileHelper.Serialize(editList, filePath ?? string.Empty,
@@ -1064,11 +1063,13 @@ namespace HGEngineeringTool.Model.Managers
         /// </summary>
         public static Dictionary<int, Solriro.Types.ConetEnums.ConnectionTypes> ConnectionTypeMapping
         {
-            // Keys are product ID constants; only HGT USB and HGT RS485 have an entry.
+            // Keys are product ID constants of the units that can be added offline.
             get;
             private set;
         } = new Dictionary<int, Solriro.Types.ConetEnums.ConnectionTypes>() { { HgtUsbProductId, Solriro.Types.ConetEnums.ConnectionTypes.Usb_Hgt },
-                                                                            { HgtRs485ProductId, Solriro.Types.ConetEnums.ConnectionTypes.RS485_T2_Without34Gds } };
+                                                                            { HgtRs485ProductId, Solriro.Types.ConetEnums.ConnectionTypes.RS485_T2_Without34Gds },
+                                                                            { Px300UsbProductId, Solriro.Types.ConetEnums.ConnectionTypes.USB }, { Hlg2IPv4ProductId, Solriro.Types.ConetEnums.ConnectionTypes.IPv4FE1 },
+                                                                            { Hlg2Rs485ProductId, Solriro.Types.ConetEnums.ConnectionTypes.SC_HG1_485 }, { ScLg2CefProductId, Solriro.Types.ConetEnums.ConnectionTypes.IO_LINK } };
 
         /// <summary>
         /// 指定のデバイス情報をシリアライズします。

@@ -164,7 +164,7 @@ namespace HGEngineeringTool.Drivers.HGT.Command
         /// <summary>
         /// 応答の先頭3バイト（ユニットID、ファンクションコード、バイト数）から残りのバイト数（チェックコード含む）を求めます。
         /// </summary>
-        public int GetResponseSize(byte[] response)
+        public uint GetResponseSize(byte[] response)
         {
             switch ((FunctionCodeTypes)response[1])
             {
@@ -172,7 +172,7 @@ namespace HGEngineeringTool.Drivers.HGT.Command
                 case FunctionCodeTypes.ReadInputStatus:
                 case FunctionCodeTypes.ReadHoldingRegister:
                 case FunctionCodeTypes.ReadInputRegister:
-                    return response[2] + 2;
+                    return (uint)response[2] + 2;
                 case FunctionCodeTypes.ForceSingleCoil:
                 case FunctionCodeTypes.PresetSingleRegister:
                 case FunctionCodeTypes.ForceMultipleRegisters:

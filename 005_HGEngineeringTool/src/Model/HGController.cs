@@ -1,0 +1,1411 @@
+using CommonUI.UserControls.DeviceTree;
+using Solriro.Models;
+using ConetCommon.Logs;
+using ConetCommon.Utilities.Attributes;
+using ConetCommon.Utilities.Helpers;
+using DordeLin;
+using HGEngineeringTool.Drivers.HGT.Command;
+using HGEngineeringTool.Model.Managers;
+using HGEngineeringTool.Properties;
+using HGEngineeringTool.UserControls.MeasuredValueGraph;
+using HGEngineeringTool.UserControls.RecievedWaveGraph;
+using HGEngineeringTool.ViewModel.Items;
+using OxyPlot;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.Text;
+using System.Windows;
+using static Solriro.Types.ConetEnums;
+
+namespace HGEngineeringTool.Model
+{
+    /// <summary>
+    /// HG-Tコントローラ
+    /// 通信はユニットの通信インスタンスを使い、TargetControllerIdに自分のControllerNoを指定する
+    /// </summary>
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class HGController : ConetDevice, IDeviceTreeItem, IMonitor, IMaintenance, ISetting
+    {
+        /// <summary>
+        /// 測定値の分解能 [mm]（コマンドの整数値1が0.0001mm）
+        /// </summary>
+        private const decimal Resolution = 0.0001M;
+
+        /// <summary>
+        /// ロギングデータの格納上限
+        /// </summary>
+        private const int LoggingDataMax = 10000;
+
+        #region Static
+        /// <summary>
+        /// バージョンによる機能範囲（値の小さい順に古い）
+        /// </summary>
+        public enum VersionModes
+        {
+            CEN,
+            PRO,
+            Offline,
+        }
+
+        /// <summary>
+        /// ヘッドシリーズ
+        /// </summary>
+        public enum HeadSeriesTypes
+        {
+            Unknown,
+        }
+
+        /// <summary>
+        /// コントローラ種別（製品ID → 出力タイプ、親コントローラになれるか）
+        /// </summary>
+        public static Dictionary<int, Tuple<OutTypes, bool>> ControllerTypeMapping { get; } = new Dictionary<int, Tuple<OutTypes, bool>>
+        {
+            { 204800, Tuple.Create(OutTypes.NPN, true) },      // HG-TC101
+            { 204801, Tuple.Create(OutTypes.PNP, true) },      // HG-TC101-P
+            { 204802, Tuple.Create(OutTypes.NPN, false) },     // HG-TC111
+            { 204803, Tuple.Create(OutTypes.PNP, false) },     // HG-TC111-P
+            { 204804, Tuple.Create(OutTypes.Unknown, false) }, // HG-TC113
+        };
+
+        /// <summary>
+        /// 設定項目ごとのコピー処理（指定して貼付、未対応項目の判定で使う）
+        /// </summary>
+        private static readonly Dictionary<ParameterTypes, Action<HGControllerSetting, HGControllerSetting>> ParameterCopiers =
+            new Dictionary<ParameterTypes, Action<HGControllerSetting, HGControllerSetting>>
+        {
+            { ParameterTypes.SenseAdjustment, (s, d) => d.IsSenseAdjustment = s.IsSenseAdjustment },
+            { ParameterTypes.OpMode, (s, d) => d.MeasureMode = s.MeasureMode },
+            { ParameterTypes.Direct, (s, d) => d.MeasureDirection = s.MeasureDirection },
+            { ParameterTypes.MeasuredValueReverse, (s, d) => d.IsMeasuredValueReverse = s.IsMeasuredValueReverse },
+            { ParameterTypes.UserEdge, (s, d) => { d.UserEdge1 = s.UserEdge1; d.UserEdge2 = s.UserEdge2; } },
+            { ParameterTypes.MeasureCycle, (s, d) => d.MeasureCycle = s.MeasureCycle },
+            { ParameterTypes.Speed, (s, d) => d.ResponseSpeed = s.ResponseSpeed },
+            { ParameterTypes.PrVal, (s, d) => { d.Preset = s.Preset; d.PresetValue = s.PresetValue; } },
+            { ParameterTypes.PrObj, (s, d) => d.PresetData = s.PresetData },
+            { ParameterTypes.OperationalMethod, (s, d) => { d.IsOperation = s.IsOperation; d.OperationApp = s.OperationApp; } },
+            { ParameterTypes.TabCancel, (s, d) => { d.TabCancel = s.TabCancel; d.TabSamplingValue = s.TabSamplingValue; d.TabThresholdValue = s.TabThresholdValue; } },
+            { ParameterTypes.Hold, (s, d) => { d.HoldType = s.HoldType; d.HoldTrigger = s.HoldTrigger; } },
+            { ParameterTypes.HiSet, (s, d) => d.HighValue = s.HighValue },
+            { ParameterTypes.LoSet, (s, d) => d.LowValue = s.LowValue },
+            { ParameterTypes.Teach, (s, d) => d.TeachingMode = s.TeachingMode },
+            { ParameterTypes.Tol, (s, d) => d.TeachingTolerance = s.TeachingTolerance },
+            { ParameterTypes.Hyster, (s, d) => d.Hysteresis = s.Hysteresis },
+            { ParameterTypes.ExtIn, (s, d) => d.ExternalInput = s.ExternalInput },
+            { ParameterTypes.BatchInput, (s, d) => d.BatchInput = s.BatchInput },
+            { ParameterTypes.ExtOut, (s, d) => d.ExternalOutput = s.ExternalOutput },
+            { ParameterTypes.Output, (s, d) => d.OutputMode = s.OutputMode },
+            { ParameterTypes.OutDly, (s, d) => { d.DelayTimerType = s.DelayTimerType; d.DelayTimer = s.DelayTimer; } },
+            { ParameterTypes.AoSel, (s, d) => d.AnalogOutputType = s.AnalogOutputType },
+            { ParameterTypes.AoScale, (s, d) => { d.AnalogScaling = s.AnalogScaling; d.AnalogScalingHighValue = s.AnalogScalingHighValue; d.AnalogScalingLowValue = s.AnalogScalingLowValue; } },
+            { ParameterTypes.AlarmDeferredTimes, (s, d) => d.AlarmDeferredTimes = s.AlarmDeferredTimes },
+            { ParameterTypes.Alarm, (s, d) => d.AlarmSelectionState = s.AlarmSelectionState },
+            { ParameterTypes.DirtCheck, (s, d) => { d.DirtyCheck = s.DirtyCheck; d.DirtyCheckValue = s.DirtyCheckValue; } },
+            { ParameterTypes.ConnectionCountCheck, (s, d) => d.IsConnectionCountCheck = s.IsConnectionCountCheck },
+            { ParameterTypes.ReverseInsertionCheck, (s, d) => d.IsReverseInsertionCheck = s.IsReverseInsertionCheck },
+            { ParameterTypes.BankSetting, (s, d) => d.BankSetting = s.BankSetting },
+            { ParameterTypes.PrSave, (s, d) => d.IsExInPresetMemory = s.IsExInPresetMemory },
+            { ParameterTypes.BwSave, (s, d) => d.IsExInReferenceWaveMemory = s.IsExInReferenceWaveMemory },
+            { ParameterTypes.InterferenceProtect, (s, d) => d.IsInterferenceProtect = s.IsInterferenceProtect },
+            { ParameterTypes.Digit, (s, d) => d.DigitType = s.DigitType },
+            { ParameterTypes.Eco, (s, d) => d.IsEcoMode = s.IsEcoMode },
+            { ParameterTypes.AutoKeyLock, (s, d) => d.IsAutoKeyLock = s.IsAutoKeyLock },
+        };
+
+        /// <summary>
+        /// 測定値を表示・CSV用の文字列にする
+        /// </summary>
+        /// <param name="value">測定値 [mm]</param>
+        public static string MeasuredValueToString(double value)
+        {
+            return double.IsNaN(value) ? "-" : value.ToString("0.0000", CultureInfo.InvariantCulture);
+        }
+        #endregion
+
+        #region Constructor
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        /// <param name="product">機器情報（不明なコントローラはnull）</param>
+        public HGController(Product product) : base(product)
+        {
+            InitCollections();
+            IsEnabled = true;
+            Settings = new HGControllerSetting();
+            DisplaySettings = DeepCopyHelper.DeepCopy(Settings);
+            LoadDeviceImage();
+        }
+        #endregion
+
+        #region Event
+        /// <summary>
+        /// 貼付完了
+        /// </summary>
+        public event EventHandler EventCopyCompleted;
+
+        /// <summary>
+        /// マーカー背景の更新
+        /// </summary>
+        public event EventHandler<AnnotationEventArgs> EventMeasuredValueGraphBackgroundUpdated;
+        #endregion
+
+        #region Field
+        private bool isClipping;
+        private bool isSelected;
+        private bool isLastItem;
+        private bool isParentSelected;
+        private bool isChangeColorRecievedWaveGraph;
+        private Visibility visibility;
+
+        /// <summary>
+        /// 保存時に退避した設定
+        /// </summary>
+        private HGControllerSetting tempSettings;
+
+        /// <summary>
+        /// ロギングのデータ格納インデックス（IMonitorのロギング用）
+        /// </summary>
+        private int loggingIndex;
+
+        /// <summary>
+        /// グラフに描画済みの数
+        /// </summary>
+        private int plottedCount;
+
+        /// <summary>
+        /// スライダがドラッグ中にtrue
+        /// </summary>
+        private bool isSliderDrag;
+
+        /// <summary>
+        /// 最後に書いたマーカー背景の色
+        /// </summary>
+        private AnnotationEventArgs.ColorType lastBackgroundColorType;
+        #endregion
+
+        #region Property
+        /// <summary>
+        /// 所属するユニット
+        /// </summary>
+        public HGUnit Unit { get; private set; }
+
+        /// <summary>
+        /// ユニット内の番号（0が親コントローラ）
+        /// </summary>
+        [DataMember]
+        public byte ControllerNo { get; set; }
+
+        /// <summary>
+        /// 設定（機器に書き込まれている値）
+        /// </summary>
+        [DataMember]
+        public HGControllerSetting Settings { get; set; }
+
+        /// <summary>
+        /// 表示用の設定
+        /// </summary>
+        public HGControllerSetting DisplaySettings { get; set; }
+
+        /// <summary>
+        /// 出力タイプ
+        /// </summary>
+        public OutTypes OutTypes
+        {
+            get
+            {
+                Tuple<OutTypes, bool> type;
+                return ProductInfo != null && ControllerTypeMapping.TryGetValue(ProductInfo.Key, out type) ? type.Item1 : OutTypes.Unknown;
+            }
+        }
+
+        /// <summary>
+        /// バージョンによる機能範囲
+        /// 版数を読むコマンドが無いため、オンラインでは全機能とみなす
+        /// </summary>
+        public VersionModes VersionMode
+        {
+            get { return IsOnline ? VersionModes.PRO : VersionModes.Offline; }
+        }
+
+        /// <summary>
+        /// ヘッドの版数
+        /// </summary>
+        public string HeadVersion { get; private set; } = "-";
+
+        /// <summary>
+        /// ヘッドシリーズ
+        /// </summary>
+        public HeadSeriesTypes HeadSeries { get; private set; }
+
+        /// <summary>
+        /// ヘッドが繋がっていればtrue（ヘッド情報を読むコマンドが無いため未対応）
+        /// </summary>
+        public bool IsHeadOnline
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// コントローラ累計稼働時間（未取得は-1）
+        /// </summary>
+        public int ControllerOperatingTime { get; private set; } = -1;
+
+        /// <summary>
+        /// ヘッド累計稼働時間（未取得は-1）
+        /// </summary>
+        public int HeadOperatingTime { get; private set; } = -1;
+
+        /// <summary>
+        /// エラー項目
+        /// </summary>
+        public ObservableCollection<DeviceErrorItem> ErrorItems { get; private set; }
+
+        /// <summary>
+        /// 測定値 [mm]
+        /// </summary>
+        public double MeasuredValue { get; private set; } = double.NaN;
+
+        /// <summary>
+        /// ティーチング用の測定値 [mm]
+        /// </summary>
+        public double NormalValue { get; private set; } = double.NaN;
+
+        /// <summary>
+        /// 測定値のアラーム情報
+        /// </summary>
+        public byte AlarmInfo { get; private set; }
+
+        /// <summary>
+        /// ワーク挿入方向
+        /// </summary>
+        public WorkInsertDirections WorkInsertDirection { get; private set; } = WorkInsertDirections.Non;
+
+        /// <summary>
+        /// 光軸調整の状態
+        /// </summary>
+        public OpticalAxisAdjustmentStatus AdjustmentStatus { get; private set; }
+
+        /// <summary>
+        /// 光軸調整・校正の実行状態
+        /// </summary>
+        public Status2 OpticalAxisAdjustmentAndCalibrationStatus { get; private set; }
+
+        /// <summary>
+        /// 受光量波形
+        /// </summary>
+        public ObservableCollection<DataPoint> RecievedWave { get; private set; }
+
+        /// <summary>
+        /// 受光量波形のエッジ
+        /// </summary>
+        public ObservableCollection<DataPoint> RecievedWaveEdges { get; private set; }
+
+        /// <summary>
+        /// 受光量波形の矢印
+        /// </summary>
+        public ObservableCollection<ArrowGraphItem> RecievedWaveArrows { get; private set; }
+
+        /// <summary>
+        /// 基準波形
+        /// </summary>
+        public ObservableCollection<DataPoint> ReferenceWave { get; private set; }
+
+        /// <summary>
+        /// 基準波形の先頭点
+        /// </summary>
+        public int ReferenceWaveFirstPoint { get; private set; }
+
+        /// <summary>
+        /// 基準波形の最終点
+        /// </summary>
+        public int ReferenceWaveLastPoint { get; private set; }
+
+        /// <summary>
+        /// 光軸調整中に波形グラフの色を変える
+        /// </summary>
+        public bool IsChangeColorRecievedWaveGraph
+        {
+            get { return isChangeColorRecievedWaveGraph; }
+            set
+            {
+                isChangeColorRecievedWaveGraph = value;
+                OnPropertyChanged(() => IsChangeColorRecievedWaveGraph);
+            }
+        }
+
+        /// <summary>
+        /// グラフ描画用の測定値
+        /// </summary>
+        public ObservableCollection<DataPoint> MeasuredValues { get; private set; }
+
+        /// <summary>
+        /// ロギングのデータ
+        /// </summary>
+        public List<MeasuredValueLoggingData> LoggingDataList { get; private set; }
+
+        /// <summary>
+        /// 画面遷移時に書き込み確認済みならtrue
+        /// </summary>
+        public bool IsWriteConfirmation { get; set; }
+
+        /// <summary>
+        /// 設定が変更されているかどうか
+        /// </summary>
+        public bool IsModified
+        {
+            get { return EqualsHelper.ValueEquals(DisplaySettings, Settings) == false; }
+        }
+
+        /// <summary>
+        /// 動作モードがこの版数で使えなければtrue
+        /// </summary>
+        public bool IsIncorrectMeasureMode
+        {
+            get
+            {
+                switch (Settings.MeasureMode)
+                {
+                    case MeasureModes.OpeAT:
+                    case MeasureModes.OpeOUT:
+                    case MeasureModes.OpeIN:
+                    case MeasureModes.OpeCEN:
+                        return VersionMode < VersionModes.CEN;
+                    case MeasureModes.OpeUSR:
+                        return VersionMode < VersionModes.PRO;
+                    default:
+                        return false;
+                }
+            }
+        }
+        #endregion
+
+        #region IDeviceTreeItem Members
+        public DeviceTreeItemTypes DeviceTreeItemTypes => DeviceTreeItemTypes.Child;
+
+        /// <summary>
+        /// 並び順（ControllerNo + 1）
+        /// </summary>
+        public int SequenceNo
+        {
+            get { return ControllerNo + 1; }
+        }
+
+        public string ModelName
+        {
+            get { return ProductInfo?.Name ?? "-"; }
+        }
+
+        public int ErrorCount
+        {
+            get { return ErrorItems.Count(item => item.Type == DeviceNotifyTypes.Error); }
+        }
+
+        public int WarningCount
+        {
+            get { return ErrorItems.Count(item => item.Type == DeviceNotifyTypes.Warning); }
+        }
+
+        public ConnectionTypes ConnectionType
+        {
+            get { return Unit?.ConnectionType ?? default(ConnectionTypes); }
+        }
+
+        public ConnectionStatus ConnectionState
+        {
+            get { return IsOnline ? DeviceInfo.ConnectionInfo.ConnectionState : ConnectionStatus.None; }
+            set
+            {
+                if (IsOnline)
+                {
+                    DeviceInfo.ConnectionInfo.ConnectionState = value;
+                    OnPropertyChanged(() => ConnectionState);
+                }
+            }
+        }
+
+        public bool HasChildrenItem
+        {
+            get { return false; }
+        }
+
+        public bool IsClipping
+        {
+            get { return isClipping; }
+            set
+            {
+                if (isClipping != value)
+                {
+                    isClipping = value;
+                    OnPropertyChanged(() => IsClipping);
+                }
+            }
+        }
+
+        public List<IDeviceTreeItem> Children
+        {
+            get { return null; }
+        }
+
+        public DisplayStates DisplayState
+        {
+            get
+            {
+                if (ErrorCount > 0)
+                {
+                    return DisplayStates.Disable;
+                }
+
+                return AlarmInfo != 0 ? DisplayStates.Warning : DisplayStates.None;
+            }
+        }
+
+        public string DisplayStateText
+        {
+            get
+            {
+                if (ErrorCount > 0)
+                {
+                    return Resources.ControllerStatusError;
+                }
+
+                return AlarmInfo != 0 ? Resources.ControllerStatusAlarm : Resources.ControllerStatusOff;
+            }
+        }
+
+        /// <summary>
+        /// 実行中の演算
+        /// </summary>
+        public string OperationAppText
+        {
+            get { return DisplaySettings.IsOperation ? DisplaySettings.OperationApp.ToString() : string.Empty; }
+        }
+
+        public string MeasuredValueText
+        {
+            get { return IsOnline ? MeasuredValueToString(MeasuredValue) + "[mm]" : "-------[mm]"; }
+        }
+
+        public string MeasuredValueDetailText
+        {
+            get { return EnumDisplayNameBaseAttribute.GetLabel(DisplaySettings.MeasureMode); }
+        }
+
+        public IoTFlagTypes IoTFlagType
+        {
+            get { return ErrorCount > 0 ? IoTFlagTypes.Error : IoTFlagTypes.None; }
+        }
+
+        public string HeadTypeText
+        {
+            get { return IsHeadOnline ? EnumDisplayNameBaseAttribute.GetLabel(HeadSeries) : string.Empty; }
+        }
+
+        public bool IsAddDeviceButtonEnabled
+        {
+            get { return Unit != null && !Unit.IsOnline; }
+        }
+
+        public bool IsEnabled { get; set; }
+
+        public bool IsExpanded
+        {
+            get { return false; }
+            set { }
+        }
+
+        public bool IsSelected
+        {
+            get { return isSelected; }
+            set
+            {
+                isSelected = value;
+                OnPropertyChanged(() => IsSelected);
+            }
+        }
+
+        public bool IsLastItem
+        {
+            get { return isLastItem; }
+            set
+            {
+                isLastItem = value;
+                OnPropertyChanged(() => IsLastItem);
+            }
+        }
+
+        public bool IsParentSelected
+        {
+            get { return isParentSelected; }
+            set
+            {
+                isParentSelected = value;
+                OnPropertyChanged(() => IsParentSelected);
+            }
+        }
+
+        /// <summary>
+        /// 親コントローラ（ControllerNo 0）ならtrue
+        /// </summary>
+        public bool IsMaster
+        {
+            get { return ControllerNo == 0; }
+        }
+
+        public Visibility Visibility
+        {
+            get { return visibility; }
+            set
+            {
+                visibility = value;
+                OnPropertyChanged(() => Visibility);
+            }
+        }
+
+        public bool IsLabelError { get; set; }
+        #endregion
+
+        #region Unit
+        /// <summary>
+        /// ユニットに繋ぐ。オンラインのユニットなら機器情報を共有してオンラインになる
+        /// </summary>
+        /// <param name="unit">所属するユニット</param>
+        internal void AttachUnit(HGUnit unit)
+        {
+            Unit = unit;
+            DeviceInfo = unit.DeviceInfo;
+        }
+        #endregion
+
+        #region ISetting
+        /// <summary>
+        /// 設定を読み込みます。
+        /// </summary>
+        /// <returns>成功なら<c>true</c>、失敗なら<c>false</c>。</returns>
+        public bool ReadSettings()
+        {
+            var outputModeTask = new ComOutputMode();
+            if (SendCommand(outputModeTask) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "設定読込み時に出力モード取得に失敗しました");
+                return false;
+            }
+            Settings.OutputMode = outputModeTask.OutputMode;
+
+            var presetTask = new ComPreset();
+            if (SendCommand(presetTask) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "設定読込み時にプリセット取得に失敗しました");
+                return false;
+            }
+            Settings.Preset = presetTask.PresetState;
+
+            var presetValueTask = new ComPresetValue();
+            if (SendCommand(presetValueTask) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "設定読込み時にプリセット値取得に失敗しました");
+                return false;
+            }
+            Settings.PresetValue = ToMillimeter(presetValueTask.PresetValue);
+
+            var presetDataTask = new ComPresetData();
+            if (SendCommand(presetDataTask) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "設定読込み時にプリセット対象取得に失敗しました");
+                return false;
+            }
+            Settings.PresetData = presetDataTask.PresetDataType;
+
+            var presetMemoryTask = new ComPresetMemory();
+            if (SendCommand(presetMemoryTask) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "設定読込み時にプリセットメモリ取得に失敗しました");
+                return false;
+            }
+            Settings.IsExInPresetMemory = presetMemoryTask.PresetMemory;
+
+            var referenceWaveMemoryTask = new ComReferenceWaveMemory();
+            if (SendCommand(referenceWaveMemoryTask) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "設定読込み時に基準波形メモリ取得に失敗しました");
+                return false;
+            }
+            Settings.IsExInReferenceWaveMemory = referenceWaveMemoryTask.ReferenceWaveMemory;
+
+            var tabThresholdTask = new ComTabDecisionThreshold();
+            if (SendCommand(tabThresholdTask) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "設定読込み時にタブ判定しきい値取得に失敗しました");
+                return false;
+            }
+            Settings.TabThresholdValue = ToMillimeter(tabThresholdTask.ThresholdValue);
+
+            DisplaySettings = DeepCopyHelper.DeepCopy(Settings);
+            OnPropertyChanged(() => DisplaySettings);
+
+            return true;
+        }
+
+        /// <summary>
+        /// 設定を書き込みます。
+        /// </summary>
+        public bool WriteSettings()
+        {
+            return WriteSettings(new List<string>());
+        }
+
+        /// <summary>
+        /// 変更された設定を書き込みます。
+        /// 書き込むコマンドの無い項目は設定として保持し、項目名をunsupportedParametersに返します。
+        /// </summary>
+        /// <param name="unsupportedParameters">書き込めなかった項目名</param>
+        /// <returns>成功なら<c>true</c>、失敗なら<c>false</c>。</returns>
+        public bool WriteSettings(List<string> unsupportedParameters)
+        {
+            var display = DisplaySettings;
+
+            if (display.OutputMode != Settings.OutputMode)
+            {
+                if (!WriteCommand(new ComOutputMode { OutputMode = display.OutputMode }, "出力モード"))
+                {
+                    return false;
+                }
+                Settings.OutputMode = display.OutputMode;
+            }
+
+            if (display.PresetData != Settings.PresetData)
+            {
+                if (!WriteCommand(new ComPresetData { PresetDataType = display.PresetData }, "プリセット対象"))
+                {
+                    return false;
+                }
+                Settings.PresetData = display.PresetData;
+            }
+
+            if (display.PresetValue != Settings.PresetValue)
+            {
+                if (!WriteCommand(new ComPresetValue { PresetValue = ToRaw(display.PresetValue) }, "プリセット値"))
+                {
+                    return false;
+                }
+                Settings.PresetValue = display.PresetValue;
+            }
+
+            if (display.Preset != Settings.Preset)
+            {
+                if (!WriteCommand(new ComPreset { PresetState = display.Preset }, "プリセット"))
+                {
+                    return false;
+                }
+                Settings.Preset = display.Preset;
+            }
+
+            if (display.IsExInPresetMemory != Settings.IsExInPresetMemory)
+            {
+                if (!WriteCommand(new ComPresetMemory { PresetMemory = display.IsExInPresetMemory }, "プリセットメモリ"))
+                {
+                    return false;
+                }
+                Settings.IsExInPresetMemory = display.IsExInPresetMemory;
+            }
+
+            if (display.IsExInReferenceWaveMemory != Settings.IsExInReferenceWaveMemory)
+            {
+                if (!WriteReferenceWaveMemory(display.IsExInReferenceWaveMemory))
+                {
+                    return false;
+                }
+            }
+
+            if (display.TabThresholdValue != Settings.TabThresholdValue)
+            {
+                if (!WriteCommand(new ComTabDecisionThreshold { ThresholdValue = ToRaw(display.TabThresholdValue) }, "タブ判定しきい値"))
+                {
+                    return false;
+                }
+                Settings.TabThresholdValue = display.TabThresholdValue;
+            }
+
+            // 残りの差分は書き込むコマンドが無い項目
+            foreach (var copier in ParameterCopiers)
+            {
+                var written = DeepCopyHelper.DeepCopy(Settings);
+                copier.Value(display, written);
+                if (!EqualsHelper.ValueEquals(written, Settings))
+                {
+                    unsupportedParameters.Add(EnumDisplayNameBaseAttribute.GetLabel(copier.Key));
+                }
+            }
+
+            Settings = DeepCopyHelper.DeepCopy(display);
+            OnPropertyChanged(() => IsModified);
+
+            return true;
+        }
+
+        /// <summary>
+        /// バンクを読み込みます。（HG-Tのバンク切換コマンドが無いため未実装）
+        /// </summary>
+        public bool ReadBank(BankNumbers number)
+        {
+            ConetLog.Print(LogLevels.Error, LogTypes.HGT, "HG-Tのバンク読み込みは未実装です");
+            return false;
+        }
+
+        /// <summary>
+        /// 設定をバンクに書き込みます。
+        /// </summary>
+        public bool WriteBank(BankNumbers number)
+        {
+            return WriteSettings();
+        }
+
+        public CopyStatus CanCopy()
+        {
+            return ProductInfo != null ? CopyStatus.Possible : CopyStatus.Impossible;
+        }
+
+        /// <summary>
+        /// 表示中の設定の複製を返す
+        /// </summary>
+        public object Copy()
+        {
+            return DeepCopyHelper.DeepCopy(DisplaySettings);
+        }
+
+        /// <summary>
+        /// 貼付先になれるか（同じ種類の他のコントローラ）
+        /// </summary>
+        /// <param name="sourceObject">貼付先</param>
+        public PasteStatus CanPaste(object sourceObject)
+        {
+            var target = sourceObject as HGController;
+            return target != null && target != this && target.ProductInfo != null ? PasteStatus.Possible : PasteStatus.Disabled;
+        }
+
+        /// <summary>
+        /// 表示中の設定を貼付先に全て貼り付ける
+        /// </summary>
+        /// <param name="sourceObject">貼付先</param>
+        public bool Paste(object sourceObject)
+        {
+            var target = sourceObject as HGController;
+            if (target == null)
+            {
+                return false;
+            }
+
+            target.DisplaySettings = DeepCopyHelper.DeepCopy(DisplaySettings);
+            target.SetWorkInsertDirection(WorkInsertDirection);
+            target.EventCopyCompleted?.Invoke(target, EventArgs.Empty);
+            return true;
+        }
+
+        /// <summary>
+        /// 指定した項目だけ貼付先に貼り付ける
+        /// </summary>
+        /// <param name="sourceObject">貼付先</param>
+        /// <param name="pasteList">貼り付ける項目（ParameterTypes）</param>
+        public bool SelectPaste(object sourceObject, List<Enum> pasteList)
+        {
+            var target = sourceObject as HGController;
+            if (target == null)
+            {
+                return false;
+            }
+
+            foreach (var item in pasteList.OfType<ParameterTypes>())
+            {
+                if (item == ParameterTypes.WorkInsertDirection)
+                {
+                    target.SetWorkInsertDirection(WorkInsertDirection);
+                }
+                else if (ParameterCopiers.ContainsKey(item))
+                {
+                    ParameterCopiers[item](DisplaySettings, target.DisplaySettings);
+                }
+            }
+
+            target.EventCopyCompleted?.Invoke(target, EventArgs.Empty);
+            return true;
+        }
+
+        /// <summary>
+        /// ファイル保存のために設定を退避する
+        /// </summary>
+        public void SaveSettingsToTemp()
+        {
+            tempSettings = Settings;
+        }
+
+        /// <summary>
+        /// 退避した設定を戻す
+        /// </summary>
+        public void LoadSettingsFromTemp()
+        {
+            Settings = tempSettings;
+        }
+
+        /// <summary>
+        /// 演算表示の更新を通知する
+        /// </summary>
+        public void OperationAppTextMightChanged()
+        {
+            OnPropertyChanged(() => OperationAppText);
+        }
+
+        /// <summary>
+        /// ワーク挿入方向を設定する
+        /// </summary>
+        public void SetWorkInsertDirection(WorkInsertDirections direction)
+        {
+            WorkInsertDirection = direction;
+            OnPropertyChanged(() => WorkInsertDirection);
+        }
+        #endregion
+
+        #region Optical axis adjustment / calibration
+        /// <summary>
+        /// 光軸調整モードを開始・終了する
+        /// </summary>
+        public bool WriteAxisAdjustmentMode(bool isStart, out CommandBase.CommandResultTypes result)
+        {
+            CommandBase command = isStart ? (CommandBase)new ComOpticalAxisAdjustmentStart() : new ComOpticalAxisAdjustmentEnd();
+            command.Code = CommandBase.CommandCodeTypes.WD;
+            var ok = SendCommand(command);
+            result = command.Result;
+            return ok;
+        }
+
+        /// <summary>
+        /// ワンショット校正を実行する
+        /// </summary>
+        public bool WriteCalibrationMode(bool isStart, out CommandBase.CommandResultTypes result)
+        {
+            var command = new ComCalibrationExecution { Code = isStart ? CommandBase.CommandCodeTypes.WD : CommandBase.CommandCodeTypes.RD };
+            var ok = SendCommand(command);
+            result = command.Result;
+            return ok;
+        }
+
+        /// <summary>
+        /// 光軸調整・校正の実行状態を読み込む
+        /// 光軸調整状態レジスタに状態が出ていれば光軸調整実行中とする
+        /// </summary>
+        public bool ReadOpticalAxisAdjustmentAndCalibrationStatus()
+        {
+            var stateTask = new ComOpticalAxisAdjustmentState();
+            if (SendCommand(stateTask) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "光軸調整状態の取得に失敗しました");
+                return false;
+            }
+
+            OpticalAxisAdjustmentAndCalibrationStatus = Enum.IsDefined(typeof(OpticalAxisAdjustmentStatus), stateTask.AxisAdjustmentStatus)
+                ? Status2.ExecuteOpticalAxisAdjustment : Status2.Non;
+            return true;
+        }
+
+        /// <summary>
+        /// 光軸調整の状態と波形範囲を読み込む
+        /// </summary>
+        public bool ReadAxisAdjustmentData()
+        {
+            var stateTask = new ComOpticalAxisAdjustmentState();
+            if (SendCommand(stateTask) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "光軸調整状態の取得に失敗しました");
+                return false;
+            }
+
+            AdjustmentStatus = stateTask.AxisAdjustmentStatus;
+            OnPropertyChanged(() => AdjustmentStatus);
+
+            return ReadReferenceWave();
+        }
+
+        /// <summary>
+        /// 基準波形の範囲を読み込む
+        /// </summary>
+        public bool ReadReferenceWave()
+        {
+            var waveInfoTask = new ComReferenceWaveInfo { TargetWave = WaveTypes.ReferenceWave };
+            if (SendCommand(waveInfoTask) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "基準波形情報の取得に失敗しました");
+                return false;
+            }
+
+            ReferenceWaveFirstPoint = waveInfoTask.FirstPoint;
+            ReferenceWaveLastPoint = waveInfoTask.EndPoint;
+            OnPropertyChanged(() => ReferenceWaveFirstPoint);
+            OnPropertyChanged(() => ReferenceWaveLastPoint);
+            return true;
+        }
+
+        /// <summary>
+        /// 基準波形メモリ（外部/内部）を書き込む
+        /// </summary>
+        public bool WriteReferenceWaveMemory(bool isExternal)
+        {
+            if (!WriteCommand(new ComReferenceWaveMemory { ReferenceWaveMemory = isExternal }, "基準波形メモリ"))
+            {
+                return false;
+            }
+
+            Settings.IsExInReferenceWaveMemory = isExternal;
+            DisplaySettings.IsExInReferenceWaveMemory = isExternal;
+            return true;
+        }
+
+        /// <summary>
+        /// 基準波形を登録する
+        /// </summary>
+        public bool WriteReferenceWaveRegist()
+        {
+            return WriteCommand(new ComReferenceWaveRegist(), "基準波形登録");
+        }
+
+        /// <summary>
+        /// 基準波形の登録状態を読み込む
+        /// </summary>
+        public bool ReadReferenceWaveRegistState(out ReferenceWaveRegistStatus status)
+        {
+            var stateTask = new ComReferenceWaveRegistState();
+            var ok = SendCommand(stateTask);
+            status = stateTask.ReferenceWaveRegistState;
+            return ok;
+        }
+        #endregion
+
+        #region Not implemented (no HG-T command)
+        /// <summary>
+        /// 受光量波形を読み込みます。（波形データのコマンドが無いため未実装）
+        /// </summary>
+        public bool ReadRecievedWave()
+        {
+            return NotImplemented("受光量波形");
+        }
+
+        /// <summary>
+        /// ティーチング用の測定値を読み込みます。（未実装）
+        /// </summary>
+        public bool ReadNormalValue()
+        {
+            return NotImplemented("ティーチング測定値");
+        }
+
+        /// <summary>
+        /// ロギング用の測定値を読み込みます。（未実装）
+        /// </summary>
+        public bool ReadMeasuredValueForLogging()
+        {
+            return NotImplemented("測定値");
+        }
+
+        /// <summary>
+        /// ロギング用のアラーム情報を読み込みます。（未実装）
+        /// </summary>
+        public bool ReadAlarmInfoForLogging()
+        {
+            return NotImplemented("アラーム情報");
+        }
+
+        /// <summary>
+        /// ワーク挿入方向を読み込みます。（未実装）
+        /// </summary>
+        public bool ReadWorkInsertDirection()
+        {
+            return NotImplemented("ワーク挿入方向");
+        }
+
+        /// <summary>
+        /// 速度エッジ設定を書き込みます。（未実装）
+        /// </summary>
+        public bool WriteSpeedEdgeConfig(bool isEnabled)
+        {
+            return NotImplemented("速度エッジ設定");
+        }
+
+        /// <summary>
+        /// 累計稼働時間を読み込みます。（未実装）
+        /// </summary>
+        public bool UpdateMaintenanceInfo()
+        {
+            return NotImplemented("累計稼働時間");
+        }
+        #endregion
+
+        #region IMonitor
+        /// <summary>
+        /// ツリー表示用の値を読み込む
+        /// </summary>
+        public bool ReadTreeValue()
+        {
+            if (!ReadMeasuredValueForLogging())
+            {
+                return false;
+            }
+
+            OnPropertyChanged(() => MeasuredValueText);
+            return true;
+        }
+
+        /// <summary>
+        /// IO表示用の状態を読み込む
+        /// </summary>
+        public bool ReadIoIndicator()
+        {
+            return ReadErrorAndAlarm();
+        }
+
+        /// <summary>
+        /// ロギング用の値を1点読み込む
+        /// </summary>
+        public LoggingStatus ReadLoggingValue()
+        {
+            if (ReadAlarmInfoForLogging() && ReadMeasuredValueForLogging())
+            {
+                UpdateLoggingData(loggingIndex, MeasuredValue, AlarmInfo, true);
+            }
+            else
+            {
+                UpdateLoggingData(loggingIndex, double.NaN, 0, false);
+            }
+
+            LoggingDataList[loggingIndex].AcquiredTime = DateTime.Now;
+            ++loggingIndex;
+
+            Application.Current.Dispatcher.Invoke(UpdateMeasuredGraph);
+
+            return loggingIndex >= LoggingDataList.Count ? LoggingStatus.BufferFull : LoggingStatus.GetComplete;
+        }
+
+        /// <summary>
+        /// ロギングを初期化する
+        /// </summary>
+        public void ClearLoggingValue()
+        {
+            ClearLoggingDataList();
+            ClearMeasuredValueGraph();
+        }
+
+        /// <summary>
+        /// ロギングデータを確保し直す
+        /// </summary>
+        public void ClearLoggingDataList()
+        {
+            loggingIndex = 0;
+            LoggingDataList.Clear();
+            for (var i = 0; i < LoggingDataMax; i++)
+            {
+                LoggingDataList.Add(new MeasuredValueLoggingData());
+            }
+        }
+
+        /// <summary>
+        /// ロギングデータを更新する
+        /// </summary>
+        public void UpdateLoggingData(int targetIndex, double measuredValue, byte alarmInfo, bool isAcquired)
+        {
+            var data = LoggingDataList[targetIndex];
+            data.MeasuredValue = measuredValue;
+            data.AlarmInfo = alarmInfo;
+            data.IsAcquired = isAcquired;
+            data.MeasuredValueProperty = alarmInfo == 0 ? MeasuredValuePropertyType.Valid : MeasuredValuePropertyType.Alarm1_With_Value;
+            data.IsUpdated = true;
+        }
+
+        /// <summary>
+        /// 未描画のロギングデータをグラフに追加する
+        /// </summary>
+        public void UpdateMeasuredGraph()
+        {
+            if (isSliderDrag)
+            {
+                return;
+            }
+
+            var plotInterval = AppManager.Instance.SamplingCycle / 1000.0;
+            var lastIndex = LoggingDataList.FindLastIndex(data => data.IsUpdated);
+            for (; plottedCount <= lastIndex; plottedCount++)
+            {
+                var data = LoggingDataList[plottedCount];
+                var color = !data.IsAcquired ? AnnotationEventArgs.ColorType.NotAcquired
+                    : data.AlarmInfo != 0 ? AnnotationEventArgs.ColorType.ErrorOrAlarm
+                    : AnnotationEventArgs.ColorType.Normal;
+                // 取得できなかった点は前回値で線をつなぐ
+                var point = new DataPoint(plottedCount * plotInterval, data.IsAcquired ? data.MeasuredValue : MeasuredValues.LastOrDefault().Y);
+
+                EventMeasuredValueGraphBackgroundUpdated?.Invoke(this, new AnnotationEventArgs
+                {
+                    XPoint = point.X,
+                    Width = plotInterval,
+                    BackgroundColorType = color,
+                    LastBackgroundColorType = lastBackgroundColorType
+                });
+                lastBackgroundColorType = color;
+                MeasuredValues.Add(point);
+            }
+        }
+
+        /// <summary>
+        /// 測定値グラフをクリアする
+        /// </summary>
+        public void ClearMeasuredValueGraph()
+        {
+            MeasuredValues.Clear();
+            plottedCount = 0;
+            isSliderDrag = false;
+            lastBackgroundColorType = AnnotationEventArgs.ColorType.Normal;
+        }
+
+        /// <summary>
+        /// 測定値グラフのスライダードラッグ開始、描画を止める
+        /// </summary>
+        public void MeasuredValueGraphStartSliderDrag()
+        {
+            isSliderDrag = true;
+        }
+
+        /// <summary>
+        /// 測定値グラフのスライダードラッグ完了、止めていた分を描画する
+        /// </summary>
+        public void MeasuredValueGraphCompletedSliderDrag()
+        {
+            isSliderDrag = false;
+            UpdateMeasuredGraph();
+        }
+
+        /// <summary>
+        /// ロギングデータをCSVに出力する
+        /// </summary>
+        /// <param name="filePath">出力先</param>
+        /// <returns>成功なら<c>true</c></returns>
+        public bool OutputLoggingCsvData(string filePath)
+        {
+            var separator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
+            var lines = new List<string>
+            {
+                Resources.OtherCSVOutputTitleMeasure,
+                string.Join(separator, Resources.OtherCSVOutputHeaderMeasure1, Resources.OtherCSVOutputHeaderMeasure2)
+            };
+            lines.AddRange(LoggingDataList.Where(data => data.IsUpdated)
+                .Select(data => string.Join(separator, data.AcquiredTime.ToString("yyyy/MM/dd HH:mm:ss.fff"), MeasuredValueToString(data.MeasuredValue))));
+
+            try
+            {
+                File.WriteAllLines(filePath, lines, Encoding.UTF8);
+            }
+            catch (Exception ex)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "測定値CSVの出力に失敗しました " + ex.Message);
+                return false;
+            }
+
+            return true;
+        }
+        #endregion
+
+        #region IMaintenance
+        /// <summary>
+        /// ラベルを設定します。HG-Tのラベルはプロジェクトに保持されます。
+        /// </summary>
+        public bool WriteLabel(string label)
+        {
+            Label = label;
+            OnPropertyChanged(() => Label);
+            return true;
+        }
+
+        /// <summary>
+        /// エラー情報を読み込みます。（未実装）
+        /// </summary>
+        public bool ReadErrorAndAlarm()
+        {
+            return NotImplemented("エラー情報");
+        }
+
+        /// <summary>
+        /// 情報を読み込みます。（版数を読むコマンドが無いため未実装）
+        /// </summary>
+        public bool ReadInfo()
+        {
+            return NotImplemented("版数");
+        }
+
+        /// <summary>
+        /// IoTフラグを読み込みます。（未実装）
+        /// </summary>
+        public bool ReadIoTFlg()
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// メンテナンス情報を読み込みます。
+        /// </summary>
+        public bool ReadMaintenanceInfo()
+        {
+            return UpdateMaintenanceInfo();
+        }
+
+        /// <summary>
+        /// 初期化を行います。（未実装）
+        /// </summary>
+        public bool Initialize()
+        {
+            return NotImplemented("初期化");
+        }
+
+        /// <summary>
+        /// 再起動を行います。（未実装）
+        /// </summary>
+        public bool Restart()
+        {
+            return NotImplemented("再起動");
+        }
+        #endregion
+
+        #region Private
+        /// <summary>
+        /// コマンドを通信インスタンスに送る
+        /// 模擬ユニット（Mock）ではコマンドのダミーレスポンスを使う
+        /// </summary>
+        /// <param name="command">送るコマンド</param>
+        /// <returns>送信成功ならTrue</returns>
+        private bool SendCommand(CommandBase command)
+        {
+            if (!IsOnline)
+            {
+                return false;
+            }
+
+            bool result;
+            if (DeviceInfo.ConnectionInfo.Type.HasFlag(ConnectionTypes.Mock))
+            {
+                // 模擬動作
+                command.DummyResponse(SerialNo);
+                command.Result = CommandBase.CommandResultTypes.OkResponse;
+                result = true;
+            }
+            else
+            {
+                var comm = Unit.Comm;
+                lock (comm)
+                {
+                    comm.TargetControllerId = ControllerNo;
+                    result = comm.SendCommand(command);
+                }
+            }
+
+            // タイムアウト、例外の場合はステートをエラーにする
+            var connectionState = command.Result == CommandBase.CommandResultTypes.Timeout || command.Result == CommandBase.CommandResultTypes.Exception
+                ? ConnectionStatus.Error : ConnectionStatus.UsbConvertor;
+            if (ConnectionState != connectionState)
+            {
+                ConnectionState = connectionState;
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// 書き込みコマンドを送る
+        /// </summary>
+        private bool WriteCommand(CommandBase command, string name)
+        {
+            command.Code = CommandBase.CommandCodeTypes.WD;
+            if (SendCommand(command) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, $"{name}の書き込みに失敗しました");
+                return false;
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// HG-Tにコマンドの無い操作を記録して失敗を返す
+        /// </summary>
+        private static bool NotImplemented(string name)
+        {
+            ConetLog.Print(LogLevels.Warning, LogTypes.HGT, $"HG-Tの{name}を扱うコマンドがありません（未実装）");
+            return false;
+        }
+
+        /// <summary>
+        /// コマンドの整数値をmmにする
+        /// </summary>
+        private static double ToMillimeter(int value)
+        {
+            return Convert.ToDouble(Convert.ToDecimal(value) * Resolution);
+        }
+
+        /// <summary>
+        /// mmをコマンドの整数値にする
+        /// </summary>
+        private static int ToRaw(double value)
+        {
+            return Convert.ToInt32(Convert.ToDecimal(value) / Resolution);
+        }
+
+        /// <summary>
+        /// 表示用のコレクションを作る（ファイルからの読込ではコンストラクタが動かない）
+        /// </summary>
+        private void InitCollections()
+        {
+            ErrorItems = new ObservableCollection<DeviceErrorItem>();
+            RecievedWave = new ObservableCollection<DataPoint>();
+            RecievedWaveEdges = new ObservableCollection<DataPoint>();
+            ReferenceWave = new ObservableCollection<DataPoint>();
+            MeasuredValues = new ObservableCollection<DataPoint>();
+            LoggingDataList = new List<MeasuredValueLoggingData>();
+            RecievedWaveArrows = new ObservableCollection<ArrowGraphItem>(
+                Enumerable.Range(0, UserControls.RecievedWaveGraph.RecievedWaveGraph.RecievedWaveArrowsCount).Select(i => new ArrowGraphItem()));
+            MeasuredValue = double.NaN;
+            NormalValue = double.NaN;
+            WorkInsertDirection = WorkInsertDirections.Non;
+            ControllerOperatingTime = -1;
+            HeadOperatingTime = -1;
+            HeadVersion = "-";
+        }
+
+        /// <summary>
+        /// ファイルから読み込む前の初期処理
+        /// </summary>
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context)
+        {
+            InitCollections();
+            IsEnabled = true;
+        }
+
+        /// <summary>
+        /// ファイルから読み込んだときの初期処理
+        /// </summary>
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            Id = GetUniqueId();
+            DisplaySettings = DeepCopyHelper.DeepCopy(Settings);
+            LoadDeviceImage();
+        }
+
+        /// <summary>
+        /// 機器画像をUIスレッドで読み込む
+        /// </summary>
+        private void LoadDeviceImage()
+        {
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                DeviceImage = AppManager.Instance.GetDeviceImage(ProductInfo?.Thumbnail);
+            });
+        }
+        #endregion
+    }
+}
