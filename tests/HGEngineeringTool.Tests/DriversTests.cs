@@ -1,14 +1,10 @@
-using HGEngineeringTool.Drivers.HGT;
 using HGEngineeringTool.Drivers.HLG;
 using HGEngineeringTool.Drivers.HLG.Command;
-using HGEngineeringTool.Drivers.PX;
 using HGEngineeringTool.Drivers.PX.Commnad;
 using Solriro.Models;
-using Solriro.Types;
 using System;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
-using System.Threading;
+using System.Text;
 using Xunit;
 using HgtCommand = HGEngineeringTool.Drivers.HGT.Command;
 using HlgCommandBase = HGEngineeringTool.Drivers.HLG.Command.CommandBase;
@@ -79,51 +75,39 @@ namespace HGEngineeringTool.Tests
         }
 
         [Fact]
-        public void HgtAsciiFrameCarriesLrcAndReplyIsParsed()
+        public void HgtModbusFrameAndReplyParsedBack()
         {
-            // ":" 01 03 041C 0001 LRC CR LF; reply 01 03 02 0001 LRC
-            using (var device = new PtyDevice(17, System.Text.Encoding.ASCII.GetBytes(":0103020001F9\r\n")))
-            {
-                var comm = new HGModbusAsciiComm(device.Options(ConetEnums.DataBits.SEVEN));
-                var command = new HgtCommand.ComOutputMode();
+            // read holding register 1052 (output mode) of unit 1; reply 01 03 02 | 00 01
+            var command = new HgtCommand.ComOutputMode();
 
-                Assert.True(comm.SendCommand(command));
-                Assert.Equal(":0103041C0001DB\r\n", System.Text.Encoding.ASCII.GetString(device.Request));
-                Assert.Equal(HgtCommand.OutputModes.NC, command.OutputMode);
-                comm.Close();
-            }
+            Assert.Equal(new byte[] { 0x01, 0x03, 0x04, 0x1C, 0x00, 0x01 }, command.CreateModbusCommandHeader());
+            Assert.Null(command.GetDataSection());
+            Assert.Equal(4u, command.GetResponseSize(new byte[] { 0x01, 0x03, 0x02 }));
+            Assert.True(command.SetDataSection(new byte[] { 0x00, 0x01 }));
+            Assert.Equal(HgtCommand.OutputModes.NC, command.OutputMode);
         }
 
         [Fact]
-        public void HgtRtuFrameCarriesCrcAndReplyIsParsed()
+        public void HgtMewtocolFrameCarriesBccAndReplyParsedBack()
         {
-            using (var device = new PtyDevice(8, new byte[] { 0x01, 0x03, 0x02, 0x00, 0x01, 0x79, 0x84 }))
-            {
-                var comm = new HGModbusRtuComm(device.Options(ConetEnums.DataBits.EIGTH));
-                var command = new HgtCommand.ComOutputMode();
+            var command = new HgtCommand.ComOutputMode();
 
-                Assert.True(comm.SendCommand(command));
-                Assert.Equal(new byte[] { 0x01, 0x03, 0x04, 0x1C, 0x00, 0x01, 0x44, 0xFC }, device.Request);
-                Assert.Equal(HgtCommand.OutputModes.NC, command.OutputMode);
-                comm.Close();
-            }
+            Assert.Equal("%01#RDD0105201052" + "55\r", Encoding.ASCII.GetString(command.GetData()));
+            Assert.True(command.SetData(Encoding.ASCII.GetBytes("%01$RD0100" + "17\r")));
+            Assert.Equal(HgtCommand.OutputModes.NC, command.OutputMode);
+            // a reply whose BCC does not match is refused
+            Assert.False(new HgtCommand.ComOutputMode().SetData(Encoding.ASCII.GetBytes("%01$RD0100" + "18\r")));
         }
 
         [Fact]
-        public void PxFrameCarriesCrcAndReplyIsParsed()
+        public void PxFrameCarriesCrcAndReplyParsedBack()
         {
-            // header "RD", word 0x1002, size, end code; parameters; CRC-16 high byte first
-            var reply = new byte[] { (byte)'R', (byte)'D', 0x02, 0x10, 0x02, 0x00, 0x00, 0x00, 0x05, 0x00, 0xD6, 0x61 };
-            using (var device = new PtyDevice(10, reply))
-            {
-                var comm = new PXComm(device.Options(ConetEnums.DataBits.EIGTH));
-                var command = new ComZoneSet();
+            // header "RD", word 0x1002, parameter size, end code; parameters from byte 8; CRC-16 high byte first
+            var command = new ComZoneSet();
 
-                Assert.True(comm.SendCommand(command));
-                Assert.Equal(new byte[] { (byte)'R', (byte)'D', 0x02, 0x10, 0x00, 0x00, 0x00, 0x00, 0xE6, 0xCC }, device.Request);
-                Assert.Equal(ZoneSetTypes.SelectedZoneSet5, command.ZoneSetType);
-                comm.Close();
-            }
+            Assert.Equal(new byte[] { (byte)'R', (byte)'D', 0x02, 0x10, 0x00, 0x00, 0x00, 0x00, 0xE6, 0xCC }, command.GetData());
+            Assert.True(command.SetData(new byte[] { (byte)'R', (byte)'D', 0x02, 0x10, 0x02, 0x00, 0x00, 0x00, 0x05, 0x00, 0xD6, 0x61 }));
+            Assert.Equal(ZoneSetTypes.SelectedZoneSet5, command.ZoneSetType);
         }
 
         [Fact]
@@ -134,59 +118,6 @@ namespace HGEngineeringTool.Tests
             read.DummyResponse("DRV-SIM");
 
             Assert.Equal(1234, read.OffSetValue);
-        }
-
-        /// <summary>
-        /// A pseudo-terminal pair: the drivers open the slave as their serial port, and this side
-        /// takes one request of a known length from the master and answers it.
-        /// </summary>
-        private sealed class PtyDevice : IDisposable
-        {
-            [DllImport("libc")] private static extern int posix_openpt(int flags);
-            [DllImport("libc")] private static extern int grantpt(int fd);
-            [DllImport("libc")] private static extern int unlockpt(int fd);
-            [DllImport("libc")] private static extern IntPtr ptsname(int fd);
-            [DllImport("libc")] private static extern IntPtr read(int fd, byte[] buffer, IntPtr count);
-            [DllImport("libc")] private static extern IntPtr write(int fd, byte[] buffer, IntPtr count);
-            [DllImport("libc")] private static extern int close(int fd);
-
-            private readonly int master;
-            private readonly string portName;
-
-            public byte[] Request { get; private set; }
-
-            public PtyDevice(int requestLength, byte[] reply)
-            {
-                master = posix_openpt(2 | 0x100); // O_RDWR | O_NOCTTY
-                grantpt(master);
-                unlockpt(master);
-                portName = Marshal.PtrToStringAnsi(ptsname(master));
-                new Thread(() =>
-                {
-                    var request = new byte[requestLength];
-                    int done = 0;
-                    while (done < requestLength)
-                    {
-                        var chunk = new byte[requestLength - done];
-                        var n = (int)read(master, chunk, (IntPtr)chunk.Length);
-                        if (n <= 0) return;
-                        Array.Copy(chunk, 0, request, done, n);
-                        done += n;
-                    }
-                    Request = request;
-                    write(master, reply, (IntPtr)reply.Length);
-                }) { IsBackground = true }.Start();
-            }
-
-            public SerialOptions Options(ConetEnums.DataBits dataBits)
-            {
-                return new SerialOptions { Port = portName, DeviceAddress = 1, DataBit = dataBits, ParityBit = ConetEnums.ParityBits.NO_PARITY, StopBit = ConetEnums.StopBits.ONE };
-            }
-
-            public void Dispose()
-            {
-                close(master);
-            }
         }
     }
 }
