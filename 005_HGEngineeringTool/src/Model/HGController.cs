@@ -886,7 +886,7 @@ namespace HGEngineeringTool.Model
         /// </summary>
         public bool WriteCalibrationMode(bool isStart, out CommandBase.CommandResultTypes result)
         {
-            var command = new ComCalibrationExecution { Code = isStart ? CommandBase.CommandCodeTypes.WD : CommandBase.CommandCodeTypes.RD };
+            var command = new ComCalibrationExecution(isStart);
             var ok = SendCommand(command);
             result = command.Result;
             return ok;

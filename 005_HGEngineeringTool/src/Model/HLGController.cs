@@ -138,7 +138,6 @@ namespace HGEngineeringTool.Model
             switch (DeviceInfo.ConnectionInfo.Type)
             {
                 case Solriro.Types.ConetEnums.ConnectionTypes.Tcp:
-                case Solriro.Types.ConetEnums.ConnectionTypes.IPv4FE1:
                     comm = new Drivers.HLG.HLGModbusTcpComm(device.ConnectionInfo.IPv4[0]);
                     break;
                 case Solriro.Types.ConetEnums.ConnectionTypes.Serial:
@@ -156,7 +155,7 @@ namespace HGEngineeringTool.Model
                 SerialNo = Encoding.ASCII.GetString(DeviceInfo.DeviceId.DeviceCode, 4, 8);
             }
 
-            DeviceInfo.ConnectionInfo.ConnectionState = Solriro.Types.ConetEnums.ConnectionStatus.Open;
+            DeviceInfo.ConnectionInfo.ConnectionState = Solriro.Types.ConetEnums.ConnectionStatus.Ok;
         }
 
         public HLGController(Solriro.Models.Device device, HLGModbusRtuComm serialComm) : base(device)
@@ -2337,11 +2336,11 @@ namespace HGEngineeringTool.Model
         /// <returns>送信成功ならTrue、失敗ならFalseを返す</returns>
         private bool SendCommand(CommandBase command)
         {
-            Solriro.Types.ConetEnums.ConnectionStatus connectionState = Solriro.Types.ConetEnums.ConnectionStatus.Open;
+            Solriro.Types.ConetEnums.ConnectionStatus connectionState = Solriro.Types.ConetEnums.ConnectionStatus.Ok;
             bool result;
             // Loop connections are simulated. The command builds and consumes its own dummy
             // response, and no driver is used.
-            if (DeviceInfo.ConnectionInfo.Type.HasFlag(Solriro.Types.ConetEnums.ConnectionTypes.Mock))
+            if (DeviceInfo.ConnectionInfo.Type.HasFlag(Solriro.Types.ConetEnums.ConnectionTypes.Loop))
             {
                 // 模擬動作
                 // ダミーレスポンスを作る

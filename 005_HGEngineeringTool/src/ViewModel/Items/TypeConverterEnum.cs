@@ -1,5 +1,4 @@
 using HGEngineeringTool.Utilities;
-using HGEngineeringTool.Utilities.Converter;
 using HGEngineeringTool.Utilities.Attributes;
 using HGEngineeringTool.Model;
 using HGEngineeringTool.Drivers.HGT.Command;

@@ -112,8 +112,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
         /// </summary>
         private int parameterSize;
         /// <summary>
-        /// Setting CodeType also sets parameterSize from the current RegisterCount, so it must be
-        /// assigned after RegisterCount for the size to include the registers.
+        /// Setting CodeType or RegisterCount sets parameterSize from both, in either order.
         /// </summary>
         private FunctionCodeTypes codeType;
 
@@ -173,7 +172,8 @@ namespace HGEngineeringTool.Drivers.HLG.Command
         /// <summary>
         /// Counts 16-bit registers, not bytes.
         /// </summary>
-        public int RegisterCount { get; set; }
+        public int RegisterCount { get { return registerCount; } set { registerCount = value; CodeType = codeType; } }
+        private int registerCount;
         public bool IsCoilOn { get; set; }
 
         /// <summary>

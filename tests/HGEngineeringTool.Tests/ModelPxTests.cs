@@ -1,0 +1,104 @@
+using HGEngineeringTool.Drivers.PX.Commnad;
+using HGEngineeringTool.Model;
+using Solriro.Models;
+using Solriro.Types;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Text;
+using Xunit;
+
+namespace HGEngineeringTool.Tests
+{
+    /// <summary>
+    /// PX model: zone settings through the PX commands of a simulated unit, and the zone geometry.
+    /// </summary>
+    public class ModelPxTests
+    {
+        private static PXController SimulatedPx(string serialNo)
+        {
+            var code = new byte[] { 0, 0, 0, 0 };
+            var ci = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.Mock | ConetEnums.ConnectionTypes.Usb };
+            var device = new Device(new DeviceId(code.Concat(Encoding.ASCII.GetBytes(serialNo)).ToArray()), "PX", ci, new HardwareInfo(), new DeviceStatus());
+            return new PXController(device);
+        }
+
+        [Fact]
+        public void ZoneSettingsWrittenToSimulatedUnitAreReadBack()
+        {
+            var writer = SimulatedPx("PXT00001");
+            var area = writer.DisplaySettings.ZoneSetting[2].AreaSettings[1];
+            area.DataPoints = new ObservableCollection<PXPoint>
+            {
+                new PXPoint(0, 0, 0, 1500, 45.5, 0),
+                new PXPoint(0, 0, 1, 2500, 180, 0),
+                new PXPoint(0, 0, 2, 1200, 300, 0),
+            };
+            area.OnDelayTime = 7;
+            writer.DisplaySettings.MountAngle = 12.5;
+
+            Assert.True(writer.WriteSettings());
+
+            var reader = SimulatedPx("PXT00001");
+            Assert.True(reader.ReadSettings());
+            var read = reader.Settings.ZoneSetting[2].AreaSettings[1];
+            Assert.Equal(new[] { 1500.0, 2500, 1200 }, read.DataPoints.Select(p => p.R));
+            Assert.Equal(new[] { 45.5, 180, 300 }, read.DataPoints.Select(p => p.Th));
+            Assert.Equal((short)7, read.OnDelayTime);
+            Assert.Equal(12.5, reader.Settings.MountAngle);
+            Assert.False(reader.IsModified);
+        }
+
+        [Fact]
+        public void ZoneDataFollowsPolygonEdgesAndIsZeroWhenDisabled()
+        {
+            var area = new PXAreaSetting(0);
+            area.DataPoints = new ObservableCollection<PXPoint>
+            {
+                new PXPoint(0, 0, 0, 1000, 90, 0),
+                new PXPoint(0, 0, 1, 1000, 180, 0),
+                new PXPoint(0, 0, 2, 1000, 270, 0),
+                new PXPoint(0, 0, 3, 1000, 0, 0),
+            };
+
+            var zoneData = PXController.CreateZoneData(area);
+
+            Assert.Equal(561, zoneData.Count);
+            // 40° + 2 * 140 = 180°: straight ahead to the vertex; 135°: the edge of the diamond.
+            Assert.Equal(1000.0, zoneData[280].R);
+            Assert.Equal(707.0, zoneData[190].R);
+            area.IsEnable = false;
+            Assert.All(PXController.CreateZoneData(area), p => Assert.Equal(0.0, p.R));
+        }
+
+        [Fact]
+        public void HitTestTellsInsideFromOutside()
+        {
+            var triangle = new ObservableCollection<PXPoint>
+            {
+                new PXPoint(0, 0, 0, 1000, 40, 0),
+                new PXPoint(0, 0, 1, 1000, 180, 0),
+                new PXPoint(0, 0, 2, 1000, 320, 0),
+            };
+
+            Assert.True(PXPoint.HitTest(new PXPoint(0, 0, 0, 0), triangle));
+            Assert.False(PXPoint.HitTest(new PXPoint(0, 0, 0, 1500, 180, 0), triangle));
+        }
+
+        [Fact]
+        public void PolarAngleFollowsTheMountAngle()
+        {
+            // 180° is straight ahead (up); the mount angle turns the point clockwise on screen.
+            var ahead = new PXPoint(0, 0, 0, 1000, 180, 0);
+            Assert.Equal(0, ahead.X, 6);
+            Assert.Equal(1000, ahead.Y, 6);
+
+            ahead.Th0 = 90;
+            Assert.Equal(1000, ahead.X, 6);
+            Assert.Equal(0, ahead.Y, 6);
+
+            var fromScreen = new PXPoint(ahead.ToDataPoint(), 0, 90);
+            Assert.Equal(180, fromScreen.Th, 6);
+            Assert.Equal(1000, fromScreen.R, 3);
+        }
+    }
+}
