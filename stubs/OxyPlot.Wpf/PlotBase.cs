@@ -44,8 +44,6 @@ namespace OxyPlot.Wpf
             {
                 ((IPlotModel)model).Update(updateData);
             }
-
-            this.InvalidateVisual();
         }
 
         /// <summary>Hands the model over to this view, taking it from the view it was attached to.</summary>

@@ -60,14 +60,14 @@ namespace HGEngineeringTool.Tests
                 new PXPoint(0, 0, 3, 1000, 0, 0),
             };
 
-            var zoneData = PXController.CreateZoneData(area);
+            var zoneData = area.CreateZoneData();
 
             Assert.Equal(561, zoneData.Count);
             // 40° + 2 * 140 = 180°: straight ahead to the vertex; 135°: the edge of the diamond.
             Assert.Equal(1000.0, zoneData[280].R);
             Assert.Equal(707.0, zoneData[190].R);
             area.IsEnable = false;
-            Assert.All(PXController.CreateZoneData(area), p => Assert.Equal(0.0, p.R));
+            Assert.All(area.CreateZoneData(), p => Assert.Equal(0.0, p.R));
         }
 
         [Fact]

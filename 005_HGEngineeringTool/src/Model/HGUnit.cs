@@ -384,7 +384,8 @@ namespace HGEngineeringTool.Model
         /// </summary>
         private void LoadDeviceImage()
         {
-            Application.Current.Dispatcher.Invoke(() =>
+            // WPFのアプリケーションが無い（画面の無い）ときは画像を持たない
+            Application.Current?.Dispatcher.Invoke(() =>
             {
                 DeviceImage = AppManager.Instance.GetDeviceImage(ProductInfo?.Thumbnail);
             });

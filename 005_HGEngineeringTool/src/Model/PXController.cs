@@ -33,11 +33,6 @@ namespace HGEngineeringTool.Model
     {
         #region Field
         /// <summary>
-        /// ゾーンデータの点数(40°～320°を0.5°ごと)
-        /// </summary>
-        private const int ZoneDataCount = 561;
-
-        /// <summary>
         /// エリアあたりのポリゴンの最大点数
         /// </summary>
         private const int PolygonPointMax = 40;
@@ -703,7 +698,7 @@ namespace HGEngineeringTool.Model
                     if (!SendCommand(new ComOnDelayTime(zoneSetNo, (short)area.No, area.OnDelayTime)) ||
                         !SendCommand(new ComOffDelayTime(zoneSetNo, (short)area.No, area.OffDelayTime)) ||
                         !SendCommand(new ComMinimumDetectionSize(zoneSetNo, (short)area.No, area.MinimumDetectionSize)) ||
-                        !SendCommand(new ComZoneData(zoneSetNo, (short)area.No, CreateZoneData(area))))
+                        !SendCommand(new ComZoneData(zoneSetNo, (short)area.No, area.CreateZoneData())))
                     {
                         ConetLog.Print(LogLevels.Error, LogTypes.IG, "設定書き込み時にエリア設定に失敗しました");
                         return false;
@@ -989,63 +984,6 @@ namespace HGEngineeringTool.Model
         public bool WriteFirm(ushort offset, byte[] data)
         {
             return SendCommand(new ComFirmwareUpdate(offset, data));
-        }
-
-        /// <summary>
-        /// エリアの設定から、40°～320°の0.5°ごとの検知距離(ゾーンデータ)を作る
-        /// 無効なエリアと範囲外の角度は0、4000mmを上限とする。
-        /// </summary>
-        public static List<PXPoint> CreateZoneData(PXAreaSetting area)
-        {
-            // 設置角度なしのセンサ座標で計算する
-            var vertices = area.DataPoints.Select(p => new PXPoint(0, 0, p.Index, p.R, p.Th, 0)).ToList();
-            double arcMin = Math.Min(area.ArcPoints[0].Th, area.ArcPoints[1].Th);
-            double arcMax = Math.Max(area.ArcPoints[0].Th, area.ArcPoints[1].Th);
-
-            var zoneData = new List<PXPoint>();
-            for (int i = 0; i < ZoneDataCount; i++)
-            {
-                double th = 40 + i * 0.5;
-                double r = 0;
-                if (area.IsEnable && area.AreaSettingMode == AreaSettingModes.Arc)
-                {
-                    r = (arcMin <= th && th <= arcMax) ? area.ArcPoints[0].R : 0;
-                }
-                else if (area.IsEnable)
-                {
-                    r = CalcPolygonR(vertices, new PXPoint(0, 0, 0, 1, th, 0));
-                }
-                zoneData.Add(new PXPoint(0, 0, i, Math.Min(Math.Round(r), 4000), th, 0));
-            }
-            return zoneData;
-        }
-
-        /// <summary>
-        /// 原点から方向(単位ベクトル)への半直線が多角形の辺と交わる最も近い距離を求める
-        /// 交わらなければ0
-        /// </summary>
-        private static double CalcPolygonR(List<PXPoint> vertices, PXPoint direction)
-        {
-            double result = 0;
-            for (int i = 0; i < vertices.Count; i++)
-            {
-                var a = vertices[i];
-                var b = vertices[(i + 1) % vertices.Count];
-                double dx = b.X - a.X;
-                double dy = b.Y - a.Y;
-                double denominator = direction.X * dy - direction.Y * dx;
-                if (Math.Abs(denominator) < 1e-9)
-                {
-                    continue;
-                }
-                double t = (a.X * dy - a.Y * dx) / denominator;
-                double s = (a.X * direction.Y - a.Y * direction.X) / denominator;
-                if (t > 0 && s >= 0 && s <= 1 && (result == 0 || t < result))
-                {
-                    result = t;
-                }
-            }
-            return result;
         }
 
         /// <summary>

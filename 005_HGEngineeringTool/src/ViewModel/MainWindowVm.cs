@@ -131,6 +131,7 @@ namespace HGEngineeringTool.ViewModel
             this.LanguageJpCommand = new DelegateCommand(this.ExecuteLanguageJpCommand);
             this.LanguageEnCommand = new DelegateCommand(this.ExecuteLanguageEnCommand);
             this.LanguageZhCNCommand = new DelegateCommand(this.ExecuteLanguageZhCNCommand);
+            this.LanguageZhTWCommand = new DelegateCommand(this.ExecuteLanguageZhTWCommand);
             this.LanguageKoKRCommand = new DelegateCommand(this.ExecuteLanguageKoKRCommand);
             this.ExitCommand = new DelegateCommand(this.ExecuteExitCommand);
             this.IODDReadSampleDialogCommand = new DelegateCommand(this.ExecuteIODDReadSampleDialogCommand);
@@ -758,7 +759,7 @@ namespace HGEngineeringTool.ViewModel
         /// </summary>
         /// <param name="message">待機中に表示するメッセージ</param>
         /// <param name="cancelAction">キャンセルボタンクリック時の操作(実行する場合のみセットする)</param>
-        public virtual void ShowSplash(string message, Action cancelAction)
+        public virtual void ShowSplash(string message, Action cancelAction = null)
         {
             // 既にスプラッシュが表示されている場合(スプラッシュを開きっぱなしで実行すると二重になるため)
             if (this.splash != null)
@@ -1564,6 +1565,14 @@ namespace HGEngineeringTool.ViewModel
         }
 
         /// <summary>
+        /// 繁體中文
+        /// </summary>
+        private void ExecuteLanguageZhTWCommand()
+        {
+            this.SetNewLanguage(ConetEnums.LCIDTypes.Zh_TW);
+        }
+
+        /// <summary>
         /// LanguageKoKRCommand
         /// </summary>
         private void ExecuteLanguageKoKRCommand()
@@ -2267,7 +2276,7 @@ namespace HGEngineeringTool.ViewModel
                             case MessageBoxResult.Yes:
                                 var task = Task.Run(() =>
                                 {
-                                    if (controller.WriteSettings())
+                                    if (!controller.WriteSettings())
                                     {
                                         return false;
                                     }

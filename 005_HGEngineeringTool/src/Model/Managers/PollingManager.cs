@@ -178,7 +178,11 @@ namespace HGEngineeringTool.Model.Managers
                 var slow = this.tickCount % SlowCount == 0;
                 var verySlow = this.tickCount % VerySlowCount == 0;
 
-                this.ReadDevices(slow, verySlow);
+                // 要求が無ければ機器は読まない
+                if (this.ReadAllTreeValue > 0 || this.ReadAllInfo > 0 || this.ReadAllDeviceErrorAndAlarm > 0 || this.ReadTreeValue > 0 || this.ReadDeviceErrorAndAlarm > 0 || this.ReadIoIndictor > 0)
+                {
+                    this.ReadDevices(slow, verySlow);
+                }
 
                 this.Raise(this.EventFast);
                 if (slow)

@@ -136,7 +136,7 @@ namespace HGEngineeringTool.Utilities.Helpers
                     if (!pxController.WriteFirm((UInt16)start, bytes.Skip(start).Take(blockSize).ToArray()))
                     {
                         // NG
-                        return FirmwareUpdateErrorTypes.SetSizeCRCFailed;
+                        return FirmwareUpdateErrorTypes.WriteFailed;
                     }
 
                     // 累積する

@@ -34,7 +34,7 @@ namespace HGEngineeringTool.Utilities.Helpers
         /// <summary>
         /// ファームウェア書き込み失敗
         /// </summary>
-        WriteFailed = 5,
+        WriteFailed = 6,
         /// <summary>
         /// 不明
         /// </summary>

@@ -88,5 +88,20 @@ namespace HGEngineeringTool.View.Dialogs {
             // areas.
             btnReset.RaiseEvent( new RoutedEventArgs( Button.ClickEvent ) );
         }
+
+        /// <summary>
+        /// しきい値エリアのスプリッター操作をViewModelに渡す
+        /// </summary>
+        private void GridSplitter_DragStarted( object sender, System.Windows.Controls.Primitives.DragStartedEventArgs e ) {
+            ( (ViewModel.Dialogs.TeachingDialogVm)DataContext ).DragStartedCommand.Execute( e );
+        }
+
+        private void GridSplitter_DragDelta( object sender, System.Windows.Controls.Primitives.DragDeltaEventArgs e ) {
+            ( (ViewModel.Dialogs.TeachingDialogVm)DataContext ).DragDeltaCommand.Execute( e );
+        }
+
+        private void GridSplitter_DragCompleted( object sender, System.Windows.Controls.Primitives.DragCompletedEventArgs e ) {
+            ( (ViewModel.Dialogs.TeachingDialogVm)DataContext ).DragCompletedCommand.Execute( e );
+        }
     }
 }

@@ -517,8 +517,8 @@ namespace HGEngineeringTool.ViewModel.Pages
                         return FirmUpdateHelper.Update(this.conetDevice, dlg.FileName);
                     });
                     ((MainWindowVm)System.Windows.Application.Current.MainWindow.DataContext).CloseSplash();
-                    // Any result other than Success is reported with the same failure text.
-                    if (error == FirmwareUpdateErrorTypes.Success)
+                    // Any result other than Non is reported with the same failure text.
+                    if (error == FirmwareUpdateErrorTypes.Non)
                     {
                         ((MainWindowVm)System.Windows.Application.Current.MainWindow.DataContext).ShowMessageDialog("バージョンアップに成功しました。", MessageDialog.MessageTypes.OK);
                     }
