@@ -1,4 +1,5 @@
 using ConetCommon.Utilities.Helpers;
+using HGEngineeringTool.Drivers.HGT;
 using HGEngineeringTool.Drivers.HGT.Command;
 using HGEngineeringTool.Model;
 using HGEngineeringTool.Model.Managers;
@@ -8,162 +9,95 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
-using System.Text;
-using System.Threading;
 using Xunit;
 
 namespace HGEngineeringTool.Tests
 {
     /// <summary>
-    /// HG-T model: a controller's settings over the Modbus ASCII line of its unit, and the project file.
+    /// HG-T model: a controller's settings through its unit's link, and the project file.
     /// </summary>
     public class ModelHgTests
     {
         /// <summary>
-        /// Test peer: the far end of a pseudo-terminal answers Modbus ASCII frames (read 03, write 06
-        /// and 10) from a register map, as an HG-T unit on the serial line would.
+        /// Test peer on the IHGComm level (Mono's SerialPort cannot open a pseudo-terminal, so the
+        /// serial transport itself is not used): it takes each command's Modbus frame from the
+        /// command's own builders, answers it from a register map per controller, and hands the
+        /// reply data section back to the command.
         /// </summary>
-        private sealed class AsciiUnitPeer : IDisposable
+        private sealed class ModbusUnitPeer : IHGComm
         {
-            [DllImport("libc")] private static extern int posix_openpt(int flags);
-            [DllImport("libc")] private static extern int grantpt(int fd);
-            [DllImport("libc")] private static extern int unlockpt(int fd);
-            [DllImport("libc")] private static extern IntPtr ptsname(int fd);
-            [DllImport("libc")] private static extern int read(int fd, byte[] buffer, IntPtr count);
-            [DllImport("libc")] private static extern int write(int fd, byte[] buffer, IntPtr count);
-            [DllImport("libc")] private static extern int close(int fd);
+            public Dictionary<int, Dictionary<int, ushort>> Controllers { get; } = new Dictionary<int, Dictionary<int, ushort>>();
 
-            private readonly int master;
+            public int TargetControllerId { get; set; }
 
-            public AsciiUnitPeer(Dictionary<int, ushort> registers)
+            public bool SendCommand(CommandBase command)
             {
-                Registers = registers;
-                master = posix_openpt(0x102); // O_RDWR | O_NOCTTY
-                grantpt(master);
-                unlockpt(master);
-                PortName = Marshal.PtrToStringAnsi(ptsname(master));
-                new Thread(Serve) { IsBackground = true }.Start();
-            }
-
-            public Dictionary<int, ushort> Registers { get; }
-
-            public string PortName { get; }
-
-            private void Serve()
-            {
-                var frame = new StringBuilder();
-                var buffer = new byte[256];
-                int n;
-                while ((n = read(master, buffer, (IntPtr)buffer.Length)) > 0)
-                {
-                    foreach (var c in Encoding.ASCII.GetString(buffer, 0, n))
-                    {
-                        if (c == ':')
-                        {
-                            frame.Clear();
-                        }
-                        frame.Append(c);
-                        if (c == '\n' && frame[0] == ':')
-                        {
-                            Answer(frame.ToString().Trim());
-                            frame.Clear();
-                        }
-                    }
-                }
-            }
-
-            private void Answer(string frame)
-            {
-                var b = Enumerable.Range(0, (frame.Length - 1) / 2).Select(i => Convert.ToByte(frame.Substring(1 + i * 2, 2), 16)).ToArray();
-                int address = b[2] << 8 | b[3];
-                int count = b[4] << 8 | b[5];
-                var reply = new List<byte> { b[0], b[1] };
-                switch (b[1])
+                var frame = command.CreateModbusCommandHeader().Concat(command.GetDataSection() ?? new byte[0]).ToArray();
+                var registers = Controllers[TargetControllerId];
+                int address = frame[2] << 8 | frame[3];
+                var reply = new List<byte>();
+                switch (frame[1])
                 {
                     case 0x03:
-                        reply.Add((byte)(count * 2));
-                        for (int r = 0; r < count; r++)
+                        for (int r = 0; r < (frame[4] << 8 | frame[5]); r++)
                         {
-                            reply.Add((byte)(Registers[address + r] >> 8));
-                            reply.Add((byte)Registers[address + r]);
+                            reply.Add((byte)(registers[address + r] >> 8));
+                            reply.Add((byte)registers[address + r]);
                         }
                         break;
                     case 0x06:
-                        Registers[address] = (ushort)count;
-                        reply.AddRange(b.Skip(2).Take(4));
+                        registers[address] = (ushort)(frame[4] << 8 | frame[5]);
                         break;
                     case 0x10:
-                        for (int r = 0; r < count; r++)
+                        for (int r = 0; r < (frame[4] << 8 | frame[5]); r++)
                         {
-                            Registers[address + r] = (ushort)(b[7 + r * 2] << 8 | b[8 + r * 2]);
+                            registers[address + r] = (ushort)(frame[7 + r * 2] << 8 | frame[8 + r * 2]);
                         }
-                        reply.AddRange(b.Skip(2).Take(4));
                         break;
                 }
-                reply.Add((byte)-reply.Sum(x => (int)x));
-                var text = Encoding.ASCII.GetBytes(":" + BitConverter.ToString(reply.ToArray()).Replace("-", string.Empty) + "\r\n");
-                write(master, text, (IntPtr)text.Length);
+
+                command.Result = CommandBase.CommandResultTypes.OkResponse;
+                return command.SetDataSection(reply.ToArray());
             }
 
-            public void Dispose()
+            public void Close()
             {
-                close(master);
             }
         }
 
         [Fact]
-        public void HgtSettingsReadAndWrittenThroughModbusAsciiFrames()
+        public void HgtControllerSettingsReadAndWrittenThroughItsUnit()
         {
-            var registers = new Dictionary<int, ushort>
+            var peer = new ModbusUnitPeer();
+            peer.Controllers[1] = new Dictionary<int, ushort>
             {
                 { 1052, 1 }, { 1128, 1 }, { 1130, 0xE240 }, { 1131, 0x0001 }, { 1132, 1 }, { 1134, 0 },
                 { 2550, 1 }, { 2572, 10000 }, { 2573, 0 },
             };
-            using (var peer = new AsciiUnitPeer(registers))
-            {
-                var options = new SerialOptions
-                {
-                    Port = peer.PortName,
-                    Baundrate = ConetEnums.Baudrates.Br9600bps,
-                    DataBit = ConetEnums.DataBits.SEVEN,
-                    ParityBit = ConetEnums.ParityBits.EVEN,
-                    StopBit = ConetEnums.StopBits.ONE,
-                    DeviceAddress = 1,
-                    ProtocolType = ConetEnums.ProtocolTypes.MEWTOCOL485ASCII,
-                };
-                var connection = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.SC_HG1_485, SerialOptions = options };
-                var unit = new HGUnit(new Device(new DeviceId(new byte[] { 2, 3, 0, 0, 1, 2, 3, 4, 5, 6, 7, 8 }), "SC-HG1-485", connection, new HardwareInfo(), new DeviceStatus()));
-                var controller = new HGController((Product)null);
-                unit.AddController(controller);
+            var connection = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.SC_HG1_485 };
+            var unit = new HGUnit(new Device(new DeviceId(new byte[] { 2, 3, 0, 0, 1, 2, 3, 4, 5, 6, 7, 8 }), "SC-HG1-485", connection, new HardwareInfo(), new DeviceStatus()), peer);
+            var controller = new HGController((Product)null) { ControllerNo = 1 };
+            unit.AddController(controller);
 
-                try
-                {
-                    Assert.True(controller.ReadSettings());
-                    Assert.Equal(OutputModes.NC, controller.Settings.OutputMode);
-                    Assert.True(controller.Settings.Preset);
-                    Assert.Equal(12.3456, controller.Settings.PresetValue);
-                    Assert.Equal(PresetDataTypes.Judge, controller.Settings.PresetData);
-                    Assert.True(controller.Settings.IsExInReferenceWaveMemory);
-                    Assert.Equal(1.0, controller.Settings.TabThresholdValue);
-                    Assert.False(controller.IsModified);
+            Assert.True(controller.ReadSettings());
+            Assert.Equal(OutputModes.NC, controller.Settings.OutputMode);
+            Assert.True(controller.Settings.Preset);
+            Assert.Equal(12.3456, controller.Settings.PresetValue);
+            Assert.Equal(PresetDataTypes.Judge, controller.Settings.PresetData);
+            Assert.True(controller.Settings.IsExInReferenceWaveMemory);
+            Assert.Equal(1.0, controller.Settings.TabThresholdValue);
+            Assert.False(controller.IsModified);
 
-                    // The preset value goes out as two registers, low word first; the key lock has
-                    // no HG-T command and comes back as an unsupported parameter.
-                    controller.DisplaySettings.PresetValue = -0.5;
-                    controller.DisplaySettings.IsAutoKeyLock = true;
-                    var unsupported = new List<string>();
-                    Assert.True(controller.WriteSettings(unsupported));
-                    Assert.Equal(0xEC78, registers[1130]);
-                    Assert.Equal(0xFFFF, registers[1131]);
-                    Assert.Single(unsupported);
-                    Assert.False(controller.IsModified);
-                }
-                finally
-                {
-                    AppManager.Instance.PortList[peer.PortName].Close();
-                }
-            }
+            // The preset value goes out as two registers, low word first; the key lock has no
+            // HG-T command and comes back as an unsupported parameter.
+            controller.DisplaySettings.PresetValue = -0.5;
+            controller.DisplaySettings.IsAutoKeyLock = true;
+            var unsupported = new List<string>();
+            Assert.True(controller.WriteSettings(unsupported));
+            Assert.Equal(0xEC78, peer.Controllers[1][1130]);
+            Assert.Equal(0xFFFF, peer.Controllers[1][1131]);
+            Assert.Single(unsupported);
+            Assert.False(controller.IsModified);
         }
 
         [Fact]

@@ -214,11 +214,11 @@ namespace HGEngineeringTool.Model
         }
 
         /// <summary>
-        /// オフラインのユニットのみ構成を編集できる
+        /// 構成の編集は配下のコントローラのボタンから行う
         /// </summary>
         public bool IsAddDeviceButtonEnabled
         {
-            get { return !IsOnline; }
+            get { return false; }
         }
 
         public bool IsEnabled { get; set; }

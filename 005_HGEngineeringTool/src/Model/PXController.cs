@@ -19,6 +19,7 @@ using System.Runtime.Serialization;
 using System.Text;
 using System.Windows;
 using System.Windows.Media.Imaging;
+using CommandBase = HGEngineeringTool.Drivers.PX.Commnad.CommandBase;
 
 namespace HGEngineeringTool.Model
 {
