@@ -1119,7 +1119,7 @@ namespace HGEngineeringTool.Model
                 result = comm.SendCommand(command);
             }
 
-            var connectionState = result ? ConetEnums.ConnectionStatus.Connected : ConetEnums.ConnectionStatus.Timeout;
+            var connectionState = result ? ConetEnums.ConnectionStatus.Connected : ConetEnums.ConnectionStatus.ConnectionFailed;
             if (ConnectionState != connectionState)
             {
                 ConnectionState = connectionState;

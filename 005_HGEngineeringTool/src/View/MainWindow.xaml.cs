@@ -36,6 +36,17 @@ namespace HGEngineeringTool.View
         }
 
         /// <summary>
+        /// 画面終了前処理（保存・書込み確認はViewModelのClosingCommandで行う）
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void MainWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            MainWindowVm vm = (MainWindowVm)DataContext;
+            vm.ClosingCommand.Execute(e);
+        }
+
+        /// <summary>
         /// ロード完了時
         /// </summary>
         /// <param name="sender"></param>

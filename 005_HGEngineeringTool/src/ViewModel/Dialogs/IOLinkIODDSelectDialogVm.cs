@@ -3,6 +3,7 @@ using ConetCommon.Utilities.Helpers;
 using SolveRex;
 using static SolveRex.MessageDialog;
 using HGEngineeringTool.Model;
+using HGEngineeringTool.Model.Classes;
 using HGEngineeringTool.Model.Managers;
 using HGEngineeringTool.ViewModel.Items;
 using System;

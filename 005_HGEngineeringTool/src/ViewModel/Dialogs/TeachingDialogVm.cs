@@ -696,7 +696,7 @@ namespace HGEngineeringTool.ViewModel.Dialogs
         private void ValidateWorkInsertDirection(byte measureValueIndex)
         {
             // 平均値モードならスルー。
-            if (HgController.Settings.MeasureMode != MeasureMode.Normal)
+            if (HgController.Settings.MeasureMode != MeasureModes.OpeAT)
             {
                 return;
             }

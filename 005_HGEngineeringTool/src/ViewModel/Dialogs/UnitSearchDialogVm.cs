@@ -1082,7 +1082,7 @@ namespace HGEngineeringTool.ViewModel.Dialogs
                             case SerialUnitTypes.HGT:
                                 if (this.SerialProtocolType == SerialProtocolTypes.MODBUS)
                                 {
-                                    if (this.SerialTransferType == SerialTransferTypes.Binary)
+                                    if (this.SerialTransferType == SerialTransferTypes.RTU)
                                     {
                                         option.ProtocolType = ProtocolTypes.MEWTOCOL485;
                                     }

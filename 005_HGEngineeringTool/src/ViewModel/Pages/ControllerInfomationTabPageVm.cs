@@ -637,7 +637,7 @@ namespace HGEngineeringTool.ViewModel.Pages
                 }
 
                 // 1025モード以下:動作状態は取得不可
-                if (this.HgController.VersionMode < HeadVersionMode.Mode1025)
+                if (this.HgController.VersionMode < HGController.VersionModes.PRO)
                 {
                     ((MainWindowVm)System.Windows.Application.Current.MainWindow.DataContext).ShowMessageDialog(string.Format(Resources.MsgHeadVersionOld, HgController.HeadVersion), MessageDialog.MessageTypes.OK);
                     return;

@@ -1,4 +1,5 @@
 using Solriro.Types;
+using static Solriro.Types.ConetEnums;
 using ConetCommon.Logs;
 using ConetCommon.Utilities.Helpers;
 using SolveRex;

@@ -838,7 +838,7 @@ namespace HGEngineeringTool.ViewModel.Pages
                     this.ZoneSelectorItems[i].AreaSettings[j].GraphDataPoints = new ObservableCollection<PXPoint>();
                     if (this.ZoneSelectorItems[i].AreaSettings[j].IsEnable)
                     {
-                        if (this.ZoneSelectorItems[i].AreaSettings[j].AreaSettingMode == AreaSettingMode.Polygon)
+                        if (this.ZoneSelectorItems[i].AreaSettings[j].AreaSettingMode == AreaSettingModes.Polygon)
                         {
                             this.ConvertPolygon(i, j);
                         }
