@@ -20,6 +20,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using CommandBase = HGEngineeringTool.Drivers.PX.Commnad.CommandBase;
+using ComOutputMode = HGEngineeringTool.Drivers.PX.Commnad.ComOutputMode;
 
 namespace HGEngineeringTool.Model
 {

@@ -190,8 +190,7 @@ namespace HGEngineeringTool.ViewModel.Dialogs
                         break;
                 }
 
-                // The notification names the backing field rather than the property.
-                this.OnPropertyChanged(() => this.selectType);
+                this.OnPropertyChanged(() => this.SelectType);
                 // OK validity depends on the mode, so it is re-evaluated on every mode change.
                 this.OkCommand.RaiseCanExecuteChanged();
             }

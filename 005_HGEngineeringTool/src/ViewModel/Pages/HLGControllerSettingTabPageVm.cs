@@ -83,9 +83,6 @@ namespace HGEngineeringTool.ViewModel.Pages
                 }
                 
 
-                // コントローラ画面は上部のコピーボタンでクリアされる。
-                ((MainWindowVm)Application.Current.MainWindow.DataContext).CancelCopyCommand.Execute(null);
-
                 // With auto check on, every read of IsModified while online with pending changes
                 // calls SendDeviceCommand. ExecuteSendDeviceCommand skips the confirmation dialog
                 // in this mode, so the write starts without asking the user.

@@ -180,7 +180,11 @@ namespace HGEngineeringTool.Drivers.HGT.Command
         [Utilities.Attributes.EnumDisplayName("ControllerExternalOutputTypesLogic2")]
         Logic2 = 0x03,
         [Utilities.Attributes.EnumDisplayName("ControllerExternalOutputTypesHold")]
-        Hold = 0x04
+        Hold = 0x04,
+        /// <summary>
+        /// ビジー出力（マスターのみ）
+        /// </summary>
+        BUSY = 0x05
     }
 
     /// <summary>
