@@ -1,6 +1,7 @@
 // Stand-in for OxyPlot.Wpf: the view side that Plot and PlotView share. It keeps the PlotModel
-// updated through OxyPlot.Core; there is no renderer, so nothing is drawn and the tracker,
-// zoom rectangle and cursor requests of the controller are ignored.
+// updated through OxyPlot.Core; there is no renderer, so nothing is drawn, mouse input is not
+// handed to the controller (its manipulators need the screen transforms a render sets), and the
+// tracker, zoom rectangle and cursor requests are ignored.
 using System.Windows;
 using System.Windows.Controls;
 

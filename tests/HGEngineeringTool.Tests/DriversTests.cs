@@ -10,6 +10,9 @@ using HgtCommand = HGEngineeringTool.Drivers.HGT.Command;
 using HlgCommandBase = HGEngineeringTool.Drivers.HLG.Command.CommandBase;
 using StandIn = HLG2ModbusTcpStandIn.HLG2ModbusTcpStandIn;
 
+// The program's singletons (ComObject, PollingManager, AppManager) are shared by all tests.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace HGEngineeringTool.Tests
 {
     /// <summary>

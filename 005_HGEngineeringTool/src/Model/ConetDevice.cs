@@ -73,6 +73,25 @@ namespace HGEngineeringTool.Model
         public ImageSource DeviceImage { get; protected set; }
         #endregion
 
+        /// <summary>
+        /// 機器画像をUIスレッドで読み込む（WPFのアプリケーションが無い、画面の無いときは画像を持たない）
+        /// </summary>
+        protected void LoadDeviceImage()
+        {
+            if (System.Windows.Application.Current != null)
+            {
+                LoadDeviceImageOnUiThread();
+            }
+        }
+
+        private void LoadDeviceImageOnUiThread()
+        {
+            System.Windows.Application.Current.Dispatcher.Invoke(() =>
+            {
+                DeviceImage = Managers.AppManager.Instance.GetDeviceImage(ProductInfo?.Thumbnail);
+            });
+        }
+
         #region コンストラクタ
 
         /// <summary>

@@ -306,9 +306,17 @@ namespace HGEngineeringTool.Model
         public ObservableCollection<DataPoint> RecievedWaveEdges { get; private set; }
 
         /// <summary>
-        /// 受光量波形の矢印
+        /// 受光量波形の矢印（グラフの矢印と同じ数、最初に使われたときに作る）
         /// </summary>
-        public ObservableCollection<ArrowGraphItem> RecievedWaveArrows { get; private set; }
+        public ObservableCollection<ArrowGraphItem> RecievedWaveArrows
+        {
+            get
+            {
+                return recievedWaveArrows ?? (recievedWaveArrows = new ObservableCollection<ArrowGraphItem>(
+                    Enumerable.Range(0, UserControls.RecievedWaveGraph.RecievedWaveGraph.RecievedWaveArrowsCount).Select(i => new ArrowGraphItem())));
+            }
+        }
+        private ObservableCollection<ArrowGraphItem> recievedWaveArrows;
 
         /// <summary>
         /// 基準波形
@@ -1365,8 +1373,6 @@ namespace HGEngineeringTool.Model
             ReferenceWave = new ObservableCollection<DataPoint>();
             MeasuredValues = new ObservableCollection<DataPoint>();
             LoggingDataList = new List<MeasuredValueLoggingData>();
-            RecievedWaveArrows = new ObservableCollection<ArrowGraphItem>(
-                Enumerable.Range(0, UserControls.RecievedWaveGraph.RecievedWaveGraph.RecievedWaveArrowsCount).Select(i => new ArrowGraphItem()));
             MeasuredValue = double.NaN;
             NormalValue = double.NaN;
             WorkInsertDirection = WorkInsertDirections.Non;
@@ -1394,18 +1400,6 @@ namespace HGEngineeringTool.Model
             Id = GetUniqueId();
             DisplaySettings = DeepCopyHelper.DeepCopy(Settings);
             LoadDeviceImage();
-        }
-
-        /// <summary>
-        /// 機器画像をUIスレッドで読み込む
-        /// </summary>
-        private void LoadDeviceImage()
-        {
-            // WPFのアプリケーションが無い（画面の無い）ときは画像を持たない
-            Application.Current?.Dispatcher.Invoke(() =>
-            {
-                DeviceImage = AppManager.Instance.GetDeviceImage(ProductInfo?.Thumbnail);
-            });
         }
         #endregion
     }

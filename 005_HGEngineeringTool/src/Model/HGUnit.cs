@@ -380,18 +380,6 @@ namespace HGEngineeringTool.Model
         }
 
         /// <summary>
-        /// 機器画像をUIスレッドで読み込む
-        /// </summary>
-        private void LoadDeviceImage()
-        {
-            // WPFのアプリケーションが無い（画面の無い）ときは画像を持たない
-            Application.Current?.Dispatcher.Invoke(() =>
-            {
-                DeviceImage = AppManager.Instance.GetDeviceImage(ProductInfo?.Thumbnail);
-            });
-        }
-
-        /// <summary>
         /// ファイルから読み込んだときの初期処理
         /// </summary>
         [OnDeserialized]

@@ -1100,6 +1100,7 @@ namespace HGEngineeringTool.ViewModel
                     switch (errorCode)
                     {
                         case FileHelper.DeserializeErrors.DataNotFound:
+                        case FileHelper.DeserializeErrors.NoSigned:
                             this.ShowMessageDialog(Resources.MsgFileTampering, MessageDialog.MessageTypes.Error);
                             return false;
 
@@ -1109,6 +1110,7 @@ namespace HGEngineeringTool.ViewModel
 
                         case FileHelper.DeserializeErrors.OpenError:
                         case FileHelper.DeserializeErrors.OtherError:
+                        case FileHelper.DeserializeErrors.Owner:
                             this.ShowMessageDialog(Resources.MsgFileOpenFailure, MessageDialog.MessageTypes.Error);
                             return false;
 

@@ -98,7 +98,7 @@ namespace HGEngineeringTool.ViewModel.Dialogs
         /// <summary>
         /// ドロップリスト選択
         /// </summary>
-        public string SelectedItem { get; private set; }
+        public string SelectedItem { get; set; }
 
         /// <summary>
         /// ダイアログが開く前に呼ばれます。
@@ -192,8 +192,6 @@ namespace HGEngineeringTool.ViewModel.Dialogs
         /// </summary>
         private void ExecuteDeleteCommand()
         {
-            // SelectedItem has a private setter and nothing in this class assigns it, so it can
-            // only be non-null if it is set from outside this class.
             if(SelectedItem != null)
             {
                 if (ShowMessageDialog(String.Format(Resources.IOLinkIODDImportDeleteCheck, SelectedItem), MessageDialog.MessageTypes.OkNg) != MessageBoxResult.Yes)

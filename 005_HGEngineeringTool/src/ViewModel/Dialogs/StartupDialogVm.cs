@@ -50,11 +50,10 @@ namespace HGEngineeringTool.ViewModel.Dialogs
             = new ObservableCollection<DeviceSelectorItem>();
 
         /// <summary>
-        /// Nothing in this class fills this list, so OK stays disabled for ReadDevice until
-        /// something outside sets it.
+        /// チェックされた接続可能なデバイスの行
         /// </summary>
-        public List<DeviceSelectorItem> SelectedItems { get; set;}
-            = new List<DeviceSelectorItem>();
+        public List<DeviceSelectorItem> SelectedItems
+            => Items.Where(x => x.Type == StyleType.Device && x.IsEnabled && x.IsSelected).ToList();
         #endregion
 
         #region Ctor

@@ -67,7 +67,7 @@ namespace HGEngineeringTool.ViewModel.Dialogs
         /// <summary>
         /// 選択したアイテムを格納するリストを取得、設定します。
         /// </summary>
-        public List<DeviceSelectorItem> SelectedItems { get; set; } = new List<DeviceSelectorItem>();
+        public List<DeviceSelectorItem> SelectedItems => this.Items.Where(x => x.Type == StyleType.Device && x.IsEnabled && x.IsSelected).ToList();
 
         /// <summary>
         /// <see cref="UnitSelectDialogVm"/>に新しいインスタンスを生成します。
@@ -348,8 +348,6 @@ namespace HGEngineeringTool.ViewModel.Dialogs
                     // Online mode clears the offline pick so the caller sees only one kind of
                     // result.
                     this.SelectedOfflineConetDevice = null;
-                    // SelectedItems is copied as is; entries that are disabled or unchecked are
-                    // not filtered out here.
                     foreach (DeviceSelectorItem item in this.SelectedItems)
                     {
                         this.SelectedOnlineConetDevcies.Add(item.ConetDevice);

@@ -1015,8 +1015,6 @@ namespace HGEngineeringTool.ViewModel.Pages
 
                 if (!this.PXController.WriteZoneSetNo(ZoneSetTypes.FollowInputInformation))
                 {
-                    PollingManager.Instance.ReadIoIndictor--;
-                    this.IsMonitoring = false;
                     ((MainWindowVm)Application.Current.MainWindow.DataContext).ShowMessageDialog(Resources.ControllerZoneSwitchingFailure, MessageDialog.MessageTypes.Error);
                     return;
                 }
