@@ -9,6 +9,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using Xunit;
 
 namespace HGEngineeringTool.Tests
@@ -100,6 +102,32 @@ namespace HGEngineeringTool.Tests
             Assert.False(controller.IsModified);
         }
 
+        /// <summary>
+        /// The program's AppManager as its start leaves it. Under the test host there is no entry
+        /// assembly, so its constructor stops where it looks for the program's folder (its fields
+        /// are set up by then); the database is opened from beside the tests instead.
+        /// </summary>
+        internal static AppManager StartedAppManager()
+        {
+            var instance = typeof(AppManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
+            if (instance.GetValue(null) == null)
+            {
+                var manager = (AppManager)FormatterServices.GetUninitializedObject(typeof(AppManager));
+                try
+                {
+                    typeof(AppManager).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(manager, null);
+                }
+                catch (TargetInvocationException)
+                {
+                }
+                var database = new DordeLin.Database(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "System", "Cache"));
+                database.Open("Default.db");
+                Solriro.ConetManager.Instance.ProductInfo = database.GetProducts();
+                instance.SetValue(null, manager);
+            }
+            return AppManager.Instance;
+        }
+
         [Fact]
         public void HgtProjectWithTwoControllersSavedAndOpenedBackEqual()
         {
@@ -114,7 +142,7 @@ namespace HGEngineeringTool.Tests
             unit.AddController(parent);
 
             var path = Path.Combine(Path.GetTempPath(), "modelhg-" + Guid.NewGuid().ToString("N") + ".xml");
-            AppManager.Instance.ClearDevices();
+            StartedAppManager().ClearDevices();
             AppManager.Instance.AddDevice(unit);
             try
             {

@@ -5,6 +5,21 @@
 
 namespace System.Windows
 {
+    /// <summary>The answer of a message box (the same values as WPF's).</summary>
+    public enum MessageBoxResult
+    {
+        None = 0,
+        OK = 1,
+        Cancel = 2,
+        Yes = 6,
+        No = 7
+    }
+
+    /// <summary>A window; none is shown under the tests.</summary>
+    public class Window
+    {
+    }
+
     /// <summary>The WPF application; none runs under the tests.</summary>
     public class Application
     {
