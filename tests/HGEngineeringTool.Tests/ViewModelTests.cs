@@ -1,17 +1,16 @@
 using HGEngineeringTool.Model;
 using HGEngineeringTool.Utilities.Helpers;
-using HGEngineeringTool.ViewModel;
 using HGEngineeringTool.ViewModel.Dialogs;
 using HGEngineeringTool.ViewModel.Items;
 using Solriro.Models;
-using System.Collections.Generic;
 using Xunit;
 
 namespace HGEngineeringTool.Tests
 {
     /// <summary>
-    /// View models whose rules run without WPF: the device choice of the start-up and unit
-    /// selection dialogs, and the firmware update result codes.
+    /// View-model rules that run without WPF: the device choice of the start-up dialog and the
+    /// firmware update result codes. (UnitSelectDialogVm's SelectType setter calls the
+    /// Dispatcher, so that dialog does not load under Mono.)
     /// </summary>
     public class ViewModelTests
     {
@@ -33,31 +32,6 @@ namespace HGEngineeringTool.Tests
 
             Assert.True(vm.OkCommand.CanExecute(null));
             Assert.Equal(new[] { chosen }, vm.SelectedItems);
-        }
-
-        [Fact]
-        public void UnitSelectOnlineTakesTheCheckedConnectableDevices()
-        {
-            var vm = new UnitSelectDialogVm(AddUnitTypes.Offline);
-            var chosen = DeviceRow(true);
-            var alreadyInProject = DeviceRow(true);
-            alreadyInProject.IsEnabled = false;
-            vm.Items.Add(chosen);
-            vm.Items.Add(alreadyInProject);
-
-            Assert.Equal(new[] { chosen }, vm.SelectedItems);
-        }
-
-        [Fact]
-        public void UnitSelectModeChangeNotifiesTheBoundProperty()
-        {
-            var vm = new UnitSelectDialogVm(AddUnitTypes.Offline);
-            var names = new List<string>();
-            vm.PropertyChanged += (s, e) => names.Add(e.PropertyName);
-
-            vm.SelectType = UnitSelectDialogVm.SelectTypes.Offline;
-
-            Assert.Contains(nameof(UnitSelectDialogVm.SelectType), names);
         }
 
         [Fact]
