@@ -4,6 +4,7 @@ using HGEngineeringTool.Drivers.PX.Commnad;
 using Solriro.Models;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using Xunit;
 using HgtCommand = HGEngineeringTool.Drivers.HGT.Command;
@@ -32,6 +33,17 @@ namespace HGEngineeringTool.Tests
         {
             // unit 1, read holding registers, start 250, 2 registers
             Assert.Equal(new byte[] { 0x01, 0x03, 0x00, 0xFA, 0x00, 0x02 }, new ComMeasuredValue().GetData());
+        }
+
+        [Fact]
+        public void HlgMultiRegisterWriteFrameHoldsItsRegisters()
+        {
+            // The write constructor sets CodeType before RegisterCount; the frame still has room for
+            // the four registers (7 + 4 * 2 bytes) and carries both thresholds.
+            var frame = new ComThreshold(0x01020304, 5).GetData();
+
+            Assert.Equal(15, frame.Length);
+            Assert.Equal(new byte[] { 0x04, 0x03, 0x02, 0x01, 0x05, 0x00, 0x00, 0x00 }, frame.Skip(2).Take(8));
         }
 
         [Fact]
