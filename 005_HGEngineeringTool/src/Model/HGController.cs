@@ -1199,7 +1199,7 @@ namespace HGEngineeringTool.Model
             var separator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
             var lines = new List<string>
             {
-                Resources.OtherCSVOutputTitleMeasure,
+                string.Format(Resources.OtherCSVOutputTitleMeasure, LoggingDataList.FirstOrDefault()?.AcquiredTime.ToShortDateString()),
                 string.Join(separator, Resources.OtherCSVOutputHeaderMeasure1, Resources.OtherCSVOutputHeaderMeasure2)
             };
             lines.AddRange(LoggingDataList.Where(data => data.IsUpdated)

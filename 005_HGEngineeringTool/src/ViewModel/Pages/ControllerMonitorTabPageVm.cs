@@ -190,7 +190,7 @@ namespace HGEngineeringTool.ViewModel.Pages
                     // text. A connection that is not open and a positive error count both show the
                     // communication error. The measure-mode error shows only when the connection
                     // is healthy.
-                    if (HgController.ConnectionState != ConnectionStatus.Open)
+                    if (HgController.ConnectionState != ConnectionStatus.UsbConvertor)
                     {
                         this.MonitorMaskText = conectionErrorText;
                         this.isVisibleMonitorMask = true;
