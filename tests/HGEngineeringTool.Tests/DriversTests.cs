@@ -126,6 +126,15 @@ namespace HGEngineeringTool.Tests
         }
 
         [Fact]
+        public void PxSystemDataSaveIsSentAsWrite()
+        {
+            // like the parameter save at 0x4000-0x4002, the system data save at 0x4003 is a WD request
+            var frame = new ComSystemDataSave(0x1100, 0x0200).GetData();
+
+            Assert.Equal(new byte[] { (byte)'W', (byte)'D', 0x03, 0x40 }, frame.Take(4));
+        }
+
+        [Fact]
         public void SimulatedUnitKeepsWrittenValue()
         {
             new ComOffSetValue(1234).DummyResponse("DRV-SIM");

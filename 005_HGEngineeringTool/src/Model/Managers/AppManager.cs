@@ -389,8 +389,8 @@ namespace HGEngineeringTool.Model.Managers
 
             // 変更された接続機器の情報を取得
             var devices = ConetManager.Instance.UpdateDevices(type);
-            // Only HGT USB devices are added. A new device with another ProductId hits continue,
-            // which also skips the NotFoundCnt check below.
+            // HGT USB, PX300, HL-G2 IPv4 and IO-Link master devices are added. A new device with
+            // another ProductId hits continue, which also skips the NotFoundCnt check below.
             foreach (var d in devices.Values.ToList())
 
             {
@@ -401,6 +401,18 @@ namespace HGEngineeringTool.Model.Managers
                     {
                         case HgtUsbProductId:
                             newDevice = new HGUnit(d);
+                            break;
+
+                        case Px300UsbProductId:
+                            newDevice = new PXController(d);
+                            break;
+
+                        case Hlg2IPv4ProductId:
+                            newDevice = new HLGController(d);
+                            break;
+
+                        case ScLg2CefProductId:
+                            newDevice = new IOLinkMasterLG2(d);
                             break;
 
                         default:

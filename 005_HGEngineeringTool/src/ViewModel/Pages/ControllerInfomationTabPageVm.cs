@@ -1630,8 +1630,6 @@ namespace HGEngineeringTool.ViewModel.Pages
 
                 // 情報取得するため ※Enterでは読まれない
                 PollingManager.Instance.ReadAllInfo++;
-                // This subscribes on every EnterPage call; ExitPage does not remove the handler,
-                // so each entry adds one more call of Instance_EventVerySlow per very-slow event.
                 PollingManager.Instance.EventVerySlow += this.Instance_EventVerySlow;
 
             }
@@ -1731,6 +1729,7 @@ namespace HGEngineeringTool.ViewModel.Pages
 
             // 情報取得解除
             PollingManager.Instance.ReadAllInfo--;
+            PollingManager.Instance.EventVerySlow -= this.Instance_EventVerySlow;
 
             // This always returns true, so leaving the page is never cancelled here.
             return true;

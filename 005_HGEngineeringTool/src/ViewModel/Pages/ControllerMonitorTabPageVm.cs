@@ -436,10 +436,8 @@ namespace HGEngineeringTool.ViewModel.Pages
             PollingManager.Instance.IsEnabled = true;
             this.UpdateState(StateFlag.Stop);
 
-            // Unsubscribing and decrementing happen only for an HG controller. For an HLG
-            // controller the counts raised in EnterPage stay raised, and the handler stays
-            // attached.
-            if (this.HgController != null)
+            // The handler and the counts raised in EnterPage are released for HG and HLG alike.
+            if (this.ConetDevice != null)
             {
                 // 受信波形更新
                 PollingManager.Instance.EventFast -= this.ReceivedWaveFunc;

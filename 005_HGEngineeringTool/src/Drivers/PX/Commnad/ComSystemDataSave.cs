@@ -15,7 +15,7 @@ namespace HGEngineeringTool.Drivers.PX.Commnad
         public ComSystemDataSave(ushort address, ushort size)
         {
 
-            // CodeType is not set here, so the command is sent with the base class's default type.
+            CodeType = CommandCodeTypes.WD;
             FirstWordNo = 0x4003;
             ParameterSize = StartAddressLength + DataSizeLength;
             // No reply payload is expected; the address and size alone tell the device which range
