@@ -1,9 +1,15 @@
 using HGEngineeringTool.Drivers.PX.Commnad;
 using HGEngineeringTool.Model;
+using HGEngineeringTool.Model.Managers;
+using Solriro;
+using Solriro.Drivers;
 using Solriro.Models;
 using Solriro.Types;
+using System;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using Xunit;
 
@@ -20,6 +26,36 @@ namespace HGEngineeringTool.Tests
             var ci = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.Mock | ConetEnums.ConnectionTypes.Usb };
             var device = new Device(new DeviceId(code.Concat(Encoding.ASCII.GetBytes(serialNo)).ToArray()), "PX", ci, new HardwareInfo(), new DeviceStatus());
             return new PXController(device);
+        }
+
+        [Fact]
+        public void FoundMockPxUnitComesOnlineAndReadsItsSettings()
+        {
+            // A PX300 USB mock (product 262912), as DeviceMockManager keeps it, found through
+            // ConetManager and taken in by AppManager as a PXController on the simulated unit.
+            var ci = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.Mock | ConetEnums.ConnectionTypes.Usb, SerialOptions = { Port = "COM0" } };
+            var mock = new Device(new DeviceId(new byte[] { 0x04, 0x03, 0, 0, 0x50, 0x58, 0x54, 0x30, 0x30, 0x30, 0x30, 0x32 }), "PX300", ci, new HardwareInfo(), new DeviceStatus());
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(dir);
+            using (var fs = File.Create(dir + mock.DeviceId.DeviceCodeString + ".bin"))
+            {
+                new BinaryFormatter().Serialize(fs, mock);
+            }
+            ConetManager.MockPath = dir;
+            DeviceMockManager.UnloadMocks();
+            try
+            {
+                var manager = ModelHgTests.StartedAppManager();
+                manager.UpdateDevices(ConetManager.UpdateTypes.Existence | ConetManager.UpdateTypes.State);
+
+                var px = manager.FoundDevices.OfType<PXController>().Single(c => c.DeviceInfo.DeviceId.DeviceCodeString == mock.DeviceId.DeviceCodeString);
+                Assert.True(px.ReadSettings());
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+                DeviceMockManager.UnloadMocks();
+            }
         }
 
         [Fact]

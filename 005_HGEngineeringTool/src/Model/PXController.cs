@@ -80,7 +80,7 @@ namespace HGEngineeringTool.Model
         public PXController(Product product) : base(product)
         {
             IsEnabled = true;
-            SetDeviceImage();
+            LoadDeviceImage();
             Settings = new PXControllerSetting();
             DisplaySettings = Settings.DeepCopy();
         }
@@ -96,7 +96,7 @@ namespace HGEngineeringTool.Model
             // 対応していない機器はProductInfoがnullのまま
             if (ProductInfo != null)
             {
-                SetDeviceImage();
+                LoadDeviceImage();
             }
             comm = new PXComm(DeviceInfo.ConnectionInfo.SerialOptions);
             SerialNo = Encoding.ASCII.GetString(DeviceInfo.DeviceId.DeviceCode, 4, 8);
@@ -1129,22 +1129,6 @@ namespace HGEngineeringTool.Model
         }
 
         /// <summary>
-        /// 機器画像を設定する
-        /// </summary>
-        private void SetDeviceImage()
-        {
-            var path = Path.Combine(AppPath.Instance.PortalCachePath, ProductInfo.Thumbnail);
-            if (!File.Exists(path))
-            {
-                path = Path.Combine(AppPath.Instance.PortalCachePath, "_System/ProductImg/_dummy.png");
-            }
-            Application.Current.Dispatcher.Invoke(() =>
-            {
-                DeviceImage = new BitmapImage(new Uri(path));
-            });
-        }
-
-        /// <summary>
         /// ファイルから読み込んだときの初期処理
         /// </summary>
         [OnDeserialized]
@@ -1159,7 +1143,7 @@ namespace HGEngineeringTool.Model
             AreaIntrusionResults = new bool[3];
             LoggingDatas = new List<PXLoggingData>();
             Outputs = new bool[4];
-            SetDeviceImage();
+            LoadDeviceImage();
         }
         #endregion
 

@@ -20,6 +20,15 @@ namespace System.Windows
     {
     }
 
+    /// <summary>A message box; none is shown under the tests, so it is never answered.</summary>
+    public static class MessageBox
+    {
+        public static MessageBoxResult Show(string messageBoxText, string caption)
+        {
+            return MessageBoxResult.None;
+        }
+    }
+
     /// <summary>The WPF application; none runs under the tests.</summary>
     public class Application
     {
