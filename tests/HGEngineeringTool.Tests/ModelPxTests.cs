@@ -43,6 +43,7 @@ namespace HGEngineeringTool.Tests
             }
             ConetManager.MockPath = dir;
             DeviceMockManager.UnloadMocks();
+            Solriro.Drivers.Conet.ConetComm.BroadcastAddress = System.Net.IPAddress.Loopback;
             try
             {
                 var manager = ModelHgTests.StartedAppManager();
