@@ -47,6 +47,9 @@ namespace HGEngineeringTool
                 var culture = CultureInfo.GetCultureInfo(lcid);
                 Thread.CurrentThread.CurrentUICulture = culture;
                 CultureInfo.DefaultThreadCurrentUICulture = culture;
+                // 言語変更の判定（MainWindowVm.SetNewLanguage）は CurrentCulture を見る
+                Thread.CurrentThread.CurrentCulture = culture;
+                CultureInfo.DefaultThreadCurrentCulture = culture;
             }
 
             AppManager.Instance.HgArgs = e.Args;

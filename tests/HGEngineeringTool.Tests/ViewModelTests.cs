@@ -8,8 +8,8 @@ using Xunit;
 namespace HGEngineeringTool.Tests
 {
     /// <summary>
-    /// View-model rules that run without WPF: the device choice of the start-up dialog and the
-    /// firmware update result codes. (UnitSelectDialogVm's SelectType setter calls the
+    /// View-model rules that run without WPF: the device choice of the start-up and go-online
+    /// dialogs and the firmware update result codes. (UnitSelectDialogVm's SelectType setter calls the
     /// Dispatcher, so that dialog does not load under Mono.)
     /// </summary>
     public class ViewModelTests
@@ -32,6 +32,18 @@ namespace HGEngineeringTool.Tests
 
             Assert.True(vm.OkCommand.CanExecute(null));
             Assert.Equal(new[] { chosen }, vm.SelectedItems);
+        }
+
+        [Fact]
+        public void GoOnlineOkTakesTheCheckedFoundDevice()
+        {
+            var vm = new GoOnlineDialogVm(new HGUnit(new Product { Key = 131584, Name = "HG-T" }), Solriro.Types.ConetEnums.ConnectionTypes.Usb_Hgt);
+            var chosen = DeviceRow(true);
+            vm.Items.Add(DeviceRow(false));
+            vm.Items.Add(chosen);
+
+            Assert.True(vm.OkCommand.CanExecute(null));
+            Assert.Same(chosen, vm.SelectedItem);
         }
 
         [Fact]

@@ -627,9 +627,6 @@ namespace HGEngineeringTool.ViewModel
                 {
                     // オンラインデバイスの場合
                     var unit = new HGUnit(device);
-                    // The unit is added before AddOnlineDevices runs. AddOnlineDevices skips any
-                    // device that is already contained, so this unit is not read again there.
-                    AppManager.Instance.AddDevice(unit);
                     this.ShowSplash(Resources.MsgReadingSetting, null);
 
                     await Task.Run(() => this.AddOnlineDevices(new List<ConetDevice> { unit }));
@@ -648,7 +645,6 @@ namespace HGEngineeringTool.ViewModel
                 {
                     // IO-LINK通信ユニット
                     var master = new HGEngineeringTool.Model.IOLinkMasterLG2(device);
-                    AppManager.Instance.AddDevice(master);
                     this.ShowSplash(Resources.MsgReadingSetting, null);
 
                     await Task.Run(() => this.AddOnlineDevices(new List<ConetDevice> { master }));
@@ -2790,9 +2786,9 @@ namespace HGEngineeringTool.ViewModel
                     }
 
                     var unit = item as HGEngineeringTool.Model.HGUnit;
-                    // Only units that are marked online and whose connection is also in the Online
-                    // state are written.
-                    if (!unit.IsOnline || unit.DeviceInfo.ConnectionInfo.ConnectionState != ConetEnums.ConnectionStatus.Online)
+                    // Only units that are marked online and whose controllers answer over the
+                    // converter (UsbConvertor, the HG-T connected state) are written.
+                    if (!unit.IsOnline || unit.DeviceInfo.ConnectionInfo.ConnectionState != ConetEnums.ConnectionStatus.UsbConvertor)
                     {
                         continue;
                     }

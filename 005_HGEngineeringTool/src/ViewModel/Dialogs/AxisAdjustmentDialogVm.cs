@@ -198,7 +198,7 @@ namespace HGEngineeringTool.ViewModel.Dialogs
                 // is also shown in that case.
                 var isCommSuccessed = false;
 
-                if (HgController.ConnectionState == ConnectionStatus.Connected)
+                if (HgController.ConnectionState == ConnectionStatus.UsbConvertor)
                 {
                     ShowSplash(Resources.MsgOpticalAxisAdjustmentLeave, null);
 
@@ -414,7 +414,7 @@ namespace HGEngineeringTool.ViewModel.Dialogs
         private void ErrorPollingHander(object o, PollingEventArgs pollingEventArgs)
         {
             // 通信ができ、エラーがあるとき
-            if (HgController.ConnectionState == ConnectionStatus.Connected && HgController.ErrorCount != 0)
+            if (HgController.ConnectionState == ConnectionStatus.UsbConvertor && HgController.ErrorCount != 0)
             {
                 // The polling event is raised off the UI thread, so the message box and close must
                 // run on the dispatcher.

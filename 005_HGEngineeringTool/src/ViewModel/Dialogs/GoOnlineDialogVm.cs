@@ -50,7 +50,10 @@ namespace HGEngineeringTool.ViewModel.Dialogs
         public Action<string, Action> ShowSplash { get; set; }
         public Action<IDialogVm> ShowDialogWindow { get; set; }
         public Action CloseSplash { get; set; }
-        public DeviceSelectorItem SelectedItem { get; set; }
+        /// <summary>
+        /// チェックされた接続可能なデバイスの行（先頭）
+        /// </summary>
+        public DeviceSelectorItem SelectedItem => Items.FirstOrDefault(x => x.Type == StyleType.Device && x.IsEnabled && x.IsSelected);
         public bool Result { get; private set; }
 
         public void EnterDialog()

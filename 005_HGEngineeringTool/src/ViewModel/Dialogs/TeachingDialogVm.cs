@@ -1088,7 +1088,7 @@ namespace HGEngineeringTool.ViewModel.Dialogs
 
             // Called from polling on a non-UI thread. Any offline state or device error closes the
             // dialog after showing a message.
-            if ((HgController.ConnectionState == ConnectionStatus.Online) && (HgController.ErrorCount == 0))
+            if ((HgController.ConnectionState == ConnectionStatus.UsbConvertor) && (HgController.ErrorCount == 0))
             {
                 return;
             }

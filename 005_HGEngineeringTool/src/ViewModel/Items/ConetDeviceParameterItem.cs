@@ -8,7 +8,7 @@ namespace HGEngineeringTool.ViewModel.Items
     /// </summary>
     public class ConetDeviceParameterItem : ViewModelBase
     {
-        private bool isChecked;
+        private bool isChecked = true;
 
         /// <summary>
         /// コンストラクタ
@@ -30,7 +30,7 @@ namespace HGEngineeringTool.ViewModel.Items
         public string Label => EnumDisplayNameBaseAttribute.GetLabel(this.ControllerParameterType);
 
         /// <summary>
-        /// 貼り付ける項目か
+        /// 貼り付ける項目か（ダイアログは全項目チェック済みで始まる）
         /// </summary>
         public bool IsChecked
         {

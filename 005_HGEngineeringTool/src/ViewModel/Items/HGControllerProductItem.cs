@@ -47,9 +47,9 @@ namespace HGEngineeringTool.ViewModel.Items
         public string Label { get; }
 
         /// <summary>
-        /// 既存コントローラのID（新規はnull）
+        /// 既存コントローラのID（新規は空文字、構成編集で辞書のキーに使う）
         /// </summary>
-        public string Id { get; set; }
+        public string Id { get; set; } = string.Empty;
 
         /// <summary>
         /// 接続順（親機が1）

@@ -63,7 +63,6 @@ namespace HGEngineeringTool.ViewModel.Pages
 
         /// <summary>
         /// Each assignment, even to the same value, first copies the old value into preTabType.
-        /// That copy is what a cancelled tab click rolls back to.
         /// </summary>
         public PageTypes CurrentTabType
         {
@@ -364,16 +363,15 @@ namespace HGEngineeringTool.ViewModel.Pages
 
         /// <summary>
         /// Tab click handler; sender is the clicked tab's PageTypes value. If the current tab
-        /// refuses to exit, the previous tab type is restored and a change notice is raised so the
-        /// view reselects it; the current tab view model stays the same.
+        /// refuses to exit, the tab type stays as it is and a change notice is raised so the view
+        /// reselects it; the current tab view model stays the same.
         /// </summary>
         private void ExecuteTabClickCommand(object sender)
         {
             //現在のタブの終了処理
             if (this.currentTabPageVm != null && !this.currentTabPageVm.ExitPage())
             {
-                //キャンセルされた時は元に戻す
-                this.CurrentTabType = this.preTabType;
+                //キャンセルされた時は元に戻す（CurrentTabTypeは表示中のタブのまま）
                 // The CurrentTabType setter raises no notification, so the view is told here
                 // explicitly to move its selection back.
                 this.OnPropertyChanged(() => this.CurrentTabType);
