@@ -92,5 +92,17 @@ namespace HGEngineeringTool.Tests
             Assert.Equal(2, ConetManager.Instance.UpdateDevices(types)[dev.DeviceId.DeviceCodeString].NotFoundCnt);
             Assert.False(ConetManager.Instance.UpdateDevices(types).ContainsKey(dev.DeviceId.DeviceCodeString));
         }
+
+        /// <summary>
+        /// A second instance of the program finds the IPC port taken by the first: it goes on
+        /// without the IPC server instead of failing at the start.
+        /// </summary>
+        [Fact]
+        public void SecondIpcServerOfOneToolStartsWithoutThePort()
+        {
+            var name = "HGEngineeringToolTest" + Guid.NewGuid().ToString("N");
+            new Solriro.Drivers.IPC.IpcComm(name, d => { }, d => { });
+            new Solriro.Drivers.IPC.IpcComm(name, d => { }, d => { });
+        }
     }
 }

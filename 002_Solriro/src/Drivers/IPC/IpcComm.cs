@@ -12,9 +12,20 @@ namespace Solriro.Drivers.IPC
     /// </summary>
     public class IpcComm
     {
+        /// <remarks>
+        /// 二つ目に起動したツールでは、最初のツールがすでにポートを受け持っているため、受け口なしで動きます。
+        /// </remarks>
         public IpcComm(string toolName, Action<Device> onDeviceAdd, Action<Device> onDeviceSelectedChanged)
         {
-            ChannelServices.RegisterChannel(new IpcServerChannel(toolName), false);
+            try
+            {
+                ChannelServices.RegisterChannel(new IpcServerChannel(toolName), false);
+            }
+            catch (Exception ex)
+            {
+                ConetCommon.Logs.ConetLog.Print(ConetCommon.Logs.LogLevels.Warning, ConetCommon.Logs.LogTypes.Common, "IPCの受け口を開けません: " + ex.Message);
+                return;
+            }
             RemotingServices.Marshal(new IpcReceiver(onDeviceAdd, onDeviceSelectedChanged), "Device");
         }
     }
