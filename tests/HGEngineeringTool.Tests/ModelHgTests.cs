@@ -129,7 +129,7 @@ namespace HGEngineeringTool.Tests
         }
 
         [Fact]
-        public void HgtProjectWithTwoControllersSavedAndOpenedBackEqual()
+        public void ProjectOfHgUnitPxAndHlg2SavedAndOpenedBackEqual()
         {
             var unit = new HGUnit(new Product { Key = 131840, Name = "SC-HG1-485", Thumbnail = "none.png" });
             var parent = new HGController(new Product { Key = 204800, Name = "HG-TC101", Thumbnail = "none.png" }) { ControllerNo = 0 };
@@ -140,10 +140,18 @@ namespace HGEngineeringTool.Tests
             child.DisplaySettings.MeasureMode = MeasureModes.OpeCEN;
             unit.AddController(child);
             unit.AddController(parent);
+            var px = new PXController(new Product { Key = 262912, Name = "PX300", Thumbnail = "none.png" });
+            px.WriteLabel("px-1");
+            px.DisplaySettings.MountAngle = 30;
+            var hlg = new HLGController(new Product { Key = 25344, Name = "HLG2", Thumbnail = "none.png" }, Drivers.HLG.Command.HLG2ProductTypes.Hlg205);
+            hlg.WriteLabel("hlg-1");
+            hlg.DisplaySettings.ThresholdA = 2.5;
 
             var path = Path.Combine(Path.GetTempPath(), "modelhg-" + Guid.NewGuid().ToString("N") + ".xml");
             StartedAppManager().ClearDevices();
             AppManager.Instance.AddDevice(unit);
+            AppManager.Instance.AddDevice(px);
+            AppManager.Instance.AddDevice(hlg);
             try
             {
                 Assert.True(AppManager.Instance.ProjectFileSave(path));
@@ -155,6 +163,15 @@ namespace HGEngineeringTool.Tests
                 Assert.Equal(new[] { 204800, 204802 }, opened.Children_.Select(c => c.ProductInfo.Key));
                 Assert.True(opened.Children_.Zip(unit.Children_, (o, s) => EqualsHelper.ValueEquals(o.Settings, s.DisplaySettings)).All(equal => equal));
                 Assert.False(opened.Children_[1].IsModified);
+                var openedPx = AppManager.Instance.EditDevices.OfType<PXController>().Single();
+                Assert.Equal("px-1", openedPx.Label);
+                Assert.Equal(30, openedPx.Settings.MountAngle);
+                Assert.False(openedPx.IsModified);
+                var openedHlg = AppManager.Instance.EditDevices.OfType<HLGController>().Single();
+                Assert.NotSame(hlg, openedHlg);
+                Assert.Equal("hlg-1", openedHlg.Label);
+                Assert.Equal(2.5, openedHlg.Settings.ThresholdA);
+                Assert.False(openedHlg.IsModified);
             }
             finally
             {

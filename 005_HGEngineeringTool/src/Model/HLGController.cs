@@ -44,23 +44,8 @@ namespace HGEngineeringTool.Model
         {
             IsEnabled = true;
 
-            // サムネイル画像
-            if (File.Exists(Path.Combine(AppPath.Instance.PortalCachePath, ProductInfo.Thumbnail)))
-            {
-                // The BitmapImage is created on the UI thread so WPF bindings can use it. The
-                // constructor blocks until that is done.
-                Application.Current.Dispatcher.Invoke(() =>
-                {
-                    DeviceImage = new BitmapImage(new Uri(Path.Combine(AppPath.Instance.PortalCachePath, ProductInfo.Thumbnail)));
-                });
-            }
-            else
-            {
-                Application.Current.Dispatcher.Invoke(() =>
-                {
-                    DeviceImage = new BitmapImage(new Uri(Path.Combine(AppPath.Instance.PortalCachePath, "_System/ProductImg/_dummy.png")));
-                });
-            }
+            // サムネイル画像 (UIスレッドで読み込む)
+            LoadDeviceImage();
 
             ProductType = productCode;
             // The product code is cast directly to a range type, so the two enums must share
@@ -113,21 +98,8 @@ namespace HGEngineeringTool.Model
             IsEnabled = true;
             Id = device.DeviceId.DeviceCodeString;
 
-            // サムネイル画像
-            if (File.Exists(Path.Combine(AppPath.Instance.PortalCachePath, ProductInfo.Thumbnail)))
-            {
-                Application.Current.Dispatcher.Invoke(() =>
-                {
-                    DeviceImage = new BitmapImage(new Uri(Path.Combine(AppPath.Instance.PortalCachePath, ProductInfo.Thumbnail)));
-                });
-            }
-            else
-            {
-                Application.Current.Dispatcher.Invoke(() =>
-                {
-                    DeviceImage = new BitmapImage(new Uri(Path.Combine(AppPath.Instance.PortalCachePath, "_System/ProductImg/_dummy.png")));
-                });
-            }
+            // サムネイル画像 (UIスレッドで読み込む)
+            LoadDeviceImage();
 
             ProductType = default(HLG2ProductTypes);
             RangeType = default(HLG2RangeTypes);
@@ -2144,6 +2116,14 @@ namespace HGEngineeringTool.Model
                 return false;
             }
 
+            // オフラインではモデルにだけ持つ (プロジェクトファイルに保存される)
+            if (!IsOnline)
+            {
+                Label = label;
+                OnPropertyChanged(() => Label);
+                return true;
+            }
+
             if (SendCommand(comLabel) == false)
             {
                 ConetLog.Print(LogLevels.Error, LogTypes.IG, "ラベルの書き込みで失敗しました");
@@ -2683,17 +2663,8 @@ namespace HGEngineeringTool.Model
 
             DisplaySettings = DeepCopyHelper.DeepCopy(Settings);
 
-            // サムネイル画像
-            if (File.Exists(Path.Combine(AppPath.Instance.PortalCachePath, ProductInfo.Thumbnail )))
-            {
-                // This path runs during deserialization without the dispatcher, so it assumes it
-                // runs on the UI thread.
-                DeviceImage = new BitmapImage(new Uri(Path.Combine(AppPath.Instance.PortalCachePath, ProductInfo.Thumbnail)));
-            }
-            else
-            {
-                DeviceImage = new BitmapImage(new Uri(Path.Combine(AppPath.Instance.PortalCachePath, "_System/ProductImg/_dummy.png")));
-            }
+            // サムネイル画像 (UIスレッドで読み込む)
+            LoadDeviceImage();
         }
     }
 }

@@ -540,22 +540,15 @@ namespace HGEngineeringTool.Model.Managers
 
             var xmlVersion = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
 
-            bool result;
-            lock (fileLockObject)
+            // The file holds every device of the tree whose class is a data contract.
+            var editList = new Dictionary<string, ConetDevice>();
+            foreach (var key in this.editDevices)
             {
-                // The file format holds HGUnit entries only; any other type is left out of the
-                // file after the assertion has been logged.
-                var editList = new Dictionary<string, HGUnit>();
-                foreach (var key in this.editDevices)
-                {
-                    ConetLog.Assert(key.Value is HGUnit, LogTypes.Application, "editDevicesが必ずHGUnitであることを想定");
-                    if (key.Value is HGUnit unit) editList.Add(key.Key, unit);
-                }
-
-                result = FileHelper.Serialize(editList, filePath ?? string.Empty,
-                    FileHelper.SerializeFormat.Indent,
-                    ProjectFileVersion, xmlVersion.FileVersion);
+                if (ProjectFileDeviceTypes.Contains(key.Value.GetType())) editList.Add(key.Key, key.Value);
             }
+
+            bool result = Write(editList, ProjectFileDeviceTypes, filePath,
+                ProjectFileVersion, FileHelper.SerializeFormat.Indent, xmlVersion.FileVersion);
 
             // Only HGUnit controllers are restored from the stash. PXController and HLGController
             // keep the DisplaySettings copy as their Settings.
@@ -730,7 +723,7 @@ namespace HGEngineeringTool.Model.Managers
                             return false;
                         }
 
-                        readResult = FileHelper.Deserialize<Dictionary<string, HGUnit>>(tempFilePath, ref readObject, FileHelper.SerializeFormat.Normal, ProjectFileVersion);
+                        readResult = FileHelper.Deserialize<Dictionary<string, ConetDevice>>(tempFilePath, ref readObject, FileHelper.SerializeFormat.Normal, ProjectFileVersion, knownTypes: ProjectFileDeviceTypes);
                     }
                     finally
                     {
@@ -744,7 +737,7 @@ namespace HGEngineeringTool.Model.Managers
                 }
                 else
                 {
-                    readResult = FileHelper.Deserialize<Dictionary<string, HGUnit>>(filePath, ref readObject, FileHelper.SerializeFormat.Indent, ProjectFileVersion);
+                    readResult = FileHelper.Deserialize<Dictionary<string, ConetDevice>>(filePath, ref readObject, FileHelper.SerializeFormat.Indent, ProjectFileVersion, knownTypes: ProjectFileDeviceTypes);
                 }
 
                 // 読み込みでエラーを発生した際にユーザに選択を求める.
@@ -761,8 +754,8 @@ namespace HGEngineeringTool.Model.Managers
                     return false;
                 }
 
-                var openDevices = (Dictionary<string, HGUnit>)readObject;
-                foreach (var device in openDevices.Values.ToList())
+                var openDevices = (Dictionary<string, ConetDevice>)readObject;
+                foreach (var device in openDevices.Values.OfType<HGUnit>().ToList())
                 {
                     device.UpdateFileVersion(xmlFileVersion); // UpdateFileVersionはOpenedEditTreeを更新してしまうのでClearDevices前に行わないとPortNameがnullになる
                 }
@@ -1046,6 +1039,11 @@ namespace HGEngineeringTool.Model.Managers
         /// ProjectFileのVersion
         /// </summary>
         private static readonly Version ProjectFileVersion = new Version("1.1.0.0");
+
+        /// <summary>
+        /// ProjectFileに保存するデバイスの型 (データコントラクトのデバイス)
+        /// </summary>
+        private static readonly List<Type> ProjectFileDeviceTypes = new List<Type> { typeof(HGUnit), typeof(PXController), typeof(HLGController) };
 
         /// <summary>
         /// AppManagerのインスタンスを格納

@@ -183,8 +183,9 @@ namespace ConetCommon.Utilities.Helpers
         /// <param name="format">保存形式</param>
         /// <param name="fileVersion">現在のファイルバージョン</param>
         /// <param name="softVersion">現在のソフトバージョン (ログ用)</param>
+        /// <param name="knownTypes">既知の型</param>
         /// <returns>読込結果</returns>
-        public static DeserializeErrors Deserialize<T>(string path, ref object obj, SerializeFormat format = SerializeFormat.Normal, Version fileVersion = null, string softVersion = null)
+        public static DeserializeErrors Deserialize<T>(string path, ref object obj, SerializeFormat format = SerializeFormat.Normal, Version fileVersion = null, string softVersion = null, List<Type> knownTypes = null)
         {
             if (!File.Exists(path))
             {
@@ -199,7 +200,7 @@ namespace ConetCommon.Utilities.Helpers
                     return DeserializeErrors.DataNotFound;
                 }
 
-                obj = ReadObject(typeof(T), path, format, null);
+                obj = ReadObject(typeof(T), path, format, knownTypes);
             }
             catch (SerializationException ex)
             {
