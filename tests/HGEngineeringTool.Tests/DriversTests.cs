@@ -28,22 +28,38 @@ namespace HGEngineeringTool.Tests
             return new HLGModbusTcpComm(options);
         }
 
+        /// <summary>A unit whose registers 0-6000 all read 0.</summary>
+        private static StandIn Unit()
+        {
+            return new StandIn(Enumerable.Range(0, 6001).ToDictionary(address => address, address => (ushort)0));
+        }
+
+        /// <summary>Sends the commands in order over one connection, as HLGController does; each must succeed.</summary>
+        private static void Send(HLGModbusTcpComm comm, params HlgCommandBase[] commands)
+        {
+            foreach (var command in commands)
+            {
+                Assert.True(comm.SendCommand(command), command.GetType().Name + ": " + command.Result);
+            }
+        }
+
         [Fact]
         public void HlgCommandBaseBuildsReadRequest()
         {
             // unit 1, read holding registers, start 250, 2 registers
             Assert.Equal(new byte[] { 0x01, 0x03, 0x00, 0xFA, 0x00, 0x02 }, new ComMeasuredValue().GetData());
+            // MBAP header: the length counts the unit id and the PDU, 6 bytes
+            Assert.Equal(new byte[] { 0, 0, 0, 0, 0, 6 }, new ComMeasuredValue().CreateModbusTcpHeader());
         }
 
         [Fact]
         public void HlgMultiRegisterWriteFrameHoldsItsRegisters()
         {
             // The write constructor sets CodeType before RegisterCount; the frame still has room for
-            // the four registers (7 + 4 * 2 bytes) and carries both thresholds.
+            // the four registers: address 158, count 4, byte count 8, then A and B high word first.
             var frame = new ComThreshold(0x01020304, 5).GetData();
 
-            Assert.Equal(15, frame.Length);
-            Assert.Equal(new byte[] { 0x04, 0x03, 0x02, 0x01, 0x05, 0x00, 0x00, 0x00 }, frame.Skip(2).Take(8));
+            Assert.Equal(new byte[] { 0x01, 0x10, 0x00, 0x9E, 0x00, 0x04, 0x08, 0x01, 0x02, 0x03, 0x04, 0x00, 0x00, 0x00, 0x05 }, frame);
         }
 
         [Fact]
@@ -85,6 +101,142 @@ namespace HGEngineeringTool.Tests
 
                 Assert.False(comm.SendCommand(command));
                 Assert.Equal(HlgCommandBase.CommandResultTypes.DataAddressError, command.Result);
+                comm.Close();
+            }
+        }
+
+        [Fact]
+        public void HlgSettingsWrittenAreReadBack()
+        {
+            using (var unit = Unit())
+            {
+                var comm = TcpTo(unit);
+                // WriteSettings' order, preset on (zero set first), then ReadSettings' order
+                Send(comm, new ComThreshold(12345, -8000), new ComHysteresis(300), new ComOffDelay(OffDelayLevels.Level_40),
+                    new ComAlarmDigitalOutputType(AlarmDigitalOutputTypes.FixedValue), new ComAlarmDelayCount(5), new ComPanelDisplay(HLGDigitTypes.Digit4),
+                    new ComOrganicElExtinctionTime(30), new ComOrganicElExtinctionluminance(LuminanceModes.High), new ComOrganicElExtinctionInversionMode(true),
+                    new ComZeroSet(true), new ComZeroSetValue(), new ComOffSetValue(-70000), new ComPreSet(true));
+                var threshold = new ComThreshold();
+                var hysteresis = new ComHysteresis();
+                var offDelay = new ComOffDelay();
+                var alarmType = new ComAlarmDigitalOutputType();
+                var alarmDelay = new ComAlarmDelayCount();
+                var panel = new ComPanelDisplay();
+                var elTime = new ComOrganicElExtinctionTime();
+                var elLuminance = new ComOrganicElExtinctionluminance();
+                var elReverse = new ComOrganicElExtinctionInversionMode();
+                var offSet = new ComOffSetValue();
+                var preSet = new ComPreSet();
+                Send(comm, threshold, hysteresis, offDelay, alarmType, alarmDelay, panel, elTime, elLuminance, elReverse, offSet, new ComZeroSetValue(), preSet);
+
+                Assert.Equal(new object[] { 12345, -8000, 300, OffDelayLevels.Level_40, AlarmDigitalOutputTypes.FixedValue, (ushort)5, HLGDigitTypes.Digit4, (ushort)30, LuminanceModes.High, true, -70000, true },
+                    new object[] { threshold.ThresholdA, threshold.ThresholdB, hysteresis.Hysteresis, offDelay.OffDelay, alarmType.Type, alarmDelay.Count, panel.Type, elTime.Time, elLuminance.Mode, elReverse.IsReverse, offSet.OffSetValue, preSet.IsPreSetOn });
+                comm.Close();
+            }
+        }
+
+        [Fact]
+        public void HlgZeroSetTakesTheMeasuredValueAndZeroSetOffClearsIt()
+        {
+            using (var unit = Unit())
+            {
+                // measured value -8, low word first
+                unit.Registers[250] = 0xFFF8;
+                unit.Registers[251] = 0xFFFF;
+                var comm = TcpTo(unit);
+                var zeroSet = new ComZeroSetValue();
+                Send(comm, new ComThreshold(0, -8000), new ComZeroSet(true), zeroSet);
+                Assert.Equal(-8, zeroSet.ZeroSetValue);
+
+                var zeroSetOff = new ComZeroSetValue();
+                var threshold = new ComThreshold();
+                Send(comm, new ComZeroSet(false), threshold, zeroSetOff);
+                Assert.Equal(0, zeroSetOff.ZeroSetValue);
+                Assert.Equal(-8000, threshold.ThresholdB);
+                comm.Close();
+            }
+        }
+
+        [Fact]
+        public void HlgBankLoadGivesBackThatBanksSettings()
+        {
+            using (var unit = Unit())
+            {
+                var comm = TcpTo(unit);
+                var bank = new ComBankSetting();
+                var threshold = new ComThreshold();
+                Send(comm, new ComThreshold(100, -100), new ComBankSetting(BankNumbers.Bank1), new ComThreshold(200, -200), new ComBankSetting(BankNumbers.Bank0), bank, threshold);
+
+                Assert.Equal(BankNumbers.Bank0, bank.BankNumber);
+                Assert.Equal(100, threshold.ThresholdA);
+                comm.Close();
+            }
+        }
+
+        [Fact]
+        public void HlgLabelWrittenIsReadBack()
+        {
+            using (var unit = Unit())
+            {
+                var comm = TcpTo(unit);
+                var label = new ComLabel();
+                // WriteLabel twice: label then save
+                Send(comm, new ComLabel("Line 1 sensor"), new ComSave(), new ComLabel("ライン2"), new ComSave(), label);
+
+                Assert.Equal("ライン2", label.Label);
+                Assert.Equal(1, unit.Registers[3000]);
+                comm.Close();
+            }
+        }
+
+        [Fact]
+        public void HlgEthernetConfigWrittenIsReadBack()
+        {
+            using (var unit = Unit())
+            {
+                var comm = TcpTo(unit);
+                var config = new ComEthernetConfig();
+                Send(comm, new ComEthernetConfig(502, "192.168.10.20", "255.255.255.0", "192.168.10.1"), new ComSave(), config);
+
+                Assert.Equal(new object[] { (ushort)502, "192.168.10.20", "255.255.255.0", "192.168.10.1" }, new object[] { config.PortNo, config.IpAddress, config.SubnetMask, config.DefaultGateway });
+                comm.Close();
+            }
+        }
+
+        [Fact]
+        public void HlgInitializeGivesBackTheStartingSettings()
+        {
+            using (var unit = Unit())
+            {
+                var comm = TcpTo(unit);
+                var threshold = new ComThreshold();
+                // Initialize: reset, then the sensor status poll
+                Send(comm, new ComThreshold(100, -100), new ComResetSetting(), new ComSensorStatus(), threshold);
+
+                Assert.Equal(new[] { 0, 0 }, new[] { threshold.ThresholdA, threshold.ThresholdB });
+                comm.Close();
+            }
+        }
+
+        [Fact]
+        public void HlgWaveReadsWholeOnOneConnection()
+        {
+            using (var unit = Unit())
+            {
+                for (int cell = 0; cell < 512; cell++)
+                {
+                    unit.Registers[1000 + cell] = (ushort)cell;
+                }
+                unit.Registers[1512] = 511;
+                unit.Registers[1513] = 511;
+                var comm = TcpTo(unit);
+                var blocks = Enumerable.Range(0, 5).Select(block => new ComReceivedWave(block)).ToArray();
+                // ReadRecievedWave's five blocks, then the next poll's measured value
+                Send(comm, blocks);
+                Send(comm, new ComMeasuredValue());
+
+                Assert.Equal(Enumerable.Range(0, 512).Select(cell => (double)cell), blocks.SelectMany(block => block.ReceivedWave));
+                Assert.Equal(511, blocks[4].PeekCell);
                 comm.Close();
             }
         }

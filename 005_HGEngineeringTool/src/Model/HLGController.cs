@@ -964,7 +964,7 @@ namespace HGEngineeringTool.Model
                 return true;
             }
 
-            // The wave is read in 5 blocks. Each block is offset by 124 cells on the x axis, and
+            // The wave is read in 5 blocks. Each block is offset by BlockCellCount cells on the x axis, and
             // the peak and dummy pattern are taken from the last block only.
             for (var i = 0; i < 5; i++)
             {
@@ -982,7 +982,7 @@ namespace HGEngineeringTool.Model
 
                 foreach (var iv in indexedValues)
                 {
-                    receivedWaveResults.Add(new DataPoint(iv.index + i * 124, iv.value));
+                    receivedWaveResults.Add(new DataPoint(iv.index + i * ComReceivedWave.BlockCellCount, iv.value));
                 }
 
                 if (i == 4)

@@ -57,10 +57,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
             switch ( CodeType )
             {
                 case FunctionCodeTypes.PresetSingleRegister:
-                    // Written in host byte order, unlike the big-endian decoding on read.
-                    var typeBytes = BitConverter.GetBytes( Count );
-                    bytes[2] = typeBytes[0];
-                    bytes[3] = typeBytes[1];
+                    SetRegister( bytes, 0, Count );
                     break;
             }
             return bytes;

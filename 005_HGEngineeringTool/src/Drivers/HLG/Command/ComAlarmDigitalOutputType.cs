@@ -59,11 +59,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
             switch ( CodeType )
             {
                 case FunctionCodeTypes.PresetSingleRegister:
-                    // The type is written in host byte order, so on little-endian hosts the low
-                    // byte comes first in bytes 2 and 3.
-                    var typeBytes = BitConverter.GetBytes( (short)Type );
-                    bytes[2] = typeBytes[0];
-                    bytes[3] = typeBytes[1];
+                    SetRegister( bytes, 0, (int)Type );
                     break;
             }
             return bytes;

@@ -62,10 +62,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
 
             if (CodeType == FunctionCodeTypes.PresetSingleRegister)
             {
-                // Sent as the low 16 bits in host byte order.
-                var addressData = BitConverter.GetBytes((short)(int)BankNumber);
-                result[2] = addressData[0];
-                result[3] = addressData[1];
+                SetRegister(result, 0, (int)BankNumber);
             }
 
             return result;

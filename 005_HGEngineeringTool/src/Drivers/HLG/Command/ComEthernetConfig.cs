@@ -82,11 +82,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
             switch ( CodeType )
             {
                 case FunctionCodeTypes.ForceMultipleRegisters:
-                    // The port is written in host byte order, unlike the big-endian decoding on
-                    // read.
-                    var port = BitConverter.GetBytes( PortNo );
-                    buffer[2] = port[0];
-                    buffer[3] = port[1];
+                    SetRegister( buffer, 0, PortNo );
                     // Each string must have four dot-separated parts in 0-255; byte.Parse throws
                     // on anything else, and fewer than four parts fail the loops below.
                     var ipAddress = IpAddress.Split( '.' ).Select( x => byte.Parse( x ) ).ToArray();
@@ -94,16 +90,16 @@ namespace HGEngineeringTool.Drivers.HLG.Command
                     var defaultGateway = DefaultGateway.Split( '.' ).Select( x => byte.Parse( x ) ).ToArray();
                     for ( int index = 0; index < 4; index++ )
                     {
-                        // The octets follow the port: IP at 4-7, mask at 8-11, gateway at 12-15.
-                        buffer[4 + index] = ipAddress[index];
+                        // The octets follow the port: IP at 9-12, mask at 13-16, gateway at 17-20.
+                        buffer[9 + index] = ipAddress[index];
                     }
                     for ( int index = 0; index < 4; index++ )
                     {
-                        buffer[8 + index] = subnetMask[index];
+                        buffer[13 + index] = subnetMask[index];
                     }
                     for ( int index = 0; index < 4; index++ )
                     {
-                        buffer[12 + index] = defaultGateway[index];
+                        buffer[17 + index] = defaultGateway[index];
                     }
                     break;
             }

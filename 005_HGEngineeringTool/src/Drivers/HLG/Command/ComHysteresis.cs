@@ -70,13 +70,9 @@ namespace HGEngineeringTool.Drivers.HLG.Command
 			byte[] command = CreateCommandBuffer();
 			if (CodeType == FunctionCodeTypes.ForceMultipleRegisters)
 			{
-				// GetBytes gives host order with no reversal, so on a little-endian host the bytes
-				// go out low byte first, the reverse of the order SetData reads.
-				var sendbytes = BitConverter.GetBytes(Hysteresis);
-				command[2] = sendbytes[0];
-				command[3] = sendbytes[1];
-				command[4] = sendbytes[2];
-				command[5] = sendbytes[3];
+				// High word first, the order SetData reads.
+				SetRegister(command, 0, Hysteresis >> 16);
+				SetRegister(command, 1, Hysteresis);
 			}
 
 			return command;

@@ -76,11 +76,10 @@ namespace HGEngineeringTool.Drivers.HLG.Command
                 labelDatas[0] = 2;
                 Buffer.BlockCopy(bytes, 0, labelDatas, 1, bytes.Length);
 
-                // Copies 124 bytes from result[2], so the buffer from CreateCommandBuffer must be
-                // at least 126 bytes long.
+                // Copies 124 bytes from result[7], after the byte count, in the order SetData reads.
                 for (int i = 0; i < LabelByteSize + 1; i++)
                 {
-                    result[0 + 2 + i] = labelDatas[i];
+                    result[0 + 7 + i] = labelDatas[i];
                 }
             }
 

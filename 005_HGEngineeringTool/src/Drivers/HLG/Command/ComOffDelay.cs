@@ -62,11 +62,8 @@ namespace HGEngineeringTool.Drivers.HLG.Command
             var result = CreateCommandBuffer();
             if (CodeType == FunctionCodeTypes.PresetSingleRegister)
             {
-                // Narrowed to short, so only the low 16 bits of the enum value are sent, in host
-                // byte order.
-                var addressData = BitConverter.GetBytes((short)(int)OffDelay);
-                result[2] = addressData[0];
-                result[3] = addressData[1];
+                // Only the low 16 bits of the enum value are sent.
+                SetRegister(result, 0, (int)OffDelay);
             }
 
             return result;

@@ -68,14 +68,9 @@ namespace HGEngineeringTool.Drivers.HLG.Command
 
             if (CodeType == FunctionCodeTypes.ForceMultipleRegisters)
             {
-                // GetBytes follows host order, so on a little-endian host the low byte goes first
-                // into result[2].
-                var addressData = BitConverter.GetBytes(OffSetValue);
-                result[2] = addressData[0];
-                result[3] = addressData[1];
-
-                result[4] = addressData[2];
-                result[5] = addressData[3];
+                // Low word first, the order SetData reads.
+                SetRegister(result, 0, OffSetValue);
+                SetRegister(result, 1, OffSetValue >> 16);
             }
 
             return result;

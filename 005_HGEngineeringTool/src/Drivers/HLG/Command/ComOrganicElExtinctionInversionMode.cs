@@ -61,10 +61,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
             var result = CreateCommandBuffer();
             if (CodeType == FunctionCodeTypes.PresetSingleRegister)
             {
-                // Host-order bytes, so on a little-endian host the value 1 lands in result[2].
-                var addressData = BitConverter.GetBytes(IsReverse ? (ushort)1 : (ushort)0);
-                result[2] = addressData[0];
-                result[3] = addressData[1];
+                SetRegister(result, 0, IsReverse ? 1 : 0);
             }
 
             return result;

@@ -60,10 +60,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
             var result = CreateCommandBuffer();
             if (CodeType == FunctionCodeTypes.PresetSingleRegister)
             {
-                // Two host-order bytes go into result[2..3].
-                var addressData = BitConverter.GetBytes(Time);
-                result[2] = addressData[0];
-                result[3] = addressData[1];
+                SetRegister(result, 0, Time);
             }
 
             return result;

@@ -60,10 +60,8 @@ namespace HGEngineeringTool.Drivers.HLG.Command
             var result = CreateCommandBuffer();
             if (CodeType == FunctionCodeTypes.PresetSingleRegister)
             {
-                // Low 16 bits in host byte order into result[2..3].
-                var addressData = BitConverter.GetBytes((UInt16)(int)Mode);
-                result[2] = addressData[0];
-                result[3] = addressData[1];
+                // Low 16 bits of the mode.
+                SetRegister(result, 0, (int)Mode);
             }
 
             return result;

@@ -61,10 +61,8 @@ namespace HGEngineeringTool.Drivers.HLG.Command
             var result = CreateCommandBuffer();
             if (CodeType == FunctionCodeTypes.PresetSingleRegister)
             {
-                // Low 16 bits in host byte order.
-                var addressData = BitConverter.GetBytes((UInt16)(int)Type);
-                result[2] = addressData[0];
-                result[3] = addressData[1];
+                // Low 16 bits of the type.
+                SetRegister(result, 0, (int)Type);
             }
 
             return result;

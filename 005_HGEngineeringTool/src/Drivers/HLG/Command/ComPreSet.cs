@@ -43,10 +43,10 @@ namespace HGEngineeringTool.Drivers.HLG.Command
 
             if (CodeType == FunctionCodeTypes.ReadHoldingRegister)
             {
-                // data[2] is the byte the register data starts after, and only bit 0 of it is
-                // tested, so any other bits set there are ignored.
+                // data[4] is the register's low byte, after the byte count and the high byte; only
+                // bit 0 of it is tested, so any other bits set there are ignored.
                 var receiveData = new byte[1];
-                receiveData[0] = data[2];
+                receiveData[0] = data[4];
 
                 IsPreSetOn = (receiveData[0] & PreSetBitMask) != 0;
             }
@@ -58,8 +58,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
             var result = CreateCommandBuffer();
             if (CodeType == FunctionCodeTypes.PresetSingleRegister)
             {
-                // Only result[2] is written; result[3] stays zero.
-                result[2] = (byte)(IsPreSetOn ? 1 : 0);
+                SetRegister(result, 0, IsPreSetOn ? 1 : 0);
             }
             return result;
         }

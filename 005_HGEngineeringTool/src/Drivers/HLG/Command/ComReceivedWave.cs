@@ -6,7 +6,8 @@ namespace HGEngineeringTool.Drivers.HLG.Command
 {
     /// <summary>
     /// 受光量波形 コマンド
-    /// 512セルの波形を124セルずつ5ブロックで読み出します。最後のブロックは残り16セルとピーク値、ピークセルです。
+    /// 512セルの波形を120セルずつ5ブロックで読み出します。最後のブロックは残り32セルとピーク値、ピークセルです。
+    /// 1ブロックの応答(6 + 3 + 240バイト)がHLGModbusTcpCommの256バイトの受信に収まる大きさです。
     /// </summary>
     public class ComReceivedWave : CommandBase
     {
@@ -21,7 +22,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
         /// <summary>
         /// 1ブロックのセル数
         /// </summary>
-        public const int BlockCellCount = 124;
+        public const int BlockCellCount = 120;
         /// <summary>
         /// 最後のブロック番号
         /// </summary>

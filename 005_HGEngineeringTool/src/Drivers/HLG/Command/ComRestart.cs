@@ -23,11 +23,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
         public override byte[] GetData()
         {
             var result = CreateCommandBuffer();
-            // GetBytes(1) on an int gives four host-order bytes; only the first two are used.
-            var value = BitConverter.GetBytes(1);
-
-            result[2] = value[0];
-            result[3] = value[1];
+            SetRegister(result, 0, 1);
 
             return result;
         }

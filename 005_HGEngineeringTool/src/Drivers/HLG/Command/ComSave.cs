@@ -23,11 +23,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
         public override byte[] GetData()
         {
             var result = CreateCommandBuffer();
-            // Only the first two of the four int bytes are used, in host order.
-            var value = BitConverter.GetBytes(1);
-
-            result[2] = value[0];
-            result[3] = value[1];
+            SetRegister(result, 0, 1);
 
             return result;
         }

@@ -87,18 +87,11 @@ namespace HGEngineeringTool.Drivers.HLG.Command
 			byte[] command = CreateCommandBuffer();
 			if (CodeType == FunctionCodeTypes.ForceMultipleRegisters)
 			{
-				// Written in host byte order with no endianness handling, A into command[2..5] and
-				// B into command[6..9].
-				var sendbytesThresholdA = BitConverter.GetBytes(ThresholdA);
-				var sendbytesThresholdB = BitConverter.GetBytes(ThresholdB);
-				command[2] = sendbytesThresholdA[0];
-				command[3] = sendbytesThresholdA[1];
-				command[4] = sendbytesThresholdA[2];
-				command[5] = sendbytesThresholdA[3];
-				command[6] = sendbytesThresholdB[0];
-				command[7] = sendbytesThresholdB[1];
-				command[8] = sendbytesThresholdB[2];
-				command[9] = sendbytesThresholdB[3];
+				// High word first, as SetData reads them: A into registers 158-159, B into 160-161.
+				SetRegister(command, 0, ThresholdA >> 16);
+				SetRegister(command, 1, ThresholdA);
+				SetRegister(command, 2, ThresholdB >> 16);
+				SetRegister(command, 3, ThresholdB);
 			}
 
 			return command;

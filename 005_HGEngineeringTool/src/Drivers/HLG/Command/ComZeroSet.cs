@@ -37,8 +37,8 @@ namespace HGEngineeringTool.Drivers.HLG.Command
             var result = CreateCommandBuffer();
             if (CodeType == FunctionCodeTypes.PresetSingleRegister)
             {
-                // Sends 1 or 0 in result[2] only.
-                result[2] = (byte)(IsZeroSetOn ? 1 : 0);
+                // Sends 1 or 0.
+                SetRegister(result, 0, IsZeroSetOn ? 1 : 0);
             }
 
             return result;

@@ -234,15 +234,15 @@ namespace HGEngineeringTool.Drivers.HLG.Command
 
             if (BitConverter.IsLittleEndian == true)
             {
-                // The length is written big-endian as 2 + parameterSize; for a 6-byte read body
-                // this is 8.
-                result[DataLengthIndex + 0] = BitConverter.GetBytes((short)(2 + parameterSize))[1];
-                result[DataLengthIndex + 1] = BitConverter.GetBytes((short)(2 + parameterSize))[0];
+                // The length counts the unit id and the PDU that follow it, written big-endian;
+                // for a 6-byte read body this is 6.
+                result[DataLengthIndex + 0] = BitConverter.GetBytes((short)(parameterSize))[1];
+                result[DataLengthIndex + 1] = BitConverter.GetBytes((short)(parameterSize))[0];
             }
             else
             {
-                result[DataLengthIndex + 0] = BitConverter.GetBytes((short)(2 + parameterSize))[0];
-                result[DataLengthIndex + 1] = BitConverter.GetBytes((short)(2 + parameterSize))[1];
+                result[DataLengthIndex + 0] = BitConverter.GetBytes((short)(parameterSize))[0];
+                result[DataLengthIndex + 1] = BitConverter.GetBytes((short)(parameterSize))[1];
             }
 
             return result;
@@ -324,8 +324,8 @@ namespace HGEngineeringTool.Drivers.HLG.Command
                         }
                     }
                     break;
-                // Only the address is written here; each command fills the value at result[2..3]
-                // itself.
+                // Only the address is written here; each command fills the value at result[4..5]
+                // itself (SetRegister).
                 case FunctionCodeTypes.PresetSingleRegister:
                     if (BitConverter.IsLittleEndian == true)
                     {
@@ -338,9 +338,10 @@ namespace HGEngineeringTool.Drivers.HLG.Command
                         result[2 + 1] = BitConverter.GetBytes((short)(StartAddres))[1];
                     }
                     break;
-                // Writes only the address and register count. The byte count and the data are left
-                // to the subclass.
+                // Writes the address, register count and byte count. The data from result[7] is
+                // left to the subclass.
                 case FunctionCodeTypes.ForceMultipleRegisters:
+                    result[6] = (byte)(RegisterCount * 2);
                     if (BitConverter.IsLittleEndian == true)
                     {
                         result[2 + 0] = BitConverter.GetBytes((short)(StartAddres))[1];
@@ -359,6 +360,17 @@ namespace HGEngineeringTool.Drivers.HLG.Command
             }
 
             return result;
+        }
+
+        /// <summary>
+        /// Writes the low 16 bits of value, high byte first, into the request's register at the given
+        /// position (0 for the first): from byte 4 for a single register, from byte 7 for several.
+        /// </summary>
+        protected void SetRegister(byte[] buffer, int register, int value)
+        {
+            var index = (CodeType == FunctionCodeTypes.PresetSingleRegister ? 4 : 7) + register * 2;
+            buffer[index + 0] = (byte)(value >> 8);
+            buffer[index + 1] = (byte)value;
         }
 
         /// <summary>
