@@ -34,7 +34,8 @@ INSERT INTO Products (ProductId, Name) VALUES
     (790273,   'DP101'),
     (790274,   'SC-LG2 (CEF)');
 
--- One row per error bit (the mask value, 1 << n) of the HL-G2 error register (ComError, 16 bits).
+-- One row per error bit (the mask value, 1 << n) of the HL-G2 error register (ComError, 16 bits)
+-- and of the HG-T controllers' error register (ComErrorState, 16 bits).
 -- Type is ConetEnums.DeviceNotifyTypes: 1 = Error, 2 = Warning.
 CREATE TABLE Notifications (
     ProductId   INTEGER NOT NULL,
@@ -48,4 +49,4 @@ CREATE TABLE Notifications (
 WITH RECURSIVE n(i) AS (SELECT 0 UNION ALL SELECT i + 1 FROM n WHERE i < 15)
 INSERT INTO Notifications
 SELECT p.ProductId, 1 << n.i, printf('E%02d', n.i + 1), printf('Error %d', n.i + 1), '', 1
-FROM Products p, n WHERE p.ProductId IN (25344, 212992);
+FROM Products p, n WHERE p.ProductId IN (25344, 212992, 204800, 204801, 204802, 204803, 204804);

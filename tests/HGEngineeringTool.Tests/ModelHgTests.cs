@@ -23,19 +23,30 @@ namespace HGEngineeringTool.Tests
         /// <summary>
         /// Test peer on the IHGComm level (Mono's SerialPort cannot open a pseudo-terminal, so the
         /// serial transport itself is not used): it takes each command's Modbus frame from the
-        /// command's own builders, answers it from a register map per controller, and hands the
-        /// reply data section back to the command.
+        /// command's own builders, answers it as a unit at address 1 from a register map per
+        /// controller (the frame's station number less the unit's address), and hands the reply
+        /// data section back to the command.
         /// </summary>
         private sealed class ModbusUnitPeer : IHGComm
         {
             public Dictionary<int, Dictionary<int, ushort>> Controllers { get; } = new Dictionary<int, Dictionary<int, ushort>>();
 
+            public List<byte[]> Frames { get; } = new List<byte[]>();
+
             public int TargetControllerId { get; set; }
 
             public bool SendCommand(CommandBase command)
             {
+                command.SetUnitId(1, TargetControllerId);
                 var frame = command.CreateModbusCommandHeader().Concat(command.GetDataSection() ?? new byte[0]).ToArray();
-                var registers = Controllers[TargetControllerId];
+                Frames.Add(frame);
+                Dictionary<int, ushort> registers;
+                if (!Controllers.TryGetValue(frame[0] - 1, out registers))
+                {
+                    // No controller at this station: nothing answers.
+                    command.Result = CommandBase.CommandResultTypes.Timeout;
+                    return false;
+                }
                 int address = frame[2] << 8 | frame[3];
                 var reply = new List<byte>();
                 switch (frame[1])
@@ -43,8 +54,10 @@ namespace HGEngineeringTool.Tests
                     case 0x03:
                         for (int r = 0; r < (frame[4] << 8 | frame[5]); r++)
                         {
-                            reply.Add((byte)(registers[address + r] >> 8));
-                            reply.Add((byte)registers[address + r]);
+                            ushort value;
+                            registers.TryGetValue(address + r, out value);
+                            reply.Add((byte)(value >> 8));
+                            reply.Add((byte)value);
                         }
                         break;
                     case 0x06:
@@ -67,39 +80,127 @@ namespace HGEngineeringTool.Tests
             }
         }
 
+        private static HGUnit OnlineUnit(IHGComm comm, ConetEnums.ConnectionTypes type = ConetEnums.ConnectionTypes.SC_HG1_485)
+        {
+            var code = new byte[] { 2, 3, 0, 0 }.Concat(Guid.NewGuid().ToByteArray().Take(8)).ToArray();
+            return new HGUnit(new Device(new DeviceId(code), "SC-HG1-485", new ConnectionInfo { Type = type }, new HardwareInfo(), new DeviceStatus()), comm);
+        }
+
+        private static HGController ControllerOf(HGUnit unit, byte no)
+        {
+            var controller = new HGController((Product)null) { ControllerNo = no };
+            unit.AddController(controller);
+            return controller;
+        }
+
         [Fact]
-        public void HgtControllerSettingsReadAndWrittenThroughItsUnit()
+        public void EveryHgtSettingWrittenIsReadBackThroughItsUnit()
         {
             var peer = new ModbusUnitPeer();
-            peer.Controllers[1] = new Dictionary<int, ushort>
+            peer.Controllers[1] = new Dictionary<int, ushort> { { 1130, 0xE240 }, { 1131, 0x0001 } };
+            var unit = OnlineUnit(peer);
+            var writer = ControllerOf(unit, 1);
+            Assert.True(writer.ReadSettings());
+            Assert.Equal(12.3456, writer.Settings.PresetValue);
+
+            // Every setting away from its default (an enum to its last value), written, and read
+            // back by another controller object at the same place.
+            foreach (var property in typeof(HGControllerSetting).GetProperties())
             {
-                { 1052, 1 }, { 1128, 1 }, { 1130, 0xE240 }, { 1131, 0x0001 }, { 1132, 1 }, { 1134, 0 },
-                { 2550, 1 }, { 2572, 10000 }, { 2573, 0 },
-            };
-            var connection = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.SC_HG1_485 };
-            var unit = new HGUnit(new Device(new DeviceId(new byte[] { 2, 3, 0, 0, 1, 2, 3, 4, 5, 6, 7, 8 }), "SC-HG1-485", connection, new HardwareInfo(), new DeviceStatus()), peer);
-            var controller = new HGController((Product)null) { ControllerNo = 1 };
-            unit.AddController(controller);
-
-            Assert.True(controller.ReadSettings());
-            Assert.Equal(OutputModes.NC, controller.Settings.OutputMode);
-            Assert.True(controller.Settings.Preset);
-            Assert.Equal(12.3456, controller.Settings.PresetValue);
-            Assert.Equal(PresetDataTypes.Judge, controller.Settings.PresetData);
-            Assert.True(controller.Settings.IsExInReferenceWaveMemory);
-            Assert.Equal(1.0, controller.Settings.TabThresholdValue);
-            Assert.False(controller.IsModified);
-
-            // The preset value goes out as two registers, low word first; the key lock has no
-            // HG-T command and comes back as an unsupported parameter.
-            controller.DisplaySettings.PresetValue = -0.5;
-            controller.DisplaySettings.IsAutoKeyLock = true;
+                var type = property.PropertyType;
+                property.SetValue(writer.DisplaySettings, type == typeof(bool) ? true : type == typeof(int) ? 7 : type == typeof(double) ? -0.5 : Enum.GetValues(type).Cast<object>().Last());
+            }
             var unsupported = new List<string>();
-            Assert.True(controller.WriteSettings(unsupported));
+            Assert.True(writer.WriteSettings(unsupported));
+            Assert.Empty(unsupported);
+            Assert.False(writer.IsModified);
+            // The preset value goes out as two registers, low word first.
             Assert.Equal(0xEC78, peer.Controllers[1][1130]);
             Assert.Equal(0xFFFF, peer.Controllers[1][1131]);
-            Assert.Single(unsupported);
-            Assert.False(controller.IsModified);
+
+            var reader = ControllerOf(unit, 1);
+            Assert.True(reader.ReadSettings());
+            Assert.True(EqualsHelper.ValueEquals(writer.DisplaySettings, reader.Settings));
+        }
+
+        [Fact]
+        public void FoundHgtControllersAreAddressedEachAndCarryTheirReportedProducts()
+        {
+            StartedAppManager();
+            var peer = new ModbusUnitPeer();
+            // An HG-TC101 (204800 = 0x32000) with a 1.05 head, an HG-TC111-P (0x32003) without one.
+            peer.Controllers[0] = new Dictionary<int, ushort> { { 3400, 0x2000 }, { 3401, 3 }, { 3402, 0x0101 }, { 3403, 0x0105 } };
+            peer.Controllers[1] = new Dictionary<int, ushort> { { 3400, 0x2003 }, { 3401, 3 } };
+            var unit = OnlineUnit(peer);
+
+            Assert.True(unit.UpdateUnit());
+            Assert.Equal(new[] { 204800, 204803 }, unit.Children_.Select(c => c.ProductInfo.Key));
+            Assert.Equal(new byte[] { 1, 2, 3 }, peer.Frames.Select(f => f[0]).Distinct());
+            var parent = unit.Children_[0];
+            Assert.Equal("1.01", parent.Version);
+            Assert.Equal("1.05", parent.HeadVersion);
+            Assert.Equal(HGController.VersionModes.CEN, parent.VersionMode);
+            Assert.False(unit.Children_[1].IsHeadOnline);
+        }
+
+        [Fact]
+        public void HgtMaintenanceErrorsInitialiseAndBanksReachTheController()
+        {
+            StartedAppManager();
+            var peer = new ModbusUnitPeer();
+            peer.Controllers[0] = new Dictionary<int, ushort> { { 3400, 0x2000 }, { 3401, 3 }, { 3404, 120 }, { 3407, 1 }, { 3408, 0x0005 }, { 3301, 5 } };
+            var controller = ControllerOf(OnlineUnit(peer), 0);
+
+            Assert.True(controller.ReadInfo());
+            Assert.True(controller.UpdateMaintenanceInfo());
+            Assert.Equal(120, controller.ControllerOperatingTime);
+            Assert.Equal(65536, controller.HeadOperatingTime);
+            // Error bits 1 and 4 come from the database's notifications for the HG-TC101.
+            Assert.True(controller.ReadErrorAndAlarm());
+            Assert.Equal(new[] { "E01", "E03" }, controller.ErrorItems.Select(e => e.DisplayCode));
+            Assert.Equal(2, controller.ErrorCount);
+
+            Assert.True(controller.Initialize());
+            Assert.Equal(1, peer.Controllers[0][3409]);
+            Assert.True(controller.ReadBank(BankNumbers.Bank2));
+            Assert.Equal(2, peer.Controllers[0][3410]);
+            Assert.Equal(MeasureModes.OpeCEN, controller.Settings.MeasureMode);
+            controller.DisplaySettings.HighValue = 1;
+            Assert.True(controller.WriteBank(BankNumbers.Bank3));
+            Assert.Equal(10000, peer.Controllers[0][3314]);
+            Assert.Equal(3, peer.Controllers[0][3411]);
+        }
+
+        [Fact]
+        public void HgtAdjustmentIsRunningOnlyWhileTheAxisStateIsNotNormal()
+        {
+            var peer = new ModbusUnitPeer();
+            // The state is the top three bits of register 2730: 1 Normal, 7 Dirty.
+            peer.Controllers[0] = new Dictionary<int, ushort> { { 2730, 1 << 13 } };
+            var controller = ControllerOf(OnlineUnit(peer), 0);
+
+            Assert.True(controller.ReadOpticalAxisAdjustmentAndCalibrationStatus());
+            Assert.Equal(Status2.Non, controller.OpticalAxisAdjustmentAndCalibrationStatus);
+            peer.Controllers[0][2730] = 7 << 13;
+            Assert.True(controller.ReadOpticalAxisAdjustmentAndCalibrationStatus());
+            Assert.Equal(Status2.ExecuteOpticalAxisAdjustment, controller.OpticalAxisAdjustmentAndCalibrationStatus);
+        }
+
+        [Fact]
+        public void SimulatedHgtUnitKeepsEachControllersSettingsAndReportsItsProduct()
+        {
+            StartedAppManager();
+            var unit = OnlineUnit(null, ConetEnums.ConnectionTypes.Mock | ConetEnums.ConnectionTypes.SC_HG1_485);
+            var writer = ControllerOf(unit, 1);
+            writer.DisplaySettings.HighValue = 2.5;
+            Assert.True(writer.WriteSettings());
+
+            var again = ControllerOf(unit, 1);
+            var other = ControllerOf(unit, 0);
+            Assert.True(again.ReadSettings() && other.ReadSettings() && other.ReadInfo());
+            Assert.Equal(2.5, again.Settings.HighValue);
+            Assert.Equal(0, other.Settings.HighValue);
+            Assert.Equal(204800, other.ProductInfo.Key);
         }
 
         /// <summary>
@@ -123,6 +224,7 @@ namespace HGEngineeringTool.Tests
                 var database = new DordeLin.Database(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "System", "Cache"));
                 database.Open("Default.db");
                 Solriro.ConetManager.Instance.ProductInfo = database.GetProducts();
+                Solriro.ConetManager.Instance.NotificationInfo = database.GetNotifications();
                 instance.SetValue(null, manager);
             }
             return AppManager.Instance;

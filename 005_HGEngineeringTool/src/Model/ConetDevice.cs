@@ -42,7 +42,7 @@ namespace HGEngineeringTool.Model
         /// 機器産品情報
         /// </summary>
         [DataMember]
-        public Product ProductInfo { get; private set; }
+        public Product ProductInfo { get; protected set; }
 
         /// <summary>
         /// 機器本体情報

@@ -42,6 +42,11 @@ namespace HGEngineeringTool.Model
         /// </summary>
         private const int LoggingDataMax = 10000;
 
+        /// <summary>
+        /// PROの機能が使えるヘッドの最初の版数（2.00）
+        /// </summary>
+        private const int ProHeadVersion = 0x0200;
+
         #region Static
         /// <summary>
         /// バージョンによる機能範囲（値の小さい順に古い）
@@ -118,6 +123,59 @@ namespace HGEngineeringTool.Model
         };
 
         /// <summary>
+        /// 専用コマンドの無い設定項目のレジスタ（先頭レジスタ、レジスタ数、設定からコマンドの値、コマンドの値から設定）
+        /// 長さ [mm] は2レジスタの整数値（1が0.0001mm）
+        /// </summary>
+        private static readonly List<(int Register, int Count, Func<HGControllerSetting, int> Get, Action<HGControllerSetting, int> Set)> SettingRegisters =
+            new List<(int, int, Func<HGControllerSetting, int>, Action<HGControllerSetting, int>)>
+        {
+            (3300, 1, s => s.IsSenseAdjustment ? 1 : 0, (s, v) => s.IsSenseAdjustment = v != 0),
+            (3301, 1, s => (int)s.MeasureMode, (s, v) => s.MeasureMode = (MeasureModes)v),
+            (3302, 1, s => (int)s.MeasureDirection, (s, v) => s.MeasureDirection = (MeasureDirections)v),
+            (3303, 1, s => s.IsMeasuredValueReverse ? 1 : 0, (s, v) => s.IsMeasuredValueReverse = v != 0),
+            (3304, 1, s => (int)s.UserEdge1, (s, v) => s.UserEdge1 = (EdgeNums)v),
+            (3305, 1, s => (int)s.UserEdge2, (s, v) => s.UserEdge2 = (EdgeNums)v),
+            (3306, 1, s => (int)s.MeasureCycle, (s, v) => s.MeasureCycle = (MeasurementCycles)v),
+            (3307, 1, s => (int)s.ResponseSpeed, (s, v) => s.ResponseSpeed = (ResponseSpeeds)v),
+            (3308, 1, s => s.IsOperation ? 1 : 0, (s, v) => s.IsOperation = v != 0),
+            (3309, 1, s => (int)s.OperationApp, (s, v) => s.OperationApp = (CalculationModes)v),
+            (3310, 1, s => s.TabCancel ? 1 : 0, (s, v) => s.TabCancel = v != 0),
+            (3311, 1, s => s.TabSamplingValue, (s, v) => s.TabSamplingValue = v),
+            (3312, 1, s => (int)s.HoldType, (s, v) => s.HoldType = (HoldTypes)v),
+            (3313, 1, s => (int)s.HoldTrigger, (s, v) => s.HoldTrigger = (HoldTriggerModes)v),
+            (3314, 2, s => ToRaw(s.HighValue), (s, v) => s.HighValue = ToMillimeter(v)),
+            (3316, 2, s => ToRaw(s.LowValue), (s, v) => s.LowValue = ToMillimeter(v)),
+            (3318, 1, s => (int)s.TeachingMode, (s, v) => s.TeachingMode = (TeachingModes)v),
+            (3319, 2, s => ToRaw(s.TeachingTolerance), (s, v) => s.TeachingTolerance = ToMillimeter(v)),
+            (3321, 2, s => ToRaw(s.Hysteresis), (s, v) => s.Hysteresis = ToMillimeter(v)),
+            (3323, 1, s => (int)s.ExternalInput, (s, v) => s.ExternalInput = (InputFunctions)v),
+            (3324, 1, s => s.BatchInput ? 1 : 0, (s, v) => s.BatchInput = v != 0),
+            (3325, 1, s => (int)s.ExternalOutput, (s, v) => s.ExternalOutput = (OutputFunctions)v),
+            (3326, 1, s => (int)s.DelayTimerType, (s, v) => s.DelayTimerType = (DelayTimerTypes)v),
+            (3327, 1, s => s.DelayTimer, (s, v) => s.DelayTimer = v),
+            (3328, 1, s => (int)s.AnalogOutputType, (s, v) => s.AnalogOutputType = (AnalogOutputTypes)v),
+            (3329, 1, s => s.AnalogScaling ? 1 : 0, (s, v) => s.AnalogScaling = v != 0),
+            (3330, 2, s => ToRaw(s.AnalogScalingHighValue), (s, v) => s.AnalogScalingHighValue = ToMillimeter(v)),
+            (3332, 2, s => ToRaw(s.AnalogScalingLowValue), (s, v) => s.AnalogScalingLowValue = ToMillimeter(v)),
+            (3334, 1, s => s.AlarmDeferredTimes, (s, v) => s.AlarmDeferredTimes = v),
+            (3335, 1, s => (int)s.AlarmSelectionState, (s, v) => s.AlarmSelectionState = (AlarmSelectionStates)v),
+            (3336, 1, s => (int)s.DirtyCheck, (s, v) => s.DirtyCheck = (DirtyCheckTypes)v),
+            (3337, 1, s => s.DirtyCheckValue, (s, v) => s.DirtyCheckValue = v),
+            (3338, 1, s => s.IsConnectionCountCheck ? 1 : 0, (s, v) => s.IsConnectionCountCheck = v != 0),
+            (3339, 1, s => s.IsReverseInsertionCheck ? 1 : 0, (s, v) => s.IsReverseInsertionCheck = v != 0),
+            (3340, 1, s => (int)s.BankSetting, (s, v) => s.BankSetting = (BankModes)v),
+            (3341, 1, s => s.IsInterferenceProtect ? 1 : 0, (s, v) => s.IsInterferenceProtect = v != 0),
+            (3342, 1, s => (int)s.DigitType, (s, v) => s.DigitType = (DigitTypes)v),
+            (3343, 1, s => s.IsEcoMode ? 1 : 0, (s, v) => s.IsEcoMode = v != 0),
+            (3344, 1, s => s.IsAutoKeyLock ? 1 : 0, (s, v) => s.IsAutoKeyLock = v != 0),
+            (3345, 1, s => (int)s.CalibrationType, (s, v) => s.CalibrationType = (CalibrationTypes)v),
+            (3346, 2, s => ToRaw(s.CalibrationValue1), (s, v) => s.CalibrationValue1 = ToMillimeter(v)),
+            (3348, 2, s => ToRaw(s.CalibrationValue2), (s, v) => s.CalibrationValue2 = ToMillimeter(v)),
+            (3350, 1, s => s.DecisionFilter, (s, v) => s.DecisionFilter = v),
+            (3351, 1, s => s.DecisionLevel, (s, v) => s.DecisionLevel = v),
+        };
+
+        /// <summary>
         /// 測定値を表示・CSV用の文字列にする
         /// </summary>
         /// <param name="value">測定値 [mm]</param>
@@ -186,6 +244,11 @@ namespace HGEngineeringTool.Model
         /// 最後に書いたマーカー背景の色
         /// </summary>
         private AnnotationEventArgs.ColorType lastBackgroundColorType;
+
+        /// <summary>
+        /// ヘッドの版数（上位バイトが整数部、下位バイトが小数部、ヘッド未接続・未取得は0）
+        /// </summary>
+        private int headFirmwareVersion;
         #endregion
 
         #region Property
@@ -225,11 +288,19 @@ namespace HGEngineeringTool.Model
 
         /// <summary>
         /// バージョンによる機能範囲
-        /// 版数を読むコマンドが無いため、オンラインでは全機能とみなす
+        /// 接続されたヘッドの版数がPROの版数より古ければCEN、それ以外（未取得を含む）のオンラインはPRO
         /// </summary>
         public VersionModes VersionMode
         {
-            get { return IsOnline ? VersionModes.PRO : VersionModes.Offline; }
+            get
+            {
+                if (!IsOnline)
+                {
+                    return VersionModes.Offline;
+                }
+
+                return headFirmwareVersion > 0 && headFirmwareVersion < ProHeadVersion ? VersionModes.CEN : VersionModes.PRO;
+            }
         }
 
         /// <summary>
@@ -243,11 +314,11 @@ namespace HGEngineeringTool.Model
         public HeadSeriesTypes HeadSeries { get; private set; }
 
         /// <summary>
-        /// ヘッドが繋がっていればtrue（ヘッド情報を読むコマンドが無いため未対応）
+        /// ヘッドが繋がっていればtrue（ヘッドの版数を読めたとき）
         /// </summary>
         public bool IsHeadOnline
         {
-            get { return false; }
+            get { return IsOnline && headFirmwareVersion > 0; }
         }
 
         /// <summary>
@@ -374,21 +445,7 @@ namespace HGEngineeringTool.Model
         /// </summary>
         public bool IsIncorrectMeasureMode
         {
-            get
-            {
-                switch (Settings.MeasureMode)
-                {
-                    case MeasureModes.OpeAT:
-                    case MeasureModes.OpeOUT:
-                    case MeasureModes.OpeIN:
-                    case MeasureModes.OpeCEN:
-                        return VersionMode < VersionModes.CEN;
-                    case MeasureModes.OpeUSR:
-                        return VersionMode < VersionModes.PRO;
-                    default:
-                        return false;
-                }
-            }
+            get { return IsIncorrect(Settings.MeasureMode); }
         }
         #endregion
 
@@ -652,6 +709,17 @@ namespace HGEngineeringTool.Model
             }
             Settings.TabThresholdValue = ToMillimeter(tabThresholdTask.ThresholdValue);
 
+            foreach (var item in SettingRegisters)
+            {
+                var valueTask = new ComSettingValue(item.Register, item.Count);
+                if (SendCommand(valueTask) == false)
+                {
+                    ConetLog.Print(LogLevels.Error, LogTypes.HGT, $"設定読込み時にレジスタ{item.Register}の取得に失敗しました");
+                    return false;
+                }
+                item.Set(Settings, valueTask.Value);
+            }
+
             DisplaySettings = DeepCopyHelper.DeepCopy(Settings);
             OnPropertyChanged(() => DisplaySettings);
 
@@ -668,13 +736,18 @@ namespace HGEngineeringTool.Model
 
         /// <summary>
         /// 変更された設定を書き込みます。
-        /// 書き込むコマンドの無い項目は設定として保持し、項目名をunsupportedParametersに返します。
+        /// この版数で使えない動作モードは書き込まず、項目名をunsupportedParametersに返します。
         /// </summary>
         /// <param name="unsupportedParameters">書き込めなかった項目名</param>
         /// <returns>成功なら<c>true</c>、失敗なら<c>false</c>。</returns>
         public bool WriteSettings(List<string> unsupportedParameters)
         {
-            var display = DisplaySettings;
+            var display = DeepCopyHelper.DeepCopy(DisplaySettings);
+            if (display.MeasureMode != Settings.MeasureMode && IsIncorrect(display.MeasureMode))
+            {
+                display.MeasureMode = Settings.MeasureMode;
+                unsupportedParameters.Add(EnumDisplayNameBaseAttribute.GetLabel(ParameterTypes.OpMode));
+            }
 
             if (display.OutputMode != Settings.OutputMode)
             {
@@ -738,38 +811,35 @@ namespace HGEngineeringTool.Model
                 Settings.TabThresholdValue = display.TabThresholdValue;
             }
 
-            // 残りの差分は書き込むコマンドが無い項目
-            foreach (var copier in ParameterCopiers)
+            foreach (var item in SettingRegisters.Where(item => item.Get(display) != item.Get(Settings)))
             {
-                var written = DeepCopyHelper.DeepCopy(Settings);
-                copier.Value(display, written);
-                if (!EqualsHelper.ValueEquals(written, Settings))
+                if (!WriteCommand(new ComSettingValue(item.Register, item.Count) { Value = item.Get(display) }, $"レジスタ{item.Register}"))
                 {
-                    unsupportedParameters.Add(EnumDisplayNameBaseAttribute.GetLabel(copier.Key));
+                    return false;
                 }
+                item.Set(Settings, item.Get(display));
             }
 
-            Settings = DeepCopyHelper.DeepCopy(display);
+            Settings = display;
             OnPropertyChanged(() => IsModified);
 
             return true;
         }
 
         /// <summary>
-        /// バンクを読み込みます。（HG-Tのバンク切換コマンドが無いため未実装）
+        /// バンクの設定をコントローラに読み込み、読み込んだ設定を読み出します。
         /// </summary>
         public bool ReadBank(BankNumbers number)
         {
-            ConetLog.Print(LogLevels.Error, LogTypes.HGT, "HG-Tのバンク読み込みは未実装です");
-            return false;
+            return WriteCommand(new ComBank(false, number), "バンク読込") && ReadSettings();
         }
 
         /// <summary>
-        /// 設定をバンクに書き込みます。
+        /// 表示中の設定を書き込み、コントローラの設定をバンクに保存します。
         /// </summary>
         public bool WriteBank(BankNumbers number)
         {
-            return WriteSettings();
+            return WriteSettings() && WriteCommand(new ComBank(true, number), "バンク保存");
         }
 
         public CopyStatus CanCopy()
@@ -902,7 +972,7 @@ namespace HGEngineeringTool.Model
 
         /// <summary>
         /// 光軸調整・校正の実行状態を読み込む
-        /// 光軸調整状態レジスタに状態が出ていれば光軸調整実行中とする
+        /// 光軸調整状態レジスタに正常以外の状態が出ていれば光軸調整実行中とする
         /// </summary>
         public bool ReadOpticalAxisAdjustmentAndCalibrationStatus()
         {
@@ -914,7 +984,7 @@ namespace HGEngineeringTool.Model
             }
 
             OpticalAxisAdjustmentAndCalibrationStatus = Enum.IsDefined(typeof(OpticalAxisAdjustmentStatus), stateTask.AxisAdjustmentStatus)
-                ? Status2.ExecuteOpticalAxisAdjustment : Status2.Non;
+                && stateTask.AxisAdjustmentStatus != OpticalAxisAdjustmentStatus.Normal ? Status2.ExecuteOpticalAxisAdjustment : Status2.Non;
             return true;
         }
 
@@ -1040,11 +1110,21 @@ namespace HGEngineeringTool.Model
         }
 
         /// <summary>
-        /// 累計稼働時間を読み込みます。（未実装）
+        /// コントローラとヘッドの累計稼働時間を読み込みます。
         /// </summary>
         public bool UpdateMaintenanceInfo()
         {
-            return NotImplemented("累計稼働時間");
+            var controllerTimeTask = new ComCumulativeOperatingTime(false);
+            var headTimeTask = new ComCumulativeOperatingTime(true);
+            if (!SendCommand(controllerTimeTask) || !SendCommand(headTimeTask))
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "累計稼働時間の取得に失敗しました");
+                return false;
+            }
+
+            ControllerOperatingTime = controllerTimeTask.OperatingTime;
+            HeadOperatingTime = headTimeTask.OperatingTime;
+            return true;
         }
         #endregion
 
@@ -1231,19 +1311,83 @@ namespace HGEngineeringTool.Model
         }
 
         /// <summary>
-        /// エラー情報を読み込みます。（未実装）
+        /// エラー情報を読み込みます。
+        /// 立っているエラービットごとにデータベースの通知情報（無ければ既定のエラー）をエラー項目にします。
         /// </summary>
         public bool ReadErrorAndAlarm()
         {
-            return NotImplemented("エラー情報");
+            var errorTask = new ComErrorState();
+            if (SendCommand(errorTask) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "エラー情報の取得に失敗しました");
+                return false;
+            }
+
+            var productId = ProductInfo?.Key ?? 0;
+            Dictionary<int, Notification> notifications;
+            Solriro.ConetManager.Instance.NotificationInfo.TryGetValue(productId, out notifications);
+            var items = new List<DeviceErrorItem>();
+            for (int bit = 1; bit <= 0x8000; bit <<= 1)
+            {
+                Notification info;
+                if ((errorTask.ErrorCode & bit) == 0)
+                {
+                    continue;
+                }
+                if (notifications != null && notifications.TryGetValue(bit, out info))
+                {
+                    var contents = string.IsNullOrEmpty(info.Content) ? null : new List<string>(info.Content.Split('\n'));
+                    items.Add(new DeviceErrorItem(new DeviceError(productId, bit, int.MaxValue, null, info.Type), info.DisplayCode, info.Title, contents));
+                }
+                else
+                {
+                    items.Add(new DeviceErrorItem(new DeviceError(productId, bit, int.MaxValue, null, DeviceNotifyTypes.Error), "ERROR", "Undefined Error", null));
+                }
+            }
+
+            OnUiThread(() =>
+            {
+                ErrorItems.Clear();
+                items.ForEach(ErrorItems.Add);
+                OnPropertyChanged(() => ErrorCount);
+                OnPropertyChanged(() => WarningCount);
+                OnPropertyChanged(() => DisplayState);
+                OnPropertyChanged(() => DisplayStateText);
+                OnPropertyChanged(() => IoTFlagType);
+            });
+            return true;
         }
 
         /// <summary>
-        /// 情報を読み込みます。（版数を読むコマンドが無いため未実装）
+        /// 情報を読み込みます。
+        /// 報告された製品IDの製品（コントローラの製品のみ）、コントローラとヘッドの版数を読み込みます。
         /// </summary>
         public bool ReadInfo()
         {
-            return NotImplemented("版数");
+            var productIdTask = new ComProductId();
+            var versionTask = new ComVersion(false);
+            var headVersionTask = new ComVersion(true);
+            if (!SendCommand(productIdTask) || !SendCommand(versionTask) || !SendCommand(headVersionTask))
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "版数・製品IDの取得に失敗しました");
+                return false;
+            }
+
+            Product product;
+            if (ProductInfo?.Key != productIdTask.ProductId && ControllerTypeMapping.ContainsKey(productIdTask.ProductId)
+                && Solriro.ConetManager.Instance.ProductInfo.TryGetValue(productIdTask.ProductId, out product))
+            {
+                ProductInfo = product;
+                LoadDeviceImage();
+                OnPropertyChanged(() => ModelName);
+            }
+
+            Version = versionTask.Version;
+            headFirmwareVersion = headVersionTask.Value;
+            HeadVersion = IsHeadOnline ? headVersionTask.Version : "-";
+            OnPropertyChanged(() => Version);
+            OnPropertyChanged(() => HeadTypeText);
+            return true;
         }
 
         /// <summary>
@@ -1263,11 +1407,11 @@ namespace HGEngineeringTool.Model
         }
 
         /// <summary>
-        /// 初期化を行います。（未実装）
+        /// 初期化を行います。コントローラの設定を工場出荷時に戻します。
         /// </summary>
         public bool Initialize()
         {
-            return NotImplemented("初期化");
+            return WriteCommand(new ComInitialize(), "初期化");
         }
 
         /// <summary>
@@ -1296,8 +1440,8 @@ namespace HGEngineeringTool.Model
             bool result;
             if (DeviceInfo.ConnectionInfo.Type.HasFlag(ConnectionTypes.Mock))
             {
-                // 模擬動作
-                command.DummyResponse(SerialNo);
+                // 模擬動作（模擬の値はユニットとコントローラごと）
+                command.DummyResponse(DeviceInfo.DeviceId.DeviceCodeString + "/" + ControllerNo);
                 command.Result = CommandBase.CommandResultTypes.OkResponse;
                 result = true;
             }
@@ -1335,6 +1479,45 @@ namespace HGEngineeringTool.Model
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// 動作モードがこの版数で使えなければtrue
+        /// </summary>
+        private bool IsIncorrect(MeasureModes mode)
+        {
+            switch (mode)
+            {
+                case MeasureModes.OpeAT:
+                case MeasureModes.OpeOUT:
+                case MeasureModes.OpeIN:
+                case MeasureModes.OpeCEN:
+                    return VersionMode < VersionModes.CEN;
+                case MeasureModes.OpeUSR:
+                    return VersionMode < VersionModes.PRO;
+                default:
+                    return false;
+            }
+        }
+
+        /// <summary>
+        /// 画面に結び付いた表示をUIスレッドで更新する（WPFのアプリケーションが無いときはその場で）
+        /// </summary>
+        private static void OnUiThread(Action action)
+        {
+            if (Application.Current != null)
+            {
+                InvokeOnUiThread(action);
+            }
+            else
+            {
+                action();
+            }
+        }
+
+        private static void InvokeOnUiThread(Action action)
+        {
+            Application.Current.Dispatcher.Invoke(action);
         }
 
         /// <summary>

@@ -327,6 +327,8 @@ namespace HGEngineeringTool.Model
                     break;
                 }
 
+                // 製品は応答したコントローラが報告する製品IDから決める
+                controller.ReadInfo();
                 AddController(controller);
             }
 

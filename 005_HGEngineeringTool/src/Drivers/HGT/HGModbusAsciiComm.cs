@@ -112,7 +112,7 @@ namespace HGEngineeringTool.Drivers.HGT
 						// データセクション部の取得
 						var dataSection = command.GetDataSection();
 						// 共通通信プロトコルコマンドを作成
-						command.UnitId = unitId;
+						command.SetUnitId(unitId, TargetControllerId);
 						var frame = command.CreateModbusCommandHeader();
 						if (dataSection != null)
 						{

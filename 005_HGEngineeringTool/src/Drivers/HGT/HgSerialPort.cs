@@ -74,7 +74,7 @@ namespace HGEngineeringTool.Drivers.HGT
 						Thread.Sleep(2000);
 					}
 
-					command.UnitId = unitId;
+					command.SetUnitId(unitId, TargetControllerId);
 					port.Write(command.GetData());
 
 					// '%' + 局番2 + '$'/'!' + コード2 を先に受信する

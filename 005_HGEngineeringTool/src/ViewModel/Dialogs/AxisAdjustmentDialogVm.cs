@@ -314,10 +314,15 @@ namespace HGEngineeringTool.ViewModel.Dialogs
                     }
 
                     // 基準波形登録処理状態を取得
-                    if (HgController.ReadReferenceWaveRegistState(out referenceWaveRegistStatus))
+                    if (HgController.ReadReferenceWaveRegistState(out referenceWaveRegistStatus)
+                        && referenceWaveRegistStatus != ReferenceWaveRegistStatus.Registering)
                     {
-                        // The loop ends after the first successful read of the state, whatever
-                        // state was returned.
+                        // The loop ends on the first state read that is no longer Registering; a
+                        // registration that did not end Done is reported as failed.
+                        if (referenceWaveRegistStatus != ReferenceWaveRegistStatus.Done)
+                        {
+                            return false;
+                        }
                         break;
                     }
 

@@ -231,6 +231,17 @@ namespace HGEngineeringTool.Drivers.HGT.Command
         }
 
         /// <summary>
+        /// 宛先の局番を設定します。コントローラの局番はユニットのアドレスにコントローラ番号を足したもので、
+        /// コントローラ番号が無指定(int.MaxValue)ならユニットのアドレスです。
+        /// </summary>
+        /// <param name="unitAddress">ユニットのアドレス</param>
+        /// <param name="targetControllerId">コントローラ番号</param>
+        public void SetUnitId(byte unitAddress, int targetControllerId)
+        {
+            UnitId = (byte)(targetControllerId == int.MaxValue ? unitAddress : unitAddress + targetControllerId);
+        }
+
+        /// <summary>
         /// MEWTOCOLの送信バッファ（ヘッダー部＋データ文字数）を作成します。
         /// </summary>
         /// <param name="dataLength">データ部の文字数</param>
