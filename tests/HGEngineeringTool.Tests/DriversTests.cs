@@ -115,6 +115,24 @@ namespace HGEngineeringTool.Tests
         }
 
         [Fact]
+        public void HgtMewtocolWaveEdgesAndMeasuredValueRepliesParsedBack()
+        {
+            Func<string, byte[]> reply = body => Encoding.ASCII.GetBytes(body + body.Aggregate(0, (bcc, c) => bcc ^ c).ToString("X2") + "\r");
+            var wave = new HgtCommand.ComReceivedWave(HgtCommand.WaveTypes.NormalWave, 1);
+            var edges = new HgtCommand.ComReceivedWaveEdge();
+            var measured = new HgtCommand.ComMeasuredValue();
+
+            // 64 words from 3064 under the extension header; each word is sent low byte first
+            Assert.StartsWith("<01#RDD0306403127", Encoding.ASCII.GetString(wave.GetData()));
+            Assert.True(wave.SetData(reply("%01$RD" + string.Concat(Enumerable.Range(0, 64).Select(r => (2 * r + 1).ToString("X2") + (2 * r).ToString("X2"))))));
+            Assert.Equal(Enumerable.Range(0, 128).Select(i => (byte)i), wave.Wave);
+            Assert.True(edges.SetData(reply("%01$RD" + "0200" + "6000" + "A000" + string.Concat(Enumerable.Repeat("0000", 8)))));
+            Assert.Equal(new[] { 96, 160 }, edges.Edges);
+            Assert.True(measured.SetData(reply("%01$RD" + "C01DFEFF")));
+            Assert.Equal(-123456, measured.MeasuredValue);
+        }
+
+        [Fact]
         public void PxFrameCarriesCrcAndReplyParsedBack()
         {
             // header "RD", word 0x1002, parameter size, end code; parameters from byte 8; CRC-16 high byte first

@@ -74,7 +74,7 @@ namespace HGEngineeringTool.Tests
             peer.Controllers[1] = new Dictionary<int, ushort>
             {
                 { 1052, 1 }, { 1128, 1 }, { 1130, 0xE240 }, { 1131, 0x0001 }, { 1132, 1 }, { 1134, 0 },
-                { 2550, 1 }, { 2572, 10000 }, { 2573, 0 },
+                { 2550, 1 }, { 2572, 10000 }, { 2573, 0 }, { 3275, 1 },
             };
             var connection = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.SC_HG1_485 };
             var unit = new HGUnit(new Device(new DeviceId(new byte[] { 2, 3, 0, 0, 1, 2, 3, 4, 5, 6, 7, 8 }), "SC-HG1-485", connection, new HardwareInfo(), new DeviceStatus()), peer);
@@ -88,18 +88,102 @@ namespace HGEngineeringTool.Tests
             Assert.Equal(PresetDataTypes.Judge, controller.Settings.PresetData);
             Assert.True(controller.Settings.IsExInReferenceWaveMemory);
             Assert.Equal(1.0, controller.Settings.TabThresholdValue);
+            Assert.Equal(WorkInsertDirections.Bottom, controller.WorkInsertDirection);
             Assert.False(controller.IsModified);
 
             // The preset value goes out as two registers, low word first; the key lock has no
             // HG-T command and comes back as an unsupported parameter.
             controller.DisplaySettings.PresetValue = -0.5;
             controller.DisplaySettings.IsAutoKeyLock = true;
+            controller.SetWorkInsertDirection(WorkInsertDirections.Top);
             var unsupported = new List<string>();
             Assert.True(controller.WriteSettings(unsupported));
             Assert.Equal(0xEC78, peer.Controllers[1][1130]);
             Assert.Equal(0xFFFF, peer.Controllers[1][1131]);
+            Assert.Equal(0, peer.Controllers[1][3275]);
             Assert.Single(unsupported);
             Assert.False(controller.IsModified);
+        }
+
+        private static HGController ControllerOn(IHGComm comm, ConetEnums.ConnectionTypes type)
+        {
+            var connection = new ConnectionInfo { Type = type };
+            var unit = new HGUnit(new Device(new DeviceId(new byte[] { 2, 2, 0, 0, 1, 2, 3, 4, 5, 6, 7, 8 }), "SC-HG1", connection, new HardwareInfo(), new DeviceStatus()), comm);
+            var controller = new HGController((Product)null) { ControllerNo = 1 };
+            unit.AddController(controller);
+            return controller;
+        }
+
+        [Fact]
+        public void HgtReceivedAndReferenceWavesReadThroughItsUnit()
+        {
+            // Two points a register, the earlier in the high byte: received wave i, reference 255 - i,
+            // edges at 96 and 160; the reference range register 0x0AF0 is points 10 to 240.
+            var registers = new Dictionary<int, ushort> { { 2890, 0x0AF0 }, { 2891, 0 }, { 3256, 2 }, { 3257, 96 }, { 3258, 160 } };
+            for (int r = 0; r < 128; r++)
+            {
+                registers[3000 + r] = (ushort)(2 * r << 8 | 2 * r + 1);
+                registers[3128 + r] = (ushort)~registers[3000 + r];
+            }
+            Enumerable.Range(3259, 8).ToList().ForEach(r => registers[r] = 0);
+            var peer = new ModbusUnitPeer();
+            peer.Controllers[1] = registers;
+            var controller = ControllerOn(peer, ConetEnums.ConnectionTypes.SC_HG1_485);
+
+            Assert.True(controller.ReadRecievedWave());
+            Assert.Equal(Enumerable.Range(0, 256).Select(i => (double)i), controller.RecievedWave.Select(p => p.Y));
+            Assert.Equal(new[] { 96.0, 160 }, controller.RecievedWaveEdges.Select(p => p.X));
+            Assert.True(controller.ReadReferenceWave());
+            Assert.Equal(10, controller.ReferenceWaveFirstPoint);
+            Assert.Equal(240, controller.ReferenceWaveLastPoint);
+            Assert.Equal(231, controller.ReferenceWave.Count);
+            Assert.Equal(new OxyPlot.DataPoint(10, 245), controller.ReferenceWave[0]);
+        }
+
+        [Fact]
+        public void HgtMeasuredValuesAlarmAndSpeedEdgeThroughItsUnit()
+        {
+            var peer = new ModbusUnitPeer();
+            peer.Controllers[1] = new Dictionary<int, ushort>
+            {
+                { 3270, 0xE240 }, { 3271, 0x0001 }, { 3272, 0x2710 }, { 3273, 0 }, { 3274, 0 }, { 3276, 0 },
+            };
+            var controller = ControllerOn(peer, ConetEnums.ConnectionTypes.SC_HG1_485);
+            var path = Path.GetTempFileName();
+
+            // the tree, the logging slot as the setting page fills it, and its CSV
+            Assert.True(controller.ReadTreeValue());
+            Assert.Equal("12.3456[mm]", controller.MeasuredValueText);
+            controller.ClearLoggingDataList();
+            Assert.True(controller.ReadAlarmInfoForLogging() && controller.ReadMeasuredValueForLogging());
+            controller.UpdateLoggingData(0, controller.MeasuredValue, controller.AlarmInfo, true);
+            Assert.Equal(MeasuredValuePropertyType.Valid, controller.LoggingDataList[0].MeasuredValueProperty);
+            Assert.True(controller.OutputLoggingCsvData(path));
+            Assert.EndsWith("12.3456", File.ReadAllLines(path).Last());
+            File.Delete(path);
+
+            Assert.True(controller.ReadNormalValue());
+            Assert.Equal(1.0, controller.NormalValue);
+            Assert.True(controller.WriteSpeedEdgeConfig(true));
+            Assert.Equal(1, peer.Controllers[1][3276]);
+        }
+
+        [Fact]
+        public void SimulatedHgtUnitAnswersWaveValuesAndInsertDirection()
+        {
+            var controller = ControllerOn(null, ConetEnums.ConnectionTypes.Mock | ConetEnums.ConnectionTypes.Usb);
+
+            Assert.True(controller.ReadRecievedWave() && controller.ReadReferenceWave());
+            Assert.Equal(256, controller.RecievedWave.Count);
+            Assert.Equal(256, controller.ReferenceWave.Count);
+            Assert.Equal(255, controller.ReferenceWaveLastPoint);
+            Assert.Equal(new[] { 96.0, 160 }, controller.RecievedWaveEdges.Select(p => p.X));
+            Assert.True(controller.ReadAlarmInfoForLogging() && controller.ReadMeasuredValueForLogging() && controller.ReadNormalValue());
+            Assert.Equal(0, controller.AlarmInfo);
+            Assert.Equal(5.0, controller.MeasuredValue);
+            Assert.True(controller.ReadWorkInsertDirection());
+            Assert.Equal(WorkInsertDirections.Top, controller.WorkInsertDirection);
+            Assert.True(controller.WriteSpeedEdgeConfig(true));
         }
 
         /// <summary>

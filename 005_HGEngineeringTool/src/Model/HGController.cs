@@ -186,6 +186,11 @@ namespace HGEngineeringTool.Model
         /// 最後に書いたマーカー背景の色
         /// </summary>
         private AnnotationEventArgs.ColorType lastBackgroundColorType;
+
+        /// <summary>
+        /// 機器のワーク挿入方向（最後に読み書きした値）
+        /// </summary>
+        private WorkInsertDirections deviceWorkInsertDirection;
         #endregion
 
         #region Property
@@ -366,7 +371,7 @@ namespace HGEngineeringTool.Model
         /// </summary>
         public bool IsModified
         {
-            get { return EqualsHelper.ValueEquals(DisplaySettings, Settings) == false; }
+            get { return EqualsHelper.ValueEquals(DisplaySettings, Settings) == false || WorkInsertDirection != deviceWorkInsertDirection; }
         }
 
         /// <summary>
@@ -596,6 +601,11 @@ namespace HGEngineeringTool.Model
         /// <returns>成功なら<c>true</c>、失敗なら<c>false</c>。</returns>
         public bool ReadSettings()
         {
+            if (ReadWorkInsertDirection() == false)
+            {
+                return false;
+            }
+
             var outputModeTask = new ComOutputMode();
             if (SendCommand(outputModeTask) == false)
             {
@@ -675,6 +685,15 @@ namespace HGEngineeringTool.Model
         public bool WriteSettings(List<string> unsupportedParameters)
         {
             var display = DisplaySettings;
+
+            if (WorkInsertDirection != deviceWorkInsertDirection)
+            {
+                if (!WriteCommand(new ComWorkInsertDirection { WorkInsertDirection = WorkInsertDirection }, "ワーク挿入方向"))
+                {
+                    return false;
+                }
+                deviceWorkInsertDirection = WorkInsertDirection;
+            }
 
             if (display.OutputMode != Settings.OutputMode)
             {
@@ -937,7 +956,7 @@ namespace HGEngineeringTool.Model
         }
 
         /// <summary>
-        /// 基準波形の範囲を読み込む
+        /// 基準波形とその範囲を読み込む
         /// </summary>
         public bool ReadReferenceWave()
         {
@@ -952,6 +971,16 @@ namespace HGEngineeringTool.Model
             ReferenceWaveLastPoint = waveInfoTask.EndPoint;
             OnPropertyChanged(() => ReferenceWaveFirstPoint);
             OnPropertyChanged(() => ReferenceWaveLastPoint);
+
+            var wave = ReadWave(WaveTypes.ReferenceWave);
+            if (wave == null)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "基準波形の取得に失敗しました");
+                return false;
+            }
+
+            ReferenceWave = new ObservableCollection<DataPoint>(wave.Skip(ReferenceWaveFirstPoint).Take(ReferenceWaveLastPoint - ReferenceWaveFirstPoint + 1));
+            OnPropertyChanged(() => ReferenceWave);
             return true;
         }
 
@@ -992,51 +1021,109 @@ namespace HGEngineeringTool.Model
 
         #region Not implemented (no HG-T command)
         /// <summary>
-        /// 受光量波形を読み込みます。（波形データのコマンドが無いため未実装）
+        /// 受光量波形とそのエッジを読み込みます。
         /// </summary>
         public bool ReadRecievedWave()
         {
-            return NotImplemented("受光量波形");
+            var wave = ReadWave(WaveTypes.NormalWave);
+            var edgeTask = new ComReceivedWaveEdge();
+            if (wave == null || SendCommand(edgeTask) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "受光量波形の取得に失敗しました");
+                return false;
+            }
+
+            RecievedWave = new ObservableCollection<DataPoint>(wave);
+            RecievedWaveEdges = new ObservableCollection<DataPoint>(edgeTask.Edges.Select(edge => wave[edge]));
+            // 矢印（グラフが使い始めてから）はエッジ番号を付けてグラフ上端から各エッジを指す
+            for (var i = 0; recievedWaveArrows != null && i < recievedWaveArrows.Count; i++)
+            {
+                if (i < edgeTask.Edges.Length)
+                {
+                    recievedWaveArrows[i].SetPoint(new DataPoint(edgeTask.Edges[i], byte.MaxValue), wave[edgeTask.Edges[i]], (i + 1).ToString());
+                }
+                else
+                {
+                    recievedWaveArrows[i].ClearPoint();
+                }
+            }
+
+            OnPropertyChanged(() => RecievedWave);
+            OnPropertyChanged(() => RecievedWaveEdges);
+            return true;
         }
 
         /// <summary>
-        /// ティーチング用の測定値を読み込みます。（未実装）
+        /// ティーチング用の測定値を読み込みます。
         /// </summary>
         public bool ReadNormalValue()
         {
-            return NotImplemented("ティーチング測定値");
+            var normalValueTask = new ComNormalValue();
+            if (SendCommand(normalValueTask) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "ティーチング測定値の取得に失敗しました");
+                return false;
+            }
+
+            NormalValue = ToMillimeter(normalValueTask.MeasuredValue);
+            return true;
         }
 
         /// <summary>
-        /// ロギング用の測定値を読み込みます。（未実装）
+        /// ロギング用の測定値を読み込みます。
         /// </summary>
         public bool ReadMeasuredValueForLogging()
         {
-            return NotImplemented("測定値");
+            var measuredValueTask = new ComMeasuredValue();
+            if (SendCommand(measuredValueTask) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "測定値の取得に失敗しました");
+                return false;
+            }
+
+            MeasuredValue = ToMillimeter(measuredValueTask.MeasuredValue);
+            return true;
         }
 
         /// <summary>
-        /// ロギング用のアラーム情報を読み込みます。（未実装）
+        /// ロギング用のアラーム情報を読み込みます。
         /// </summary>
         public bool ReadAlarmInfoForLogging()
         {
-            return NotImplemented("アラーム情報");
+            var alarmInfoTask = new ComAlarmInfo();
+            if (SendCommand(alarmInfoTask) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "アラーム情報の取得に失敗しました");
+                return false;
+            }
+
+            AlarmInfo = alarmInfoTask.AlarmInfo;
+            return true;
         }
 
         /// <summary>
-        /// ワーク挿入方向を読み込みます。（未実装）
+        /// ワーク挿入方向を読み込みます。
         /// </summary>
         public bool ReadWorkInsertDirection()
         {
-            return NotImplemented("ワーク挿入方向");
+            var directionTask = new ComWorkInsertDirection();
+            if (SendCommand(directionTask) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.HGT, "ワーク挿入方向の取得に失敗しました");
+                return false;
+            }
+
+            deviceWorkInsertDirection = directionTask.WorkInsertDirection;
+            SetWorkInsertDirection(directionTask.WorkInsertDirection);
+            return true;
         }
 
         /// <summary>
-        /// 速度エッジ設定を書き込みます。（未実装）
+        /// 速度エッジ設定を書き込みます。
         /// </summary>
         public bool WriteSpeedEdgeConfig(bool isEnabled)
         {
-            return NotImplemented("速度エッジ設定");
+            return WriteCommand(new ComSpeedEdgeConfig { IsEnabled = isEnabled }, "速度エッジ設定");
         }
 
         /// <summary>
@@ -1347,6 +1434,27 @@ namespace HGEngineeringTool.Model
         }
 
         /// <summary>
+        /// 波形256点をブロックごとに読み込む
+        /// </summary>
+        /// <returns>失敗ならnull</returns>
+        private List<DataPoint> ReadWave(WaveTypes targetWave)
+        {
+            var wave = new List<DataPoint>();
+            for (var block = 0; block < ComReceivedWave.PointCount / ComReceivedWave.BlockPointCount; block++)
+            {
+                var waveTask = new ComReceivedWave(targetWave, block);
+                if (SendCommand(waveTask) == false)
+                {
+                    return null;
+                }
+
+                wave.AddRange(waveTask.Wave.Select((value, index) => new DataPoint(block * ComReceivedWave.BlockPointCount + index, value)));
+            }
+
+            return wave;
+        }
+
+        /// <summary>
         /// コマンドの整数値をmmにする
         /// </summary>
         private static double ToMillimeter(int value)
@@ -1376,6 +1484,7 @@ namespace HGEngineeringTool.Model
             MeasuredValue = double.NaN;
             NormalValue = double.NaN;
             WorkInsertDirection = WorkInsertDirections.Non;
+            deviceWorkInsertDirection = WorkInsertDirections.Non;
             ControllerOperatingTime = -1;
             HeadOperatingTime = -1;
             HeadVersion = "-";

@@ -29,6 +29,17 @@ namespace HGEngineeringTool.UserControls.RecievedWaveGraph
         public string ArrowTextContent { get; private set; } = string.Empty;
 
         /// <summary>
+        /// 矢印を表示する
+        /// </summary>
+        public void SetPoint(DataPoint startPoint, DataPoint endPoint, string textContent)
+        {
+            ArrowStartPoint = startPoint;
+            ArrowEndPoint = endPoint;
+            ArrowTextContent = textContent;
+            RaiseAllPropertyChanged();
+        }
+
+        /// <summary>
         /// 矢印をグラフ外に移して消す
         /// </summary>
         public void ClearPoint()

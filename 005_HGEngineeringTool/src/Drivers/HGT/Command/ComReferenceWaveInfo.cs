@@ -58,8 +58,6 @@ namespace HGEngineeringTool.Drivers.HGT.Command
         {
             if (Code == CommandCodeTypes.RD)
             {
-                // The swapped copy in Data is built but the short below is read from the unswapped
-                // data array.
                 var Data = new byte[4];
                 Data[0] = data[2];
                 Data[1] = data[3];
@@ -69,7 +67,7 @@ namespace HGEngineeringTool.Drivers.HGT.Command
                 if (BitConverter.IsLittleEndian)
                     Array.Reverse(Data);
 
-                var usData = BitConverter.ToInt16(data, 0);
+                var usData = BitConverter.ToInt16(Data, 0);
 
                 // The high byte of the word is the first point and the low byte the end point.
                 FirstPoint = Convert.ToByte((usData & 0xFF00) >> 8);
