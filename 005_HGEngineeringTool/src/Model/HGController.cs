@@ -1019,7 +1019,7 @@ namespace HGEngineeringTool.Model
         }
         #endregion
 
-        #region Not implemented (no HG-T command)
+        #region Wave, measured value, teaching and maintenance
         /// <summary>
         /// 受光量波形とそのエッジを読み込みます。
         /// </summary>
