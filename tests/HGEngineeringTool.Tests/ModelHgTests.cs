@@ -35,7 +35,13 @@ namespace HGEngineeringTool.Tests
             public bool SendCommand(CommandBase command)
             {
                 var frame = command.CreateModbusCommandHeader().Concat(command.GetDataSection() ?? new byte[0]).ToArray();
-                var registers = Controllers[TargetControllerId];
+                Dictionary<int, ushort> registers;
+                if (!Controllers.TryGetValue(TargetControllerId, out registers))
+                {
+                    // No controller at this number: the request times out, as on the bus.
+                    command.Result = CommandBase.CommandResultTypes.Timeout;
+                    return false;
+                }
                 int address = frame[2] << 8 | frame[3];
                 var reply = new List<byte>();
                 switch (frame[1])
@@ -100,6 +106,44 @@ namespace HGEngineeringTool.Tests
             Assert.Equal(0xFFFF, peer.Controllers[1][1131]);
             Assert.Single(unsupported);
             Assert.False(controller.IsModified);
+        }
+
+        /// <summary>
+        /// Going online reads an HG unit's controllers up to the first number that does not answer;
+        /// that probe's timeout must not leave the unit in Error, or the exit write skips it.
+        /// </summary>
+        [Fact]
+        public void OnlineHgUnitReadUpToItsLastControllerStaysWritable()
+        {
+            var peer = new ModbusUnitPeer();
+            foreach (var id in new[] { 0, 1 })
+            {
+                peer.Controllers[id] = new Dictionary<int, ushort>
+                {
+                    { 1052, 1 }, { 1128, 1 }, { 1130, 0 }, { 1131, 0 }, { 1132, 1 }, { 1134, 0 },
+                    { 2550, 1 }, { 2572, 10000 }, { 2573, 0 },
+                };
+            }
+            var connection = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.SC_HG1_485 };
+            var unit = new HGUnit(new Device(new DeviceId(new byte[] { 2, 3, 0, 0, 1, 2, 3, 4, 5, 6, 7, 9 }), "SC-HG1-485", connection, new HardwareInfo(), new DeviceStatus()), peer);
+
+            Assert.True(StartedAppManager().UpdateDeviceOf(unit));
+
+            Assert.NotEmpty(unit.Children_);
+            Assert.Equal(ConetEnums.ConnectionStatus.UsbConvertor, unit.DeviceInfo.ConnectionInfo.ConnectionState);
+        }
+
+        /// <summary>
+        /// An address the RS-485 search has added is not offered to the next search of that port.
+        /// </summary>
+        [Fact]
+        public void SearchedRs485AddressIsNotOfferedAgain()
+        {
+            var manager = StartedAppManager();
+            var searched = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.SC_HG1_485, SerialOptions = { Port = "COM8", DeviceAddress = 5 } };
+            manager.AppendRs485Device(new Device(new DeviceId(new byte[] { 2, 3, 0, 0, 5, 5, 5, 5, 5, 5, 5, 5 }), "SC-HG1-485", searched, new HardwareInfo(), new DeviceStatus()));
+
+            Assert.Equal(new[] { 5 }, manager.GetScannedRs485DeviceAddresses("COM8"));
         }
 
         /// <summary>

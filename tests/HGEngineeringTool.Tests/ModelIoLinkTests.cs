@@ -1,8 +1,12 @@
+using CommonUI.UserControls.PropertyGrid;
 using HGEngineeringTool.Model;
 using HGEngineeringTool.Model.Managers;
 using HGEngineeringTool.Utilities.BitExtractors;
+using System;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using TEConcept.IOLink.IODD;
@@ -72,6 +76,41 @@ namespace HGEngineeringTool.Tests
 
             manager.Delete(iodd.Key);
             Assert.Equal(IODDManager.RegisterStates.NotRegisterd, manager.GetRegisterStates(path));
+        }
+
+        /// <summary>
+        /// Copy then paste of an IO-Link device copies its parameter values into the target.
+        /// (IOLinkDevice's constructors JIT Dispatcher.Invoke, which Mono lacks, so the two devices
+        /// are made without them and take their parameters from the IODD as the program does.)
+        /// </summary>
+        [Fact]
+        public void PastedIoLinkParametersGoFromSourceToTarget()
+        {
+            var manager = IODDManager.Instance;
+            Assert.True(manager.RegistIODD(SamplePath()));
+            var iodd = manager.Iodds.Single(x => x.Key == "310-1234-V1.1");
+            Func<IOLinkDevice> device = () =>
+            {
+                var d = (IOLinkDevice)FormatterServices.GetUninitializedObject(typeof(IOLinkDevice));
+                typeof(IOLinkDevice).GetField("<Parameters>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(d, new ObservableCollection<PropertyGridItemBase>());
+                d.IODD = iodd;
+                return d;
+            };
+            Func<IOLinkDevice, PropertyGridItemBase> setpoint = d => d.Parameters.Single().Children[1].Children[0];
+            var source = device();
+            var target = device();
+            setpoint(source).DisplayValue = 500;
+            try
+            {
+                Assert.True(source.Paste(target));
+
+                Assert.Equal("500", setpoint(target).DisplayValue.ToString());
+                Assert.Equal("500", setpoint(source).DisplayValue.ToString());
+            }
+            finally
+            {
+                manager.Delete(iodd.Key);
+            }
         }
 
         [Fact]

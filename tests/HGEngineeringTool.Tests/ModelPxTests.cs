@@ -5,10 +5,13 @@ using Solriro;
 using Solriro.Drivers;
 using Solriro.Models;
 using Solriro.Types;
+using HGEngineeringTool.ViewModel.Items;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using Xunit;
@@ -83,6 +86,31 @@ namespace HGEngineeringTool.Tests
             Assert.Equal((short)7, read.OnDelayTime);
             Assert.Equal(12.5, reader.Settings.MountAngle);
             Assert.False(reader.IsModified);
+        }
+
+        /// <summary>
+        /// Select-paste copies the chosen rows from the copy source into the target: the PX
+        /// Threshold row (each area's detection values), and an HL-G2's settings as one row.
+        /// (HLGController's constructors JIT Dispatcher.Invoke, which Mono lacks, so the HL-G2s
+        /// are made without them.)
+        /// </summary>
+        [Fact]
+        public void SelectPasteGoesFromSourceToTarget()
+        {
+            var source = new PXController(new Product { Key = 262912, Name = "PX300" });
+            var target = new PXController(new Product { Key = 262912, Name = "PX300" });
+            source.DisplaySettings.ZoneSetting[3].AreaSettings[2].MinimumDetectionSize = 50;
+            source.DisplaySettings.ZoneSetting[3].AreaSettings[2].OffDelayTime = 9;
+
+            Assert.True(source.SelectPaste(target, new List<Enum> { ParameterTypes.Threshold }));
+            Assert.Equal((short)50, target.DisplaySettings.ZoneSetting[3].AreaSettings[2].MinimumDetectionSize);
+            Assert.Equal((short)9, target.DisplaySettings.ZoneSetting[3].AreaSettings[2].OffDelayTime);
+
+            var hlgSource = (HLGController)FormatterServices.GetUninitializedObject(typeof(HLGController));
+            var hlgTarget = (HLGController)FormatterServices.GetUninitializedObject(typeof(HLGController));
+            typeof(HLGController).GetProperty("DisplaySettings").SetValue(hlgSource, new HLGControllerSetting(default(Drivers.HLG.Command.HLG2RangeTypes)) { ThresholdA = 2.5 });
+            Assert.True(hlgSource.SelectPaste(hlgTarget, new List<Enum> { ParameterTypes.Threshold }));
+            Assert.Equal(2.5, hlgTarget.DisplaySettings.ThresholdA);
         }
 
         [Fact]

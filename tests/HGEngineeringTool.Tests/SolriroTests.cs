@@ -15,7 +15,8 @@ namespace HGEngineeringTool.Tests
     {
         /// <summary>
         /// A peer on 127.0.0.1 answers the search request with the reply frame built by
-        /// WdSearchResponceCommand; WdSearchCommand must read every field back.
+        /// WdSearchResponceCommand; WdSearchCommand must read every field back, the IO-Link
+        /// master's product (790274, which AppManager takes in) with its third byte.
         /// </summary>
         [Fact]
         public void WdSearchCommandParsesReplyFromPeer()
@@ -27,7 +28,7 @@ namespace HGEngineeringTool.Tests
                 Port1 = { Number = 502 }, Port2 = { Number = 8080 },
             };
             var ci = new ConnectionInfo { IPv4 = { [0] = eo } };
-            var dev = new Device(new DeviceId(new byte[] { 0x00, 0x63, 0, 0, 0, 0, 0x00, 0x11, 0x22, 0x33, 0x44, 0x55 }), "HL-G2", ci, new HardwareInfo(), new DeviceStatus());
+            var dev = new Device(new DeviceId(new byte[] { 0x0C, 0x0F, 0x02, 0, 0, 0, 0x00, 0x11, 0x22, 0x33, 0x44, 0x55 }), "SC-LG2", ci, new HardwareInfo(), new DeviceStatus());
 
             using (var peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
             using (var client = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
@@ -51,8 +52,8 @@ namespace HGEngineeringTool.Tests
                 Assert.Equal("00:11:22:33:44:55", ip.MacAddress);
                 Assert.Equal(502, ip.Port1.Number);
                 Assert.Equal(8080, ip.Port2.Number);
-                Assert.Equal("HL-G2", res.UnitName);
-                Assert.Equal(25344, res.DeviceId.ProductId);
+                Assert.Equal("SC-LG2", res.UnitName);
+                Assert.Equal(HGEngineeringTool.Model.Managers.AppManager.ScLg2CefProductId, res.DeviceId.ProductId);
             }
         }
 

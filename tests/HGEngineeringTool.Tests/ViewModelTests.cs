@@ -1,8 +1,17 @@
+using CommonUI.UserControls.DeviceTree;
 using HGEngineeringTool.Model;
+using HGEngineeringTool.Model.Managers;
 using HGEngineeringTool.Utilities.Helpers;
 using HGEngineeringTool.ViewModel.Dialogs;
 using HGEngineeringTool.ViewModel.Items;
+using Solriro;
 using Solriro.Models;
+using Solriro.Types;
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
 
 namespace HGEngineeringTool.Tests
@@ -17,6 +26,36 @@ namespace HGEngineeringTool.Tests
         private static DeviceSelectorItem DeviceRow(bool isSelected)
         {
             return new DeviceSelectorItem(new HGUnit(new Product { Key = 131584, Name = "HG-T" }), StyleType.Device) { IsSelected = isSelected };
+        }
+
+        /// <summary>
+        /// Puts the given devices where DeviceMockManager loads its simulated units from (written
+        /// here, since SaveMock sets a Windows ACL that Mono lacks) and points discovery at this
+        /// machine. Returns the folder to delete.
+        /// </summary>
+        private static string MockStore(params Device[] devices)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(dir);
+            foreach (var device in devices)
+            {
+                using (var fs = File.Create(dir + device.DeviceId.DeviceCodeString + ".bin"))
+                {
+                    new BinaryFormatter().Serialize(fs, device);
+                }
+            }
+            ConetManager.MockPath = dir;
+            DeviceMockManager.UnloadMocks();
+            Solriro.Drivers.Conet.ConetComm.BroadcastAddress = System.Net.IPAddress.Loopback;
+            return dir;
+        }
+
+        /// <summary>
+        /// Runs a dialog's own private step (its public entries go through the WPF dispatcher).
+        /// </summary>
+        private static void Run(object vm, string method)
+        {
+            vm.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, null);
         }
 
         [Fact]
@@ -44,6 +83,48 @@ namespace HGEngineeringTool.Tests
 
             Assert.True(vm.OkCommand.CanExecute(null));
             Assert.Same(chosen, vm.SelectedItem);
+        }
+
+        /// <summary>
+        /// The simulated units DeviceMockManager keeps (HG-T USB and PX300 on COM0, as CreateComMocks
+        /// makes them) and an HG unit the RS-485 search added are each listed for their offline
+        /// entry, and going online writes the offline PX's settings to the found one. (The HL-G2
+        /// mock is left out: HLGController's constructors JIT Dispatcher.Invoke, which Mono lacks.)
+        /// </summary>
+        [Fact]
+        public void GoOnlineListsTheFoundUnitOfEachOfflineEntryAndWritesIt()
+        {
+            var units = new[] { new byte[] { 0x02, 0x02, 0, 0, 0x47, 0x4F, 0x4E, 0x4C, 0x30, 0x30, 0x30, 0x31 }, new byte[] { 0x04, 0x03, 0, 0, 0x47, 0x4F, 0x4E, 0x4C, 0x30, 0x30, 0x30, 0x32 } };
+            string dir = MockStore(units.Select(code => new Device(new DeviceId(code), "mock", new ConnectionInfo { Type = ConetEnums.ConnectionTypes.Mock | ConetEnums.ConnectionTypes.Usb, SerialOptions = { Port = "COM0" } }, new HardwareInfo(), new DeviceStatus())).ToArray());
+            var manager = ModelHgTests.StartedAppManager();
+            try
+            {
+                manager.UpdateDevices(ConetManager.UpdateTypes.Existence | ConetManager.UpdateTypes.State);
+                var searched = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.SC_HG1_485, SerialOptions = { Port = "COM7", DeviceAddress = 3 } };
+                manager.AppendRs485Device(new Device(new DeviceId(new byte[] { 0x02, 0x03, 0, 0, 9, 8, 7, 6, 5, 4, 3, 2 }), "SC-HG1-485", searched, new HardwareInfo(), new DeviceStatus()));
+
+                GoOnlineDialogVm vm = null;
+                var offlinePx = new PXController(new Product { Key = 262912, Name = "PX300" });
+                foreach (var offline in new ConetDevice[] { new HGUnit(new Product { Key = 131584, Name = "HG-T" }), new HGUnit(new Product { Key = 131840, Name = "SC-HG1-485" }), offlinePx })
+                {
+                    vm = new GoOnlineDialogVm(offline, ((IDeviceTreeItem)offline).ConnectionType);
+                    Run(vm, "ItemsUpdate");
+                    Assert.Equal(new[] { offline.ProductInfo.Key }, vm.Items.Where(i => i.Type == StyleType.Device).Select(i => i.ConetDevice.DeviceInfo.DeviceId.ProductId).Distinct());
+                }
+
+                // The OK step's body JITs Dispatcher.Invoke, which Mono lacks: its PX steps run here.
+                offlinePx.DisplaySettings.MountAngle = 12.5;
+                var onlinePx = (PXController)vm.SelectedItem.ConetDevice;
+                Assert.True(manager.UpdateDeviceOf(onlinePx));
+                Assert.True(offlinePx.Paste(onlinePx));
+                Assert.True(onlinePx.WriteSettings());
+                Assert.Equal(12.5, onlinePx.Settings.MountAngle);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+                DeviceMockManager.UnloadMocks();
+            }
         }
 
         [Fact]

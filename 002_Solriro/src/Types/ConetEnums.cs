@@ -429,6 +429,8 @@ namespace Solriro.Types
             /// <summary>
             /// The names below are the ones the tool uses. A plain alias names the same medium;
             /// a combined value carries its medium's flag as well, so HasFlag on the medium holds.
+            /// The links the RS-485 search makes carry Serial (a COM port, as an offline HL-G2 reports)
+            /// and an RS485_T2 flag (as an offline HG unit reports and the scanned addresses test).
             /// </summary>
             Loop = Mock,
             Tcp = IPv4,
@@ -444,9 +446,9 @@ namespace Solriro.Types
             IPv4GIG1 = IPv4 | 0x00020000,
             RS485_T2 = Rs485 | 0x00040000,
             RS485_T2_Without34Gds = Rs485 | 0x00080000,
-            SC_HG1_485 = Rs485 | 0x00100000,
-            UsbHLG2 = Usb | 0x00200000,
-            Usb_Hgt = Usb | 0x00400000,
+            SC_HG1_485 = Serial | RS485_T2_Without34Gds | 0x00100000,
+            UsbHLG2 = Serial | Usb | RS485_T2 | 0x00200000,
+            Usb_Hgt = Usb,
             SiriusWin_IOLink = IoLink | 0x00800000,
         }
 

@@ -322,8 +322,14 @@ namespace HGEngineeringTool.Model
             {
                 var controller = new HGController((Product)null) { ControllerNo = no };
                 controller.AttachUnit(this);
+                var connectionState = ConnectionState;
                 if (!controller.ReadSettings())
                 {
+                    // 最後のコントローラの次の番号は応答しない。その探りで接続状態をエラーにしない
+                    if (children.Count > 0)
+                    {
+                        ConnectionState = connectionState;
+                    }
                     break;
                 }
 

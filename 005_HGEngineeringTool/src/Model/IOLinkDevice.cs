@@ -881,15 +881,16 @@ namespace HGEngineeringTool.Model
 		}
 
 		/// <summary>
-		/// 同一ベンダー・同一デバイスのパラメータの値を、IDが同じ項目に貼り付ける
+		/// 同一ベンダー・同一デバイスの貼り付け先へ、パラメータの値をIDが同じ項目に貼り付ける
 		/// </summary>
+		/// <param name="sourceObject">貼り付け先のデバイス</param>
 		public bool Paste(object sourceObject)
 		{
 			if (CanPaste(sourceObject) != PasteStatus.Possible)
 			{
 				return false;
 			}
-			PasteParameters(((IOLinkDevice)sourceObject).Parameters, Parameters);
+			PasteParameters(Parameters, ((IOLinkDevice)sourceObject).Parameters);
 			return true;
 		}
 

@@ -241,11 +241,11 @@ namespace HGEngineeringTool.Model
         }
 
         /// <summary>
-        /// 接続媒体の種類(PXはUSB-CDCのシリアル)
+        /// 接続媒体の種類(PXはUSB-CDCのシリアル。オフラインは見つかるPXと同じUSB)
         /// </summary>
         public ConetEnums.ConnectionTypes ConnectionType
         {
-            get { return IsOnline ? DeviceInfo.ConnectionInfo.Type : ConetEnums.ConnectionTypes.Serial; }
+            get { return IsOnline ? DeviceInfo.ConnectionInfo.Type : ConetEnums.ConnectionTypes.USB; }
         }
 
         /// <summary>
@@ -803,6 +803,15 @@ namespace HGEngineeringTool.Model
                 {
                     case ParameterTypes.MotorCycle:
                         dest.MotorCyclesType = source.MotorCyclesType;
+                        break;
+                    case ParameterTypes.Threshold:
+                        // 限度感度調整: 各エリアの検知条件(形状はゾーンで貼る)
+                        foreach (var area in source.ZoneSetting.SelectMany(z => z.AreaSettings).Zip(dest.ZoneSetting.SelectMany(z => z.AreaSettings), Tuple.Create))
+                        {
+                            area.Item2.OnDelayTime = area.Item1.OnDelayTime;
+                            area.Item2.OffDelayTime = area.Item1.OffDelayTime;
+                            area.Item2.MinimumDetectionSize = area.Item1.MinimumDetectionSize;
+                        }
                         break;
                     case ParameterTypes.Hyster:
                         dest.IsHysteresisEnabled = source.IsHysteresisEnabled;

@@ -128,13 +128,13 @@ namespace Solriro.Drivers.Conet
 
             ConnectionInfo.IPv4[0].Port1.Number = EthernetCommon.SwapUS16(BitConverter.ToUInt16(response, 24));
 
-            // The device code is built as the two product bytes in reversed order, four zero
-            // bytes, and then the 6-byte MAC. The reply sender writes bytes 27 and 28 from
-            // DeviceCode[1] and DeviceCode[0], so the order round-trips.
+            // The device code is built as the two product bytes in reversed order, the third
+            // product byte (byte 30), three zero bytes, and then the 6-byte MAC. The reply sender
+            // writes bytes 27, 28 and 30 from DeviceCode[1], [0] and [2], so the order round-trips.
             byte[] deviceCode = new byte[12];
             deviceCode[0] = response[28];
             deviceCode[1] = response[27];       // プロダクトタイプ
-            deviceCode[2] = 0;
+            deviceCode[2] = response[30];
             deviceCode[3] = 0;
             deviceCode[4] = 0;
             deviceCode[5] = 0;
@@ -167,7 +167,7 @@ namespace Solriro.Drivers.Conet
             }
 
 
-            // Only a single error byte is carried in the reply. Byte 30 is not read here.
+            // Only a single error byte is carried in the reply. Byte 30 is the third product byte.
             UInt16 errorCode = response[29];
 
             if (errorCode != DeviceStatus.NoError)

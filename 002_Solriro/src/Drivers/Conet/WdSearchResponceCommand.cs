@@ -63,7 +63,7 @@ namespace Solriro.Drivers.Conet
             cmdArray[27] = dev.DeviceId.DeviceCode[1];
             cmdArray[28] = dev.DeviceId.DeviceCode[0];
             cmdArray[29] = 0x00;
-            cmdArray[30] = 0x00;
+            cmdArray[30] = dev.DeviceId.DeviceCode[2];
             cmdArray[31] = (byte)name.Length;
 
             foreach (var c in name)
