@@ -50,14 +50,6 @@ namespace HGEngineeringTool.Tests
             return dir;
         }
 
-        /// <summary>
-        /// Runs a dialog's own private step (its public entries go through the WPF dispatcher).
-        /// </summary>
-        private static void Run(object vm, string method)
-        {
-            vm.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, null);
-        }
-
         [Fact]
         public void StartupReadDeviceTakesTheCheckedDevices()
         {
@@ -108,7 +100,8 @@ namespace HGEngineeringTool.Tests
                 foreach (var offline in new ConetDevice[] { new HGUnit(new Product { Key = 131584, Name = "HG-T" }), new HGUnit(new Product { Key = 131840, Name = "SC-HG1-485" }), offlinePx })
                 {
                     vm = new GoOnlineDialogVm(offline, ((IDeviceTreeItem)offline).ConnectionType);
-                    Run(vm, "ItemsUpdate");
+                    // EnterDialog and the search timer run ItemsUpdate through the WPF dispatcher.
+                    typeof(GoOnlineDialogVm).GetMethod("ItemsUpdate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, null);
                     Assert.Equal(new[] { offline.ProductInfo.Key }, vm.Items.Where(i => i.Type == StyleType.Device).Select(i => i.ConetDevice.DeviceInfo.DeviceId.ProductId).Distinct());
                 }
 
