@@ -287,6 +287,44 @@ namespace HGEngineeringTool.Tests
         }
 
         /// <summary>
+        /// Going online reads an HG unit's controllers up to the first number that does not answer;
+        /// that probe's timeout must not leave the unit in Error, or the exit write skips it.
+        /// </summary>
+        [Fact]
+        public void OnlineHgUnitReadUpToItsLastControllerStaysWritable()
+        {
+            var peer = new ModbusUnitPeer();
+            foreach (var id in new[] { 0, 1 })
+            {
+                peer.Controllers[id] = new Dictionary<int, ushort>
+                {
+                    { 1052, 1 }, { 1128, 1 }, { 1130, 0 }, { 1131, 0 }, { 1132, 1 }, { 1134, 0 },
+                    { 2550, 1 }, { 2572, 10000 }, { 2573, 0 },
+                };
+            }
+            var connection = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.SC_HG1_485 };
+            var unit = new HGUnit(new Device(new DeviceId(new byte[] { 2, 3, 0, 0, 1, 2, 3, 4, 5, 6, 7, 9 }), "SC-HG1-485", connection, new HardwareInfo(), new DeviceStatus()), peer);
+
+            Assert.True(StartedAppManager().UpdateDeviceOf(unit));
+
+            Assert.NotEmpty(unit.Children_);
+            Assert.Equal(ConetEnums.ConnectionStatus.UsbConvertor, unit.DeviceInfo.ConnectionInfo.ConnectionState);
+        }
+
+        /// <summary>
+        /// An address the RS-485 search has added is not offered to the next search of that port.
+        /// </summary>
+        [Fact]
+        public void SearchedRs485AddressIsNotOfferedAgain()
+        {
+            var manager = StartedAppManager();
+            var searched = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.SC_HG1_485, SerialOptions = { Port = "COM8", DeviceAddress = 5 } };
+            manager.AppendRs485Device(new Device(new DeviceId(new byte[] { 2, 3, 0, 0, 5, 5, 5, 5, 5, 5, 5, 5 }), "SC-HG1-485", searched, new HardwareInfo(), new DeviceStatus()));
+
+            Assert.Equal(new[] { 5 }, manager.GetScannedRs485DeviceAddresses("COM8"));
+        }
+
+        /// <summary>
         /// The program's AppManager as its start leaves it. Under the test host there is no entry
         /// assembly, so its constructor stops where it looks for the program's folder (its fields
         /// are set up by then); the database is opened from beside the tests instead.
