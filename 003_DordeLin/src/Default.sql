@@ -25,13 +25,13 @@ INSERT INTO Products (ProductId, Name) VALUES
     (16703491, 'IO-Link Port (DO)'),
     (16703492, 'IO-Link Port (Not Device)'),
     (16703493, 'IO-Link Port (Unknown Device)'),
-    (786688,   'HGC1030'),
-    (786689,   'HGC1050'),
-    (786690,   'HGC1100'),
-    (786691,   'HGC1200'),
-    (786692,   'HGC1400'),
-    (787200,   'FX551'),
-    (790273,   'DP101'),
+    (786688,   'HG-C1030'),
+    (786689,   'HG-C1050'),
+    (786690,   'HG-C1100'),
+    (786691,   'HG-C1200'),
+    (786692,   'HG-C1400'),
+    (787200,   'FX-551'),
+    (790273,   'DP-101'),
     (790274,   'SC-LG2 (CEF)');
 
 -- One row per error bit (the mask value, 1 << n) of the HL-G2 error register (ComError, 16 bits).

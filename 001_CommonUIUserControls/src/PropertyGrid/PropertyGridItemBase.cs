@@ -140,9 +140,9 @@ namespace CommonUI.UserControls.PropertyGrid
         }
 
         /// <summary>
-        /// 設定値
+        /// 設定値（機器に書き込んだ、または機器から読んだ値。表示値と違えば変更有り）
         /// </summary>
-        public object SettingValue { get; private set; }
+        public object SettingValue { get; set; }
 
         /// <summary>
         /// 条件

@@ -78,18 +78,26 @@ namespace HGEngineeringTool.Model
         /// </summary>
         protected void LoadDeviceImage()
         {
-            if (System.Windows.Application.Current != null)
-            {
-                LoadDeviceImageOnUiThread();
-            }
-        }
-
-        private void LoadDeviceImageOnUiThread()
-        {
-            System.Windows.Application.Current.Dispatcher.Invoke(() =>
+            InvokeOnUiThread(() =>
             {
                 DeviceImage = Managers.AppManager.Instance.GetDeviceImage(ProductInfo?.Thumbnail);
             });
+        }
+
+        /// <summary>
+        /// UIスレッドで実行する（WPFのアプリケーションが無い、画面の無いときは実行しない）
+        /// </summary>
+        protected void InvokeOnUiThread(Action action)
+        {
+            if (System.Windows.Application.Current != null)
+            {
+                InvokeOnDispatcher(action);
+            }
+        }
+
+        private static void InvokeOnDispatcher(Action action)
+        {
+            System.Windows.Application.Current.Dispatcher.Invoke(action);
         }
 
         #region コンストラクタ

@@ -54,6 +54,7 @@ namespace HGEngineeringTool.Model
 		private Byte[] processDataIn;
 		private Byte[] processDataOut;
 		private DeviceTypes deviceType = DeviceTypes.Real;
+		private readonly Dictionary<(UInt16, Byte), Datatype_t> parameterDatatypes = new Dictionary<(UInt16, Byte), Datatype_t>();	/// パラメータ(インデックス, サブインデックス)のデータ型
 
 		public IOLinkDevice(Func<EZSCommandBase, bool> sendCommand, Solriro.Models.Device device, IODDInfo iodd, string productId, Int32 port)
 			: base(device)
@@ -82,7 +83,7 @@ namespace HGEngineeringTool.Model
 				string vendorImagePath = Path.Combine(IODD.ImageFileDirectoryName, IODD.CurrentDescription.DeviceIdentity.VendorLogo);
 				// Images are built through the dispatcher because BitmapImage is a UI object and
 				// the constructor may run off the UI thread.
-				Application.Current.Dispatcher.Invoke((Action)(() =>
+				InvokeOnUiThread((Action)(() =>
 				{
 					if (File.Exists(deviceImagePath))
 						DeviceImage = new BitmapImage(new Uri(deviceImagePath));
@@ -98,7 +99,7 @@ namespace HGEngineeringTool.Model
 			{
        // Productが取り込まれていない場合はIman内のdummyを参照する
 				string imagePath = Path.Combine(AppPath.Instance.PortalCachePath, this.ProductInfo.Thumbnail);
-				Application.Current.Dispatcher.Invoke((Action)(() =>
+				InvokeOnUiThread((Action)(() =>
 				{
 					if (File.Exists(imagePath))
 						DeviceImage = new BitmapImage(new Uri(imagePath));
@@ -121,7 +122,7 @@ namespace HGEngineeringTool.Model
 			{
 				string deviceImagePath = Path.Combine(IODD.ImageFileDirectoryName, DeviceVariant.DeviceIcon);
 				string vendorImagePath = Path.Combine(IODD.ImageFileDirectoryName, IODD.CurrentDescription.DeviceIdentity.VendorLogo);
-				Application.Current.Dispatcher.Invoke((Action)(() =>
+				InvokeOnUiThread((Action)(() =>
 				{
 					if (File.Exists(deviceImagePath))
 						DeviceImage = new BitmapImage(new Uri(deviceImagePath));
@@ -136,7 +137,7 @@ namespace HGEngineeringTool.Model
 			else                    //IoddFileが取り込まれていない場合
 			{
 				string imagePath = Path.Combine(AppPath.Instance.PortalCachePath, this.ProductInfo.Thumbnail);
-				Application.Current.Dispatcher.Invoke((Action)(() =>
+				InvokeOnUiThread((Action)(() =>
 				{
 					if (File.Exists(imagePath))
 						DeviceImage = new BitmapImage(new Uri(imagePath));
@@ -843,9 +844,9 @@ namespace HGEngineeringTool.Model
 		}
 
 		/// <summary>
-		/// パラメータをIODDの内容で読み直す
+		/// パラメータをIODDの内容で作り直し、オンラインなら各パラメータの値をデバイスから読む
 		/// </summary>
-		/// <returns>IODDが無い場合はfalse</returns>
+		/// <returns>IODDが無い場合、読み出しに失敗した場合はfalse</returns>
 		public bool ReadSettings()
 		{
 			if (IODD == null)
@@ -853,7 +854,7 @@ namespace HGEngineeringTool.Model
 				return false;
 			}
 			RebuildParameters();
-			return true;
+			return sendCommand == null || GetDeviceParameter(Parameters);
 		}
 
 		/// <summary>
@@ -930,6 +931,7 @@ namespace HGEngineeringTool.Model
 			// The grid is cleared before rebuilding, so items built from a previous description or
 			// user role never remain.
 			Parameters.Clear();
+			this.parameterDatatypes.Clear();
 			// The menu depends on the static UserRole, so every device shares one role and must
 			// rebuild after it changes.
 			foreach (var model in this.IODD.CurrentDescription.BuildMenuRole(UserRole))
@@ -1113,10 +1115,11 @@ namespace HGEngineeringTool.Model
 					{
 						var command = new IOLinkParameterCommand()
 						{
+							Code = EZSCommandBase.CommandCodeTypes.Write,
 							Port = this.Port,
 							Index = propertyGridItem.Identity.Index,
 							SubIndex = propertyGridItem.Identity.Subindex,
-							Data = new Byte[] { }, // バイトデータを格納する。
+							Data = EncodeParameter(this.parameterDatatypes[(propertyGridItem.Identity.Index, propertyGridItem.Identity.Subindex)], propertyGridItem.DisplayValue),
 						};
 						if (sendCommand(command) == false)
 						{
@@ -1125,9 +1128,14 @@ namespace HGEngineeringTool.Model
 							// sent.
 							return false;
 						}
+						// 書き込んだ値を設定値にし、変更の印を消す
+						propertyGridItem.SettingValue = propertyGridItem.DisplayValue;
 					}
-					catch (Exception)
+					catch (Exception ex)
 					{
+						// 値をデータ型にできない項目は書き込めない
+						ConetLog.Print(ConetCommon.Logs.LogLevels.Warning, ConetCommon.Logs.LogTypes.Operation, $"could not encode {propertyGridItem.Name}: {ex.Message}");
+						return false;
 					}
 				}
 				if (propertyGridItem.Children != null)
@@ -1139,6 +1147,70 @@ namespace HGEngineeringTool.Model
 				}
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// 各パラメータをデバイスから読み、IODDのデータ型で値にする（読んだ値を設定値にする）
+		/// </summary>
+		private bool GetDeviceParameter(ObservableCollection<PropertyGridItemBase> propertyGridItems)
+		{
+			foreach (var propertyGridItem in propertyGridItems)
+			{
+				if (propertyGridItem.Identity != null && this.parameterDatatypes.TryGetValue((propertyGridItem.Identity.Index, propertyGridItem.Identity.Subindex), out var dataType) && CreateBitExtractor(dataType, 0) is BitExtractorBase extractor)
+				{
+					var command = new IOLinkParameterCommand() { Port = this.Port, Index = propertyGridItem.Identity.Index, SubIndex = propertyGridItem.Identity.Subindex };
+					if (sendCommand(command) == false)
+					{
+						ConetLog.Print(ConetCommon.Logs.LogLevels.Warning, ConetCommon.Logs.LogTypes.Operation, $"could not read {propertyGridItem.Name}, Index={propertyGridItem.Identity.Index}, Subindex={propertyGridItem.Identity.Subindex}");
+						return false;
+					}
+					extractor.Data = ToWireOrder(dataType, command.Data);
+					var value = extractor.GetValue<object>();
+					// 時刻・時間の項目は文字列で表示する
+					propertyGridItem.DisplayValue = (value is DateTime || value is TimeSpan) ? value.ToString() : value;
+					propertyGridItem.SettingValue = propertyGridItem.DisplayValue;
+				}
+				if (propertyGridItem.Children != null && GetDeviceParameter(propertyGridItem.Children) == false)
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// 値をIODDのデータ型で、プロセスデータと同じくビットエクストラクタでバイト列にする
+		/// </summary>
+		private static byte[] EncodeParameter(Datatype_t dataType, object value)
+		{
+			switch (dataType)
+			{
+				case Integer_t _:
+				case UInteger_t _:
+					// 数値の表示値は倍率で割った小数にもなるので整数に丸める
+					value = Math.Round(Convert.ToDecimal(value));
+					break;
+				case Datatypes.OctetString_t _:
+					value = System.Runtime.Remoting.Metadata.W3cXsd2001.SoapHexBinary.Parse(value.ToString().Replace("-", string.Empty)).Value;
+					break;
+				case Datatypes.Time_t _:
+					value = DateTime.Parse(value.ToString());
+					break;
+				case Datatypes.TimeSpan_t _:
+					value = TimeSpan.Parse(value.ToString());
+					break;
+			}
+			var extractor = CreateBitExtractor(dataType, 0);
+			extractor.SetValue(value);
+			return ToWireOrder(dataType, extractor.Data);
+		}
+
+		/// <summary>
+		/// ビットエクストラクタの並び(リトルエンディアン)とIO-Linkの並び(数値はビッグエンディアン、文字列は先頭から)を入れ替える
+		/// </summary>
+		private static byte[] ToWireOrder(Datatype_t dataType, byte[] data)
+		{
+			return (dataType is Datatypes.String_t || dataType is Datatypes.OctetString_t) ? data : ByteHelper.Reverse(data, true);
 		}
 
 		/// <summary>
@@ -1203,6 +1275,10 @@ namespace HGEngineeringTool.Model
 					// Identity is set only on leaf items; menus keep a null identity.
 					var identity = GetPropertyGridIdentity(model);
 					propertyGridItem.Identity = identity;
+					if (model is AbstractParameterBase_t parameter)
+					{
+						this.parameterDatatypes[(identity.Index, identity.Subindex)] = parameter.GetDatatype();
+					}
 				}
 
 				propertyGridItems.Add(propertyGridItem);
@@ -1719,12 +1795,12 @@ namespace HGEngineeringTool.Model
 		}
 
 		/// <summary>
-		/// PropGridに表示する値を、SingleValueと近い値になるように、文字列で返す
+		/// データ型に合うビットエクストラクタを作る（レコード等は無し）
 		/// </summary>
 		/// <param name="dataType"></param>
 		/// <param name="offset"></param>
 		/// <returns></returns>
-		private string GetProcessDataText(Datatype_t dataType, UInt16 offset)
+		private static BitExtractorBase CreateBitExtractor(Datatype_t dataType, UInt16 offset)
 		{
 			BitExtractorBase extractor = null;
 			switch (dataType)
@@ -1767,6 +1843,18 @@ namespace HGEngineeringTool.Model
 					extractor = new BitExtractorOctetString(temp.FixedLength, offset);
 					break;
 			}
+			return extractor;
+		}
+
+		/// <summary>
+		/// PropGridに表示する値を、SingleValueと近い値になるように、文字列で返す
+		/// </summary>
+		/// <param name="dataType"></param>
+		/// <param name="offset"></param>
+		/// <returns></returns>
+		private string GetProcessDataText(Datatype_t dataType, UInt16 offset)
+		{
+			var extractor = CreateBitExtractor(dataType, offset);
 			if (extractor != null)
 			{
 				// The same reversed input buffer is used as in the status read, so bit offsets

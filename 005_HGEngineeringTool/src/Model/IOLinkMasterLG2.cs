@@ -49,7 +49,7 @@ namespace HGEngineeringTool.Model
 		{
 			this.Id = device.DeviceId.Key;
 			this.Label = AppSettings.Instance.GetLabel(Id);
-			SetDeviceImage();
+			LoadDeviceImage();
 		}
 
 		/// <summary>
@@ -58,7 +58,7 @@ namespace HGEngineeringTool.Model
 		public IOLinkMasterLG2(Product product)
 			: base(product)
 		{
-			SetDeviceImage();
+			LoadDeviceImage();
 			if (ConetManager.Instance.ProductInfo.TryGetValue(AppManager.IOLinkPortModeIOLinkOfNotDeviceProductId, out Product portProduct))
 			{
 				for (int port = 0; port < MasterPortCount; port++)
@@ -210,6 +210,8 @@ namespace HGEngineeringTool.Model
 					if (iodd != null && SendCommand(product) && product.Data != null)
 					{
 						productId = Encoding.ASCII.GetString(product.Data).TrimEnd('\0');
+						// デバイスの報告する機種がデータベースにあれば、その製品にする（保全対象の機種はイベント等を読む）
+						productKey = ConetManager.Instance.ProductInfo.Values.FirstOrDefault(x => x.Name == productId)?.Key ?? productKey;
 					}
 				}
 
@@ -228,6 +230,20 @@ namespace HGEngineeringTool.Model
 				});
 			}
 			OnPropertyChanged(() => Children);
+			return true;
+		}
+
+		/// <summary>
+		/// ラベルを書き込む（マスタには書き込まず、IOLinkDeviceと同じくアプリ設定にIdで保持する）
+		/// </summary>
+		public bool WriteLabel(string label)
+		{
+			if (this.Label != label)
+			{
+				this.Label = label;
+				OnPropertyChanged(() => Label);
+				AppSettings.Instance.SetLabel(Id, Label);
+			}
 			return true;
 		}
 
@@ -258,18 +274,6 @@ namespace HGEngineeringTool.Model
 					return false;
 				}
 			}
-		}
-
-		/// <summary>
-		/// 製品画像を設定する（無い場合はダミー）
-		/// </summary>
-		private void SetDeviceImage()
-		{
-			var imagePath = Path.Combine(AppPath.Instance.PortalCachePath, ProductInfo?.Thumbnail ?? string.Empty);
-			Application.Current.Dispatcher.Invoke((Action)(() =>
-			{
-				DeviceImage = File.Exists(imagePath) ? new BitmapImage(new Uri(imagePath)) : new BitmapImage(new Uri(Path.Combine(AppPath.Instance.PortalCachePath, "_dummy.png")));
-			}));
 		}
 
 		#endregion

@@ -882,9 +882,18 @@ namespace HGEngineeringTool.ViewModel.Pages
                     return;
                 }
 
+                // An IO-Link master has nothing to write to; its label is kept in the app settings
+                // as an IO-Link device's is.
+                if (this.conetDevice is IOLinkMasterLG2 master)
+                {
+                    master.WriteLabel(value);
+                    this.OnPropertyChanged(() => this.Label);
+                    return;
+                }
+
                 var maintenance = this.conetDevice as Solriro.Models.IMaintenance;
-                // Devices without IMaintenance cannot be renamed, and the new value is dropped
-                // without a message.
+                // Other devices without IMaintenance cannot be renamed, and the new value is
+                // dropped without a message.
                 if (maintenance != null)
                 {
                     // HgControllerは新しい名前付け規則で使用可能な文字が異なるので入力規制目的の正規表現判定を行い適当な文章を表示する

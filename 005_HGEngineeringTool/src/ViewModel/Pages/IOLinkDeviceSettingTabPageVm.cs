@@ -39,11 +39,15 @@ namespace HGEngineeringTool.ViewModel.Pages
         public string ProcessDataOut { get; set; } = string.Empty;
 
         /// <summary>
-        /// ページ表示時の処理（選択中デバイスのプロセスデータを読み続ける）
+        /// ページ表示時の処理（パラメータがまだ無ければデバイスから読んで作り、選択中デバイスのプロセスデータを読み続ける）
         /// </summary>
         public void EnterPage()
         {
             this.Device = AppManager.Instance.SelectedDevice as IOLinkDevice;
+            if (this.Device != null && this.Device.Parameters.Count == 0)
+            {
+                this.Device.ReadSettings();
+            }
             PollingManager.Instance.ReadTreeValue++;
             this.RaiseAllPropertyChanged();
         }
