@@ -10,7 +10,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using Xunit;
 using StandIn = IOLinkMasterStandIn.IOLinkMasterStandIn;
@@ -32,7 +31,7 @@ namespace HGEngineeringTool.Tests
         /// </summary>
         private sealed class OnlineMaster : IDisposable
         {
-            private readonly string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            private readonly string dir;
 
             public StandIn StandIn { get; } = new StandIn();
 
@@ -50,14 +49,7 @@ namespace HGEngineeringTool.Tests
                 ci.IPv4[0].Port1.Number = (ushort)StandIn.Port;
                 var code = new byte[] { 0x0C, 0x0F, 0x02, 0 }.Concat(Encoding.ASCII.GetBytes(Guid.NewGuid().ToString("N").Substring(0, 8))).ToArray();
                 var mock = new Device(new DeviceId(code), "LG2", ci, new HardwareInfo(), new DeviceStatus());
-                Directory.CreateDirectory(dir);
-                using (var fs = File.Create(dir + mock.DeviceId.DeviceCodeString + ".bin"))
-                {
-                    new BinaryFormatter().Serialize(fs, mock);
-                }
-                ConetManager.MockPath = dir;
-                DeviceMockManager.UnloadMocks();
-                Solriro.Drivers.Conet.ConetComm.BroadcastAddress = System.Net.IPAddress.Loopback;
+                dir = ModelPxTests.MockFolder(mock);
 
                 var manager = ModelHgTests.StartedAppManager();
                 manager.UpdateDevices(ConetManager.UpdateTypes.Existence | ConetManager.UpdateTypes.State);

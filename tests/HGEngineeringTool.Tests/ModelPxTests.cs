@@ -28,13 +28,12 @@ namespace HGEngineeringTool.Tests
             return new PXController(device);
         }
 
-        [Fact]
-        public void FoundMockPxUnitComesOnlineAndReadsItsSettings()
+        /// <summary>
+        /// A folder holding the device as DeviceMockManager keeps its simulated devices, with the
+        /// discovery pointed at it and at this machine.
+        /// </summary>
+        internal static string MockFolder(Device mock)
         {
-            // A PX300 USB mock (product 262912), as DeviceMockManager keeps it, found through
-            // ConetManager and taken in by AppManager as a PXController on the simulated unit.
-            var ci = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.Mock | ConetEnums.ConnectionTypes.Usb, SerialOptions = { Port = "COM0" } };
-            var mock = new Device(new DeviceId(new byte[] { 0x04, 0x03, 0, 0, 0x50, 0x58, 0x54, 0x30, 0x30, 0x30, 0x30, 0x32 }), "PX300", ci, new HardwareInfo(), new DeviceStatus());
             string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
             Directory.CreateDirectory(dir);
             using (var fs = File.Create(dir + mock.DeviceId.DeviceCodeString + ".bin"))
@@ -44,6 +43,17 @@ namespace HGEngineeringTool.Tests
             ConetManager.MockPath = dir;
             DeviceMockManager.UnloadMocks();
             Solriro.Drivers.Conet.ConetComm.BroadcastAddress = System.Net.IPAddress.Loopback;
+            return dir;
+        }
+
+        [Fact]
+        public void FoundMockPxUnitComesOnlineAndReadsItsSettings()
+        {
+            // A PX300 USB mock (product 262912), as DeviceMockManager keeps it, found through
+            // ConetManager and taken in by AppManager as a PXController on the simulated unit.
+            var ci = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.Mock | ConetEnums.ConnectionTypes.Usb, SerialOptions = { Port = "COM0" } };
+            var mock = new Device(new DeviceId(new byte[] { 0x04, 0x03, 0, 0, 0x50, 0x58, 0x54, 0x30, 0x30, 0x30, 0x30, 0x32 }), "PX300", ci, new HardwareInfo(), new DeviceStatus());
+            string dir = MockFolder(mock);
             try
             {
                 var manager = ModelHgTests.StartedAppManager();
