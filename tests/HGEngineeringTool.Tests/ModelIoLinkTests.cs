@@ -91,9 +91,8 @@ namespace HGEngineeringTool.Tests
             var iodd = manager.Iodds.Single(x => x.Key == "310-1234-V1.1");
             Func<IOLinkDevice> device = () =>
             {
-                var d = (IOLinkDevice)FormatterServices.GetUninitializedObject(typeof(IOLinkDevice));
-                typeof(IOLinkDevice).GetField("<Parameters>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(d, new ObservableCollection<PropertyGridItemBase>());
-                d.IODD = iodd;
+                var d = new IOLinkDevice(iodd, new Solriro.Models.Product { Key = 16703488, Name = "IO-Link Device", Thumbnail = "none.png" }, "SMP-1", 1);
+                d.RebuildParameters();
                 return d;
             };
             Func<IOLinkDevice, PropertyGridItemBase> setpoint = d => d.Parameters.Single().Children[1].Children[0];
