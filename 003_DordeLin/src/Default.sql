@@ -49,3 +49,9 @@ WITH RECURSIVE n(i) AS (SELECT 0 UNION ALL SELECT i + 1 FROM n WHERE i < 15)
 INSERT INTO Notifications
 SELECT p.ProductId, 1 << n.i, printf('E%02d', n.i + 1), printf('Error %d', n.i + 1), '', 1
 FROM Products p, n WHERE p.ProductId IN (25344, 212992);
+
+-- PX (ComOperationStatus): a code that is no operation state is the unit's error code; one row per
+-- code 0x0100-0x0FFF, the code as key (Bit) and shown in hex.
+WITH RECURSIVE c(code) AS (SELECT 0x0100 UNION ALL SELECT code + 1 FROM c WHERE code < 0x0FFF)
+INSERT INTO Notifications
+SELECT 262912, c.code, printf('E%03X', c.code), printf('Error %03X', c.code), '', 1 FROM c;

@@ -29,6 +29,18 @@ namespace HGEngineeringTool.Tests
         }
 
         [Fact]
+        public void ShippedDatabaseHoldsPxErrorNotifications()
+        {
+            var database = new Database(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "System", "Cache"));
+            database.Open("Default.db");
+
+            // PXController looks notifications up by product key and the whole error code.
+            var notification = database.GetNotifications()[AppManager.Px300UsbProductId][0x0105];
+            Assert.Equal("E105", notification.DisplayCode);
+            Assert.Equal(ConetEnums.DeviceNotifyTypes.Error, notification.Type);
+        }
+
+        [Fact]
         public void Hlg2OffsetWrittenThroughDummyPathReadsBackPerSerial()
         {
             new ComOffSetValue(-1234).DummyResponse("DORDELIN-SN1");

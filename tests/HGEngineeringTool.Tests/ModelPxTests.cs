@@ -34,7 +34,7 @@ namespace HGEngineeringTool.Tests
             // A PX300 USB mock (product 262912), as DeviceMockManager keeps it, found through
             // ConetManager and taken in by AppManager as a PXController on the simulated unit.
             var ci = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.Mock | ConetEnums.ConnectionTypes.Usb, SerialOptions = { Port = "COM0" } };
-            var mock = new Device(new DeviceId(new byte[] { 0x04, 0x03, 0, 0, 0x50, 0x58, 0x54, 0x30, 0x30, 0x30, 0x30, 0x32 }), "PX300", ci, new HardwareInfo(), new DeviceStatus());
+            var mock = new Device(new DeviceId(new byte[] { 0x04, 0x03, 0, 0, 0x50, 0x58, 0x54, 0x30, 0x30, 0x30, 0x30, 0x32 }), "PX300", ci, new HardwareInfo { FirmwareVersionForWd = "1.2.34" }, new DeviceStatus());
             string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
             Directory.CreateDirectory(dir);
             using (var fs = File.Create(dir + mock.DeviceId.DeviceCodeString + ".bin"))
@@ -51,6 +51,7 @@ namespace HGEngineeringTool.Tests
 
                 var px = manager.FoundDevices.OfType<PXController>().Single(c => c.DeviceInfo.DeviceId.DeviceCodeString == mock.DeviceId.DeviceCodeString);
                 Assert.True(px.ReadSettings());
+                Assert.Equal("1.2.34", px.Version);
             }
             finally
             {
@@ -83,6 +84,19 @@ namespace HGEngineeringTool.Tests
             Assert.Equal((short)7, read.OnDelayTime);
             Assert.Equal(12.5, reader.Settings.MountAngle);
             Assert.False(reader.IsModified);
+        }
+
+        [Fact]
+        public void ForcedOutputsStayForcedOnSimulatedUnit()
+        {
+            var px = SimulatedPx("PXT00002");
+            Assert.True(px.WriteForcedOutput(new[] { true, false, true, false }, true));
+
+            // The output read that the I/O poll sends.
+            var read = new ComTestOutput();
+            read.DummyResponse(px.SerialNo);
+
+            Assert.Equal(new[] { true, false, true, false }, read.Outputs);
         }
 
         [Fact]

@@ -177,6 +177,11 @@ namespace Solriro.Drivers
             lock (lockObject) { return Px(serialNo).OperationStatus; }
         }
 
+        public bool[] GetPXOutput(string serialNo)
+        {
+            lock (lockObject) { return (bool[])Px(serialNo).Outputs.Clone(); }
+        }
+
         public short GetPXOutputMode(string serialNo)
         {
             lock (lockObject) { return Px(serialNo).OutputMode; }

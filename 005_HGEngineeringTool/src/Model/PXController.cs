@@ -100,6 +100,11 @@ namespace HGEngineeringTool.Model
             }
             comm = new PXComm(DeviceInfo.ConnectionInfo.SerialOptions);
             SerialNo = Encoding.ASCII.GetString(DeviceInfo.DeviceId.DeviceCode, 4, 8);
+            // ファームウェアの版数は検出した機器のハードウェア情報から
+            if (device.HardwareInfo?.FirmwareVersionForWd != null)
+            {
+                Version = device.HardwareInfo.FirmwareVersionForWd;
+            }
             Settings = new PXControllerSetting();
             DisplaySettings = Settings.DeepCopy();
             DeviceInfo.ConnectionInfo.ConnectionState = ConetEnums.ConnectionStatus.Connected;
@@ -442,6 +447,7 @@ namespace HGEngineeringTool.Model
 
             Application.Current.Dispatcher.Invoke(() =>
             {
+                OnPropertyChanged(() => Outputs);
                 IoIndicatorUpdate?.Invoke();
                 ZoneSetTypeUpdate?.Invoke();
             });

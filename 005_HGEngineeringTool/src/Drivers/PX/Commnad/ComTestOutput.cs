@@ -135,6 +135,11 @@ namespace HGEngineeringTool.Drivers.PX.Commnad
 
         public override void DummyResponse(string serialNo)
         {
+            if ( CodeType == CommandCodeTypes.RD )
+            {
+                Outputs = Solriro.Drivers.ComObject.Instance.GetPXOutput( serialNo );
+                return;
+            }
             // The simulated device only receives the output states; the enable flag is not passed
             // on.
             Solriro.Drivers.ComObject.Instance.SetPXOutput( serialNo, Outputs );
