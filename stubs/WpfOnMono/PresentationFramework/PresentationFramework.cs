@@ -29,6 +29,15 @@ namespace System.Windows
         }
     }
 
+    /// <summary>A grid row or column size, which the page view models keep for their splitters.</summary>
+    public struct GridLength
+    {
+        public static GridLength Auto
+        {
+            get { return new GridLength(); }
+        }
+    }
+
     /// <summary>The WPF application; none runs under the tests.</summary>
     public class Application
     {

@@ -15,45 +15,45 @@ namespace HGEngineeringTool.UserControls.IoIndicator
         /// to it. The grid inside this control reads the flags through its DataContext, which the
         /// constructor sets to the control itself.
         /// </summary>
-        public static readonly DependencyProperty IsOutput1Property = DependencyProperty.Register("IsOutput1", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty IsOutput2Property = DependencyProperty.Register("IsOutput2", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty IsOutput3Property = DependencyProperty.Register("IsOutput3", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty IsOutput4Property = DependencyProperty.Register("IsOutput4", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(null));
+        public static readonly DependencyProperty IsOutput1Property = DependencyProperty.Register("IsOutput1", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(false));
+        public static readonly DependencyProperty IsOutput2Property = DependencyProperty.Register("IsOutput2", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(false));
+        public static readonly DependencyProperty IsOutput3Property = DependencyProperty.Register("IsOutput3", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(false));
+        public static readonly DependencyProperty IsOutput4Property = DependencyProperty.Register("IsOutput4", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(false));
 
         /// <summary>
         /// Input flags follow the same one-to-four numbering as the outputs. A host binds each
         /// number to the matching device channel.
         /// </summary>
-        public static readonly DependencyProperty IsInput1Property = DependencyProperty.Register("IsInput1", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty IsInput2Property = DependencyProperty.Register("IsInput2", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty IsInput3Property = DependencyProperty.Register("IsInput3", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty IsInput4Property = DependencyProperty.Register("IsInput4", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(null));
+        public static readonly DependencyProperty IsInput1Property = DependencyProperty.Register("IsInput1", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(false));
+        public static readonly DependencyProperty IsInput2Property = DependencyProperty.Register("IsInput2", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(false));
+        public static readonly DependencyProperty IsInput3Property = DependencyProperty.Register("IsInput3", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(false));
+        public static readonly DependencyProperty IsInput4Property = DependencyProperty.Register("IsInput4", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(false));
 
         /// <summary>
         /// Forced-state flags are kept apart from the measured flags, so the display can show a
         /// forced value next to the real one.
         /// </summary>
-        public static readonly DependencyProperty IsForceOutput1Property = DependencyProperty.Register("IsForceOutput1", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty IsForceOutput2Property = DependencyProperty.Register("IsForceOutput2", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty IsForceOutput3Property = DependencyProperty.Register("IsForceOutput3", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty IsForceOutput4Property = DependencyProperty.Register("IsForceOutput4", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(null));
+        public static readonly DependencyProperty IsForceOutput1Property = DependencyProperty.Register("IsForceOutput1", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(false));
+        public static readonly DependencyProperty IsForceOutput2Property = DependencyProperty.Register("IsForceOutput2", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(false));
+        public static readonly DependencyProperty IsForceOutput3Property = DependencyProperty.Register("IsForceOutput3", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(false));
+        public static readonly DependencyProperty IsForceOutput4Property = DependencyProperty.Register("IsForceOutput4", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(false));
 
-        public static readonly DependencyProperty IsForceInput1Property = DependencyProperty.Register("IsForceInput1", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty IsForceInput2Property = DependencyProperty.Register("IsForceInput2", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty IsForceInput3Property = DependencyProperty.Register("IsForceInput3", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty IsForceInput4Property = DependencyProperty.Register("IsForceInput4", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(null));
+        public static readonly DependencyProperty IsForceInput1Property = DependencyProperty.Register("IsForceInput1", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(false));
+        public static readonly DependencyProperty IsForceInput2Property = DependencyProperty.Register("IsForceInput2", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(false));
+        public static readonly DependencyProperty IsForceInput3Property = DependencyProperty.Register("IsForceInput3", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(false));
+        public static readonly DependencyProperty IsForceInput4Property = DependencyProperty.Register("IsForceInput4", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(false));
 
         /// <summary>
         /// IsPreset has its own visibility switch, PresetVisibility, so hosts without a preset can
         /// hide it without clearing the flag.
         /// </summary>
-        public static readonly DependencyProperty IsPresetProperty = DependencyProperty.Register("IsPreset", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(null));
+        public static readonly DependencyProperty IsPresetProperty = DependencyProperty.Register("IsPreset", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(false));
 
         /// <summary>
         /// This single switch covers forcing on every channel, inputs as well as outputs. Hosts
         /// toggle it once instead of per channel.
         /// </summary>
-        public static readonly DependencyProperty IsForceInputOutputEnabledProperty = DependencyProperty.Register("IsForceInputOutputEnabled", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(null));
+        public static readonly DependencyProperty IsForceInputOutputEnabledProperty = DependencyProperty.Register("IsForceInputOutputEnabled", typeof(bool), typeof(IoIndicator), new FrameworkPropertyMetadata(false));
 
         /// <summary>
         /// The visibility properties default to Visible. A host that binds none of them gets all

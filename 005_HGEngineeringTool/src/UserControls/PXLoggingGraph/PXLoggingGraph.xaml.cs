@@ -3,6 +3,7 @@ using OxyPlot;
 using OxyPlot.Axes;
 using OxyPlot.Series;
 using System;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -52,6 +53,7 @@ namespace HGEngineeringTool.UserControls.PXLoggingGraph
             if (e.OldValue is PXControllerMonitorTabPageVm oldVm)
             {
                 oldVm.GraphUpdated -= ViewDataUpdated;
+                oldVm.PropertyChanged -= Vm_PropertyChanged;
             }
 
             if (e.NewValue is PXControllerMonitorTabPageVm vm)
@@ -59,9 +61,22 @@ namespace HGEngineeringTool.UserControls.PXLoggingGraph
                 viewDataSeries.ItemsSource = vm.ViewDataItems;
                 undetectAreaSeries.ItemsSource = vm.UndetectAreaSeries;
                 vm.GraphUpdated += ViewDataUpdated;
+                vm.PropertyChanged += Vm_PropertyChanged;
             }
 
             Model.InvalidatePlot(true);
+        }
+
+        /// <summary>
+        /// ページが測定データのコレクションを差し替えたら、新しいコレクションを表示する
+        /// </summary>
+        private void Vm_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(PXControllerMonitorTabPageVm.ViewDataItems) || string.IsNullOrEmpty(e.PropertyName))
+            {
+                viewDataSeries.ItemsSource = ((PXControllerMonitorTabPageVm)sender).ViewDataItems;
+                ViewDataUpdated(sender, e);
+            }
         }
 
         /// <summary>

@@ -2465,10 +2465,10 @@ namespace HGEngineeringTool.ViewModel.Pages
 
             targetArea.IsEnable = clipBoardAreaSettings.IsEnable;
             targetArea.AreaSettingMode = clipBoardAreaSettings.AreaSettingMode;
-            // The list is new, but it holds the same PXPoint objects as the source area's list.
-            targetArea.DataPoints = new ObservableCollection<PXPoint>(clipBoardAreaSettings.DataPoints);
-            targetArea.ArcPoints[0] = clipBoardAreaSettings.ArcPoints[0];
-            targetArea.ArcPoints[1] = clipBoardAreaSettings.ArcPoints[1];
+            // The points are copied, so later edits of either area leave the other alone.
+            targetArea.DataPoints = new ObservableCollection<PXPoint>(clipBoardAreaSettings.DataPoints.Select(p => new PXPoint(p)));
+            targetArea.ArcPoints[0] = new PXPoint(clipBoardAreaSettings.ArcPoints[0]);
+            targetArea.ArcPoints[1] = new PXPoint(clipBoardAreaSettings.ArcPoints[1]);
 
             if (targetArea.AreaSettingMode == AreaSettingModes.Polygon)
             {
@@ -2977,6 +2977,7 @@ namespace HGEngineeringTool.ViewModel.Pages
                             // The controller's collection is taken as it is, and the view is told
                             // to redraw.
                             ViewDataItems = PXController.ViewGraphDatas;
+                            OnPropertyChanged(() => ViewDataItems);
                             GraphUpdate();
                             break;
                         default:
