@@ -65,7 +65,7 @@ namespace HGEngineeringTool.View.Pages
         /// </summary>
         private void AreaSettingMode_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (((FrameworkElement)sender).DataContext is PXControllerSettingTabPageVm vm && e.AddedItems.Count > 0)
+            if (((FrameworkElement)sender).DataContext is PXControllerSettingTabPageVm vm && vm.PXController != null && e.AddedItems.Count > 0)
             {
                 (vm.AreaSettingMode == AreaSettingModes.Arc ? vm.ChangeOvalCommand : vm.ChangePolygonCommand).Execute(null);
             }
