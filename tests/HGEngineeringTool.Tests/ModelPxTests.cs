@@ -55,7 +55,7 @@ namespace HGEngineeringTool.Tests
             // A PX300 USB mock (product 262912), as DeviceMockManager keeps it, found through
             // ConetManager and taken in by AppManager as a PXController on the simulated unit.
             var ci = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.Mock | ConetEnums.ConnectionTypes.Usb, SerialOptions = { Port = "COM0" } };
-            var mock = new Device(new DeviceId(new byte[] { 0x04, 0x03, 0, 0, 0x50, 0x58, 0x54, 0x30, 0x30, 0x30, 0x30, 0x32 }), "PX300", ci, new HardwareInfo(), new DeviceStatus());
+            var mock = new Device(new DeviceId(new byte[] { 0x04, 0x03, 0, 0, 0x50, 0x58, 0x54, 0x30, 0x30, 0x30, 0x30, 0x32 }), "PX300", ci, new HardwareInfo { FirmwareVersionForWd = "1.2.34" }, new DeviceStatus());
             string dir = MockFolder(mock);
             try
             {
@@ -64,6 +64,7 @@ namespace HGEngineeringTool.Tests
 
                 var px = manager.FoundDevices.OfType<PXController>().Single(c => c.DeviceInfo.DeviceId.DeviceCodeString == mock.DeviceId.DeviceCodeString);
                 Assert.True(px.ReadSettings());
+                Assert.Equal("1.2.34", px.Version);
             }
             finally
             {
@@ -121,6 +122,19 @@ namespace HGEngineeringTool.Tests
             typeof(HLGController).GetProperty("DisplaySettings").SetValue(hlgSource, new HLGControllerSetting(default(Drivers.HLG.Command.HLG2RangeTypes)) { ThresholdA = 2.5 });
             Assert.True(hlgSource.SelectPaste(hlgTarget, new List<Enum> { ParameterTypes.Threshold }));
             Assert.Equal(2.5, hlgTarget.DisplaySettings.ThresholdA);
+        }
+
+        [Fact]
+        public void ForcedOutputsStayForcedOnSimulatedUnit()
+        {
+            var px = SimulatedPx("PXT00002");
+            Assert.True(px.WriteForcedOutput(new[] { true, false, true, false }, true));
+
+            // The output read that the I/O poll sends.
+            var read = new ComTestOutput();
+            read.DummyResponse(px.SerialNo);
+
+            Assert.Equal(new[] { true, false, true, false }, read.Outputs);
         }
 
         [Fact]
