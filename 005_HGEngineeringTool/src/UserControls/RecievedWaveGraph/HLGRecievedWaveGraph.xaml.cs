@@ -99,7 +99,15 @@ namespace HGEngineeringTool.UserControls.RecievedWaveGraph
         /// </summary>
         public static readonly DependencyProperty RecievedWaveProperty =
             DependencyProperty.Register("RecievedWave", typeof(List<DataPoint>), typeof(HLGRecievedWaveGraph),
-            new FrameworkPropertyMetadata(null));
+            new FrameworkPropertyMetadata(null, RecievedWaveChangedCallback));
+
+        /// <summary>
+        /// A new wave list replaces the old one on every read, so the plot's data is updated.
+        /// </summary>
+        private static void RecievedWaveChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((HLGRecievedWaveGraph)d).oxyPlot.InvalidatePlot(true);
+        }
 
         /// <summary>
         /// 受信光量グラフの矢印表示するデータ
