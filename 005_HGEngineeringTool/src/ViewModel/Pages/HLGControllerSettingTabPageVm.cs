@@ -267,6 +267,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 Settings.ShutterValue = value;
                 base.OnPropertyChanged("DecisionLevel");
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
 
@@ -284,6 +285,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 Settings.SamplingCycle = value;
                 base.OnPropertyChanged("MeasureCycle");
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
         public AverageTimes ResponseSpeed
@@ -293,6 +295,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 Settings.ResponseSpeed = value;
                 base.OnPropertyChanged("ResponseSpeed");
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
         public MeasuredModes MeasureMode
@@ -302,6 +305,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 Settings.MeasureMode = value;
                 base.OnPropertyChanged("MeasureMode");
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
         public TimingModes TimingMode
@@ -311,6 +315,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 Settings.TimingMode = value;
                 base.OnPropertyChanged("TimingMode");
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
         public double Span
@@ -320,6 +325,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 Settings.Span = value;
                 base.OnPropertyChanged("Span");
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
         /// <summary>
@@ -335,6 +341,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 Settings.PreSet = value;
                 this.OnPropertyChanged(() => this.Preset);
+                this.OnPropertyChanged(() => this.IsModified);
                 // Zero set is disabled while a preset is active, so the enabled state must be
                 // refreshed whenever the preset changes.
                 this.OnPropertyChanged(() => this.IsZeroSetEnabled);
@@ -365,6 +372,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 Settings.OffSet = value;
                 this.OnPropertyChanged(() => this.PresetValue);
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
         /// <summary>
@@ -388,6 +396,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 Settings.ZeroSet = value;
                 this.OnPropertyChanged(() => this.ZeroSet);
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
 
@@ -480,6 +489,7 @@ namespace HGEngineeringTool.ViewModel.Pages
                 HLGController.DisplaySettings.ThresholdA = value;
 
                 this.OnPropertyChanged(() => this.ThresholdA);
+                this.OnPropertyChanged(() => this.IsModified);
                 this.OnPropertyChanged(() => this.IsThresholdError);
             }
         }
@@ -494,6 +504,7 @@ namespace HGEngineeringTool.ViewModel.Pages
                 HLGController.DisplaySettings.ThresholdB = value;
 
                 this.OnPropertyChanged(() => this.ThresholdB);
+                this.OnPropertyChanged(() => this.IsModified);
                 this.OnPropertyChanged(() => this.IsThresholdError);
             }
         }
@@ -507,6 +518,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 HLGController.DisplaySettings.Hysteresis = value;
                 base.OnPropertyChanged("Hysteresis");
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
         public List<OffDelayLevels> OffDelayLevelsItems
@@ -524,6 +536,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 HLGController.DisplaySettings.OffDelay = value;
                 base.OnPropertyChanged("OffDelay");
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
         public AlarmDigitalOutputTypes AlarmDigitalOutputType
@@ -536,6 +549,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 this.HLGController.DisplaySettings.AlarmDigitalOutputType = value;
                 base.OnPropertyChanged("AlarmDigitalOutputType");
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
 
@@ -549,6 +563,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 HLGController.DisplaySettings.IsAlarmDelay = value;
                 base.OnPropertyChanged("IsAlarmDelay");
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
         public ushort AlarmDelayCount
@@ -561,6 +576,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 HLGController.DisplaySettings.AlarmDelayCount = value;
                 base.OnPropertyChanged("AlarmDelayCount");
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
         public HLGDigitTypes PanelDisplay
@@ -573,6 +589,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 HLGController.DisplaySettings.PanelDisplay = value;
                 base.OnPropertyChanged("PanelDisplay");
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
         public bool IsEcoMode
@@ -585,6 +602,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 HLGController.DisplaySettings.IsEcoMode = value;
                 base.OnPropertyChanged("IsEcoMode");
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
         public ushort OrganicElExtinctionTime
@@ -597,6 +615,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 HLGController.DisplaySettings.OrganicElExtinctionTime = value;
                 base.OnPropertyChanged("OrganicElExtinctionTime");
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
         public Boolean LaserStop
@@ -609,6 +628,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 HLGController.DisplaySettings.IsLaserStop = value;
                 base.OnPropertyChanged("LaserStop");
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
         public LuminanceModes OrganicElExtinctionluminance
@@ -621,6 +641,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 HLGController.DisplaySettings.OrganicElExtinctionluminance = value;
                 base.OnPropertyChanged("OrganicElExtinctionluminance");
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
         public Boolean IsReverse
@@ -633,6 +654,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 HLGController.DisplaySettings.IsReverse = value;
                 base.OnPropertyChanged("IsReverse");
+                this.OnPropertyChanged(() => this.IsModified);
             }
         }
 
@@ -797,6 +819,11 @@ namespace HGEngineeringTool.ViewModel.Pages
             if (!task.Result)
             {
                 ((MainWindowVm)Application.Current.MainWindow.DataContext).ShowMessageDialog(Resources.MsgComErrorSensor, MessageDialog.MessageTypes.Error);
+            }
+            else
+            {
+                // A successful write leaves nothing modified; the bound state is read again.
+                this.OnPropertyChanged(() => this.IsModified);
             }
 
             ((MainWindowVm)Application.Current.MainWindow.DataContext).CloseSplash();
