@@ -281,7 +281,7 @@ namespace HGEngineeringTool.Tests
             Assert.True(edges.SetData(reply("%01$RD" + "0200" + "6000" + "A000" + string.Concat(Enumerable.Repeat("0000", 8)))));
             Assert.Equal(new[] { 96, 160 }, edges.Edges);
             Assert.True(measured.SetData(reply("%01$RD" + "C01DFEFF")));
-            Assert.Equal(-123456, measured.MeasuredValue);
+            Assert.Equal(-123456, measured.Value);
         }
 
         [Fact]

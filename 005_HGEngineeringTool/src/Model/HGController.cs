@@ -1135,7 +1135,7 @@ namespace HGEngineeringTool.Model
                 return false;
             }
 
-            NormalValue = ToMillimeter(normalValueTask.MeasuredValue);
+            NormalValue = ToMillimeter(normalValueTask.Value);
             return true;
         }
 
@@ -1151,7 +1151,7 @@ namespace HGEngineeringTool.Model
                 return false;
             }
 
-            MeasuredValue = ToMillimeter(measuredValueTask.MeasuredValue);
+            MeasuredValue = ToMillimeter(measuredValueTask.Value);
             return true;
         }
 
@@ -1193,7 +1193,7 @@ namespace HGEngineeringTool.Model
         /// </summary>
         public bool WriteSpeedEdgeConfig(bool isEnabled)
         {
-            return WriteCommand(new ComSpeedEdgeConfig { IsEnabled = isEnabled }, "速度エッジ設定");
+            return WriteCommand(new ComSpeedEdgeConfig(isEnabled), "速度エッジ設定");
         }
 
         /// <summary>

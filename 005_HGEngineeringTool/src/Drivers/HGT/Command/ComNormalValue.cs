@@ -6,16 +6,15 @@ namespace HGEngineeringTool.Drivers.HGT.Command
     /// ティーチング用の測定値読み出しコマンド（測定値と同じ形式で、レジスタ3272～3273）
     /// </summary>
     [Serializable]
-    public class ComNormalValue : ComMeasuredValue
+    public class ComNormalValue : ComSettingValue
     {
         /// <summary>
         /// ティーチング用の測定値読み出しコマンド生成
         /// </summary>
-        public ComNormalValue()
+        public ComNormalValue() : base(3272, 2)
         {
-            FirstWordNo = 3272;
-            LastWordNo = 3273;
-            StartAddres = 3272;
+            // The simulated unit reports 5mm.
+            DummyValue = 50000;
         }
     }
 }
