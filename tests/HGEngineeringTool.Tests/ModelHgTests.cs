@@ -320,8 +320,10 @@ namespace HGEngineeringTool.Tests
             var manager = StartedAppManager();
             var searched = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.SC_HG1_485, SerialOptions = { Port = "COM8", DeviceAddress = 5 } };
             manager.AppendRs485Device(new Device(new DeviceId(new byte[] { 2, 3, 0, 0, 5, 5, 5, 5, 5, 5, 5, 5 }), "SC-HG1-485", searched, new HardwareInfo(), new DeviceStatus()));
+            var searchedHlg = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.UsbHLG2, SerialOptions = { Port = "COM8", DeviceAddress = 6 } };
+            manager.AppendRs485Device(new Device(new DeviceId(new byte[] { 3, 0x40, 0, 0, 6, 6, 6, 6, 6, 6, 6, 6 }), "HL-G2", searchedHlg, new HardwareInfo(), new DeviceStatus()));
 
-            Assert.Equal(new[] { 5 }, manager.GetScannedRs485DeviceAddresses("COM8"));
+            Assert.Equal(new[] { 5, 6 }, manager.GetScannedRs485DeviceAddresses("COM8"));
         }
 
         /// <summary>

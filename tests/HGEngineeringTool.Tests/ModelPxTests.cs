@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using Xunit;
@@ -117,9 +116,9 @@ namespace HGEngineeringTool.Tests
             Assert.Equal((short)50, target.DisplaySettings.ZoneSetting[3].AreaSettings[2].MinimumDetectionSize);
             Assert.Equal((short)9, target.DisplaySettings.ZoneSetting[3].AreaSettings[2].OffDelayTime);
 
-            var hlgSource = (HLGController)FormatterServices.GetUninitializedObject(typeof(HLGController));
-            var hlgTarget = (HLGController)FormatterServices.GetUninitializedObject(typeof(HLGController));
-            typeof(HLGController).GetProperty("DisplaySettings").SetValue(hlgSource, new HLGControllerSetting(default(Drivers.HLG.Command.HLG2RangeTypes)) { ThresholdA = 2.5 });
+            var hlgSource = new HLGController(new Product { Key = 25344, Name = "HLG2" }, Drivers.HLG.Command.HLG2ProductTypes.Hlg205);
+            var hlgTarget = new HLGController(new Product { Key = 25344, Name = "HLG2" }, Drivers.HLG.Command.HLG2ProductTypes.Hlg205);
+            hlgSource.DisplaySettings.ThresholdA = 2.5;
             Assert.True(hlgSource.SelectPaste(hlgTarget, new List<Enum> { ParameterTypes.Threshold }));
             Assert.Equal(2.5, hlgTarget.DisplaySettings.ThresholdA);
         }

@@ -92,7 +92,9 @@ namespace HGEngineeringTool.Tests
         public void GoOnlineListsTheFoundUnitOfEachOfflineEntryAndWritesIt()
         {
             var units = new[] { new byte[] { 0x02, 0x02, 0, 0, 0x47, 0x4F, 0x4E, 0x4C, 0x30, 0x30, 0x30, 0x31 }, new byte[] { 0x04, 0x03, 0, 0, 0x47, 0x4F, 0x4E, 0x4C, 0x30, 0x30, 0x30, 0x32 } };
-            string dir = MockStore(units.Select(code => new Device(new DeviceId(code), "mock", new ConnectionInfo { Type = ConetEnums.ConnectionTypes.Mock | ConetEnums.ConnectionTypes.Usb, SerialOptions = { Port = "COM0" } }, new HardwareInfo(), new DeviceStatus())).ToArray());
+            // The HL-G2 mock is kept as DeviceMockManager.CreateComMocks keeps it on IPv4.
+            var hlgMock = new Device(new DeviceId(new byte[] { 0x00, 0x63, 0, 0, 0x47, 0x4F, 0x4E, 0x4C, 0x30, 0x30, 0x30, 0x33 }), "mock", new ConnectionInfo { Type = ConetEnums.ConnectionTypes.Mock | ConetEnums.ConnectionTypes.IPv4 }, new HardwareInfo(), new DeviceStatus());
+            string dir = MockStore(units.Select(code => new Device(new DeviceId(code), "mock", new ConnectionInfo { Type = ConetEnums.ConnectionTypes.Mock | ConetEnums.ConnectionTypes.Usb, SerialOptions = { Port = "COM0" } }, new HardwareInfo(), new DeviceStatus())).Concat(new[] { hlgMock }).ToArray());
             var manager = ModelHgTests.StartedAppManager();
             try
             {
@@ -100,23 +102,32 @@ namespace HGEngineeringTool.Tests
                 var searched = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.SC_HG1_485, SerialOptions = { Port = "COM7", DeviceAddress = 3 } };
                 manager.AppendRs485Device(new Device(new DeviceId(new byte[] { 0x02, 0x03, 0, 0, 9, 8, 7, 6, 5, 4, 3, 2 }), "SC-HG1-485", searched, new HardwareInfo(), new DeviceStatus()));
 
-                GoOnlineDialogVm vm = null;
+                var online = new Dictionary<ConetDevice, ConetDevice>();
                 var offlinePx = new PXController(new Product { Key = 262912, Name = "PX300" });
-                foreach (var offline in new ConetDevice[] { new HGUnit(new Product { Key = 131584, Name = "HG-T" }), new HGUnit(new Product { Key = 131840, Name = "SC-HG1-485" }), offlinePx })
+                var offlineHlg = new HLGController(new Product { Key = 25344, Name = "HLG2" }, Drivers.HLG.Command.HLG2ProductTypes.Hlg205);
+                foreach (var offline in new ConetDevice[] { new HGUnit(new Product { Key = 131584, Name = "HG-T" }), new HGUnit(new Product { Key = 131840, Name = "SC-HG1-485" }), offlinePx, offlineHlg })
                 {
-                    vm = new GoOnlineDialogVm(offline, ((IDeviceTreeItem)offline).ConnectionType);
+                    var vm = new GoOnlineDialogVm(offline, ((IDeviceTreeItem)offline).ConnectionType);
                     // EnterDialog and the search timer run ItemsUpdate through the WPF dispatcher.
                     typeof(GoOnlineDialogVm).GetMethod("ItemsUpdate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, null);
                     Assert.Equal(new[] { offline.ProductInfo.Key }, vm.Items.Where(i => i.Type == StyleType.Device).Select(i => i.ConetDevice.DeviceInfo.DeviceId.ProductId).Distinct());
+                    online[offline] = vm.SelectedItem.ConetDevice;
                 }
 
-                // The OK step's body JITs Dispatcher.Invoke, which Mono lacks: its PX steps run here.
+                // The OK step's body JITs Dispatcher.Invoke, which Mono lacks: its PX and HL-G2 steps run here.
                 offlinePx.DisplaySettings.MountAngle = 12.5;
-                var onlinePx = (PXController)vm.SelectedItem.ConetDevice;
+                var onlinePx = (PXController)online[offlinePx];
                 Assert.True(manager.UpdateDeviceOf(onlinePx));
                 Assert.True(offlinePx.Paste(onlinePx));
                 Assert.True(onlinePx.WriteSettings());
                 Assert.Equal(12.5, onlinePx.Settings.MountAngle);
+
+                offlineHlg.DisplaySettings.ThresholdA = 2.5;
+                var onlineHlg = (HLGController)online[offlineHlg];
+                Assert.True(manager.UpdateDeviceOf(onlineHlg));
+                Assert.True(offlineHlg.Paste(onlineHlg));
+                Assert.True(onlineHlg.WriteSettings());
+                Assert.Equal(2.5, onlineHlg.Settings.ThresholdA);
             }
             finally
             {
