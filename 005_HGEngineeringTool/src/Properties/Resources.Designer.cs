@@ -45,11 +45,47 @@ namespace HGEngineeringTool.Properties {
         }
         
         /// <summary>
+        ///  AxisAdjustmentDialogTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string AxisAdjustmentDialogTitle {
+            get {
+                return ResourceManager.GetString("AxisAdjustmentDialogTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  BankDialogTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string BankDialogTitle {
+            get {
+                return ResourceManager.GetString("BankDialogTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  BootMenuRadioButtonOnlineSelect に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string BootMenuRadioButtonOnlineSelect {
             get {
                 return ResourceManager.GetString("BootMenuRadioButtonOnlineSelect", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  CalibrationDialogTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string CalibrationDialogTitle {
+            get {
+                return ResourceManager.GetString("CalibrationDialogTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ConfigurationDialogTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ConfigurationDialogTitle {
+            get {
+                return ResourceManager.GetString("ConfigurationDialogTitle", resourceCulture);
             }
         }
 
@@ -288,6 +324,15 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  EthernetIpChangeDialogTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string EthernetIpChangeDialogTitle {
+            get {
+                return ResourceManager.GetString("EthernetIpChangeDialogTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  FileSaveOverwriteProhibition に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string FileSaveOverwriteProhibition {
@@ -302,6 +347,15 @@ namespace HGEngineeringTool.Properties {
         public static string FileSaveReadOnly {
             get {
                 return ResourceManager.GetString("FileSaveReadOnly", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  GoOnlineDialogTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string GoOnlineDialogTitle {
+            get {
+                return ResourceManager.GetString("GoOnlineDialogTitle", resourceCulture);
             }
         }
 
@@ -450,11 +504,371 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  LabelAdd に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAdd {
+            get {
+                return ResourceManager.GetString("LabelAdd", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelAdopt に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAdopt {
+            get {
+                return ResourceManager.GetString("LabelAdopt", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelAll に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAll {
+            get {
+                return ResourceManager.GetString("LabelAll", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelAllowance に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAllowance {
+            get {
+                return ResourceManager.GetString("LabelAllowance", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelArea1 に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelArea1 {
+            get {
+                return ResourceManager.GetString("LabelArea1", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelArea2 に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelArea2 {
+            get {
+                return ResourceManager.GetString("LabelArea2", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelArea3 に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelArea3 {
+            get {
+                return ResourceManager.GetString("LabelArea3", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelBaudrate に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelBaudrate {
+            get {
+                return ResourceManager.GetString("LabelBaudrate", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelCancel に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelCancel {
+            get {
+                return ResourceManager.GetString("LabelCancel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelClose に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelClose {
+            get {
+                return ResourceManager.GetString("LabelClose", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelCreateMaster に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelCreateMaster {
+            get {
+                return ResourceManager.GetString("LabelCreateMaster", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelCurrentPassword に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelCurrentPassword {
+            get {
+                return ResourceManager.GetString("LabelCurrentPassword", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelDataBit に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelDataBit {
+            get {
+                return ResourceManager.GetString("LabelDataBit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelDefaultGateway に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelDefaultGateway {
+            get {
+                return ResourceManager.GetString("LabelDefaultGateway", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelDelete に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelDelete {
+            get {
+                return ResourceManager.GetString("LabelDelete", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelFavorites に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelFavorites {
+            get {
+                return ResourceManager.GetString("LabelFavorites", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelIPAddress に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelIPAddress {
+            get {
+                return ResourceManager.GetString("LabelIPAddress", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelInitializationCode に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelInitializationCode {
+            get {
+                return ResourceManager.GetString("LabelInitializationCode", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelInitialize に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelInitialize {
+            get {
+                return ResourceManager.GetString("LabelInitialize", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelMake に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelMake {
+            get {
+                return ResourceManager.GetString("LabelMake", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelMultipleControllers に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelMultipleControllers {
+            get {
+                return ResourceManager.GetString("LabelMultipleControllers", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelName に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelName {
+            get {
+                return ResourceManager.GetString("LabelName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelNewPassword に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelNewPassword {
+            get {
+                return ResourceManager.GetString("LabelNewPassword", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelOK に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelOK {
+            get {
+                return ResourceManager.GetString("LabelOK", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelOff に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelOff {
+            get {
+                return ResourceManager.GetString("LabelOff", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelParity に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelParity {
+            get {
+                return ResourceManager.GetString("LabelParity", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelProtocol に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelProtocol {
+            get {
+                return ResourceManager.GetString("LabelProtocol", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelRead に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelRead {
+            get {
+                return ResourceManager.GetString("LabelRead", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelReadIODD に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelReadIODD {
+            get {
+                return ResourceManager.GetString("LabelReadIODD", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelRequestCode に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelRequestCode {
+            get {
+                return ResourceManager.GetString("LabelRequestCode", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelReset に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelReset {
+            get {
+                return ResourceManager.GetString("LabelReset", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelSave に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelSave {
+            get {
+                return ResourceManager.GetString("LabelSave", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelStopBit に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelStopBit {
+            get {
+                return ResourceManager.GetString("LabelStopBit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelSubnetMask に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelSubnetMask {
+            get {
+                return ResourceManager.GetString("LabelSubnetMask", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelTransfer に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelTransfer {
+            get {
+                return ResourceManager.GetString("LabelTransfer", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelUnit に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelUnit {
+            get {
+                return ResourceManager.GetString("LabelUnit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelUpdate に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelUpdate {
+            get {
+                return ResourceManager.GetString("LabelUpdate", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  LabelWaterMarkText に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string LabelWaterMarkText {
             get {
                 return ResourceManager.GetString("LabelWaterMarkText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelWrite に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelWrite {
+            get {
+                return ResourceManager.GetString("LabelWrite", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelWriteLock に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelWriteLock {
+            get {
+                return ResourceManager.GetString("LabelWriteLock", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelZeroSet に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelZeroSet {
+            get {
+                return ResourceManager.GetString("LabelZeroSet", resourceCulture);
             }
         }
 
@@ -1467,6 +1881,15 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  OptionDialogTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string OptionDialogTitle {
+            get {
+                return ResourceManager.GetString("OptionDialogTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  OtherCSVOutputHeaderMeasure1 に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string OtherCSVOutputHeaderMeasure1 {
@@ -1638,6 +2061,33 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  PasswordInitDialogTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string PasswordInitDialogTitle {
+            get {
+                return ResourceManager.GetString("PasswordInitDialogTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  PasswordInputDialogTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string PasswordInputDialogTitle {
+            get {
+                return ResourceManager.GetString("PasswordInputDialogTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  SelectAndPasteDialogTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string SelectAndPasteDialogTitle {
+            get {
+                return ResourceManager.GetString("SelectAndPasteDialogTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  SensorInitializeButtonTitle に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string SensorInitializeButtonTitle {
@@ -1665,6 +2115,24 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  StartupDialogTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string StartupDialogTitle {
+            get {
+                return ResourceManager.GetString("StartupDialogTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  TeachingDialogTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string TeachingDialogTitle {
+            get {
+                return ResourceManager.GetString("TeachingDialogTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  Tools に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string Tools {
@@ -1679,6 +2147,33 @@ namespace HGEngineeringTool.Properties {
         public static string UnitSearchDialogTitle {
             get {
                 return ResourceManager.GetString("UnitSearchDialogTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  UserZoneDataDialogTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string UserZoneDataDialogTitle {
+            get {
+                return ResourceManager.GetString("UserZoneDataDialogTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  VersionInformationDialogTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string VersionInformationDialogTitle {
+            get {
+                return ResourceManager.GetString("VersionInformationDialogTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  ZeroSetDialogTitle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ZeroSetDialogTitle {
+            get {
+                return ResourceManager.GetString("ZeroSetDialogTitle", resourceCulture);
             }
         }
     }
