@@ -450,6 +450,96 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  IOLinkDeviceInfoBitrate に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkDeviceInfoBitrate {
+            get {
+                return ResourceManager.GetString("IOLinkDeviceInfoBitrate", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkDeviceInfoDescription に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkDeviceInfoDescription {
+            get {
+                return ResourceManager.GetString("IOLinkDeviceInfoDescription", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkDeviceInfoDeviceId に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkDeviceInfoDeviceId {
+            get {
+                return ResourceManager.GetString("IOLinkDeviceInfoDeviceId", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkDeviceInfoIODDDate に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkDeviceInfoIODDDate {
+            get {
+                return ResourceManager.GetString("IOLinkDeviceInfoIODDDate", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkDeviceInfoIODDFile に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkDeviceInfoIODDFile {
+            get {
+                return ResourceManager.GetString("IOLinkDeviceInfoIODDFile", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkDeviceInfoIODDVersion に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkDeviceInfoIODDVersion {
+            get {
+                return ResourceManager.GetString("IOLinkDeviceInfoIODDVersion", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkDeviceInfoMinCycleTime に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkDeviceInfoMinCycleTime {
+            get {
+                return ResourceManager.GetString("IOLinkDeviceInfoMinCycleTime", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkDeviceInfoPort に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkDeviceInfoPort {
+            get {
+                return ResourceManager.GetString("IOLinkDeviceInfoPort", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkDeviceInfoVendor に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkDeviceInfoVendor {
+            get {
+                return ResourceManager.GetString("IOLinkDeviceInfoVendor", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  IOLinkDeviceInfoVendorId に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string IOLinkDeviceInfoVendorId {
+            get {
+                return ResourceManager.GetString("IOLinkDeviceInfoVendorId", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  IOLinkIODDImportDeleteCheck に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string IOLinkIODDImportDeleteCheck {
@@ -504,6 +594,51 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  LabelAGVFront に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAGVFront {
+            get {
+                return ResourceManager.GetString("LabelAGVFront", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelAGVFrontToLiDAR に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAGVFrontToLiDAR {
+            get {
+                return ResourceManager.GetString("LabelAGVFrontToLiDAR", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelAGVSide に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAGVSide {
+            get {
+                return ResourceManager.GetString("LabelAGVSide", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelAGVSideToLiDAR に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAGVSideToLiDAR {
+            get {
+                return ResourceManager.GetString("LabelAGVSideToLiDAR", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelAGVSize に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAGVSize {
+            get {
+                return ResourceManager.GetString("LabelAGVSize", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  LabelAdd に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string LabelAdd {
@@ -513,11 +648,65 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  LabelAdjustment に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAdjustment {
+            get {
+                return ResourceManager.GetString("LabelAdjustment", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  LabelAdopt に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string LabelAdopt {
             get {
                 return ResourceManager.GetString("LabelAdopt", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelAlarmDeferredTimes に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAlarmDeferredTimes {
+            get {
+                return ResourceManager.GetString("LabelAlarmDeferredTimes", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelAlarmDelay に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAlarmDelay {
+            get {
+                return ResourceManager.GetString("LabelAlarmDelay", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelAlarmDelayCount に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAlarmDelayCount {
+            get {
+                return ResourceManager.GetString("LabelAlarmDelayCount", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelAlarmOutput に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAlarmOutput {
+            get {
+                return ResourceManager.GetString("LabelAlarmOutput", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelAlarmSelection に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAlarmSelection {
+            get {
+                return ResourceManager.GetString("LabelAlarmSelection", resourceCulture);
             }
         }
 
@@ -536,6 +725,42 @@ namespace HGEngineeringTool.Properties {
         public static string LabelAllowance {
             get {
                 return ResourceManager.GetString("LabelAllowance", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelAnalogOutput に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAnalogOutput {
+            get {
+                return ResourceManager.GetString("LabelAnalogOutput", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelAnalogScaling に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAnalogScaling {
+            get {
+                return ResourceManager.GetString("LabelAnalogScaling", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelAnalogScalingHigh に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAnalogScalingHigh {
+            get {
+                return ResourceManager.GetString("LabelAnalogScalingHigh", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelAnalogScalingLow に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAnalogScalingLow {
+            get {
+                return ResourceManager.GetString("LabelAnalogScalingLow", resourceCulture);
             }
         }
 
@@ -567,11 +792,110 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  LabelAreaEnabled に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAreaEnabled {
+            get {
+                return ResourceManager.GetString("LabelAreaEnabled", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelAuto に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAuto {
+            get {
+                return ResourceManager.GetString("LabelAuto", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelAutoKeyLock に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelAutoKeyLock {
+            get {
+                return ResourceManager.GetString("LabelAutoKeyLock", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelBackup に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelBackup {
+            get {
+                return ResourceManager.GetString("LabelBackup", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelBank に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelBank {
+            get {
+                return ResourceManager.GetString("LabelBank", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelBatchInput に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelBatchInput {
+            get {
+                return ResourceManager.GetString("LabelBatchInput", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  LabelBaudrate に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string LabelBaudrate {
             get {
                 return ResourceManager.GetString("LabelBaudrate", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelCalculation に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelCalculation {
+            get {
+                return ResourceManager.GetString("LabelCalculation", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelCalculationOn に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelCalculationOn {
+            get {
+                return ResourceManager.GetString("LabelCalculationOn", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelCalibration に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelCalibration {
+            get {
+                return ResourceManager.GetString("LabelCalibration", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelCalibrationValue1 に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelCalibrationValue1 {
+            get {
+                return ResourceManager.GetString("LabelCalibrationValue1", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelCalibrationValue2 に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelCalibrationValue2 {
+            get {
+                return ResourceManager.GetString("LabelCalibrationValue2", resourceCulture);
             }
         }
 
@@ -590,6 +914,24 @@ namespace HGEngineeringTool.Properties {
         public static string LabelClose {
             get {
                 return ResourceManager.GetString("LabelClose", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelConnectionCountCheck に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelConnectionCountCheck {
+            get {
+                return ResourceManager.GetString("LabelConnectionCountCheck", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelContinuousSwitching に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelContinuousSwitching {
+            get {
+                return ResourceManager.GetString("LabelContinuousSwitching", resourceCulture);
             }
         }
 
@@ -621,11 +963,47 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  LabelDecisionFilter に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelDecisionFilter {
+            get {
+                return ResourceManager.GetString("LabelDecisionFilter", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelDecisionLevel に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelDecisionLevel {
+            get {
+                return ResourceManager.GetString("LabelDecisionLevel", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  LabelDefaultGateway に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string LabelDefaultGateway {
             get {
                 return ResourceManager.GetString("LabelDefaultGateway", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelDelay に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelDelay {
+            get {
+                return ResourceManager.GetString("LabelDelay", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelDelayTimer に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelDelayTimer {
+            get {
+                return ResourceManager.GetString("LabelDelayTimer", resourceCulture);
             }
         }
 
@@ -639,6 +1017,150 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  LabelDetailedSetting に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelDetailedSetting {
+            get {
+                return ResourceManager.GetString("LabelDetailedSetting", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelDigits に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelDigits {
+            get {
+                return ResourceManager.GetString("LabelDigits", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelDirtyCheck に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelDirtyCheck {
+            get {
+                return ResourceManager.GetString("LabelDirtyCheck", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelDirtyCheckValue に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelDirtyCheckValue {
+            get {
+                return ResourceManager.GetString("LabelDirtyCheckValue", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelDisplayLuminance に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelDisplayLuminance {
+            get {
+                return ResourceManager.GetString("LabelDisplayLuminance", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelDisplayOffTime に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelDisplayOffTime {
+            get {
+                return ResourceManager.GetString("LabelDisplayOffTime", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelEcoMode に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelEcoMode {
+            get {
+                return ResourceManager.GetString("LabelEcoMode", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelEdge1 に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelEdge1 {
+            get {
+                return ResourceManager.GetString("LabelEdge1", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelEdge2 に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelEdge2 {
+            get {
+                return ResourceManager.GetString("LabelEdge2", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelErrorLog に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelErrorLog {
+            get {
+                return ResourceManager.GetString("LabelErrorLog", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelErrorOutputMode に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelErrorOutputMode {
+            get {
+                return ResourceManager.GetString("LabelErrorOutputMode", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelEthernet に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelEthernet {
+            get {
+                return ResourceManager.GetString("LabelEthernet", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelExternalInput に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelExternalInput {
+            get {
+                return ResourceManager.GetString("LabelExternalInput", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelExternalInputPresetMemory に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelExternalInputPresetMemory {
+            get {
+                return ResourceManager.GetString("LabelExternalInputPresetMemory", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelExternalInputReferenceWaveMemory に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelExternalInputReferenceWaveMemory {
+            get {
+                return ResourceManager.GetString("LabelExternalInputReferenceWaveMemory", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelExternalOutput に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelExternalOutput {
+            get {
+                return ResourceManager.GetString("LabelExternalOutput", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  LabelFavorites に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string LabelFavorites {
@@ -648,11 +1170,110 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  LabelForcedOutput に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelForcedOutput {
+            get {
+                return ResourceManager.GetString("LabelForcedOutput", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelGateway に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelGateway {
+            get {
+                return ResourceManager.GetString("LabelGateway", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelHigh に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelHigh {
+            get {
+                return ResourceManager.GetString("LabelHigh", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelHighBottom に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelHighBottom {
+            get {
+                return ResourceManager.GetString("LabelHighBottom", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelHistory に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelHistory {
+            get {
+                return ResourceManager.GetString("LabelHistory", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelHold に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelHold {
+            get {
+                return ResourceManager.GetString("LabelHold", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelHoldTrigger に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelHoldTrigger {
+            get {
+                return ResourceManager.GetString("LabelHoldTrigger", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelHysteresis に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelHysteresis {
+            get {
+                return ResourceManager.GetString("LabelHysteresis", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelHysteresisEnabled に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelHysteresisEnabled {
+            get {
+                return ResourceManager.GetString("LabelHysteresisEnabled", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  LabelIPAddress に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string LabelIPAddress {
             get {
                 return ResourceManager.GetString("LabelIPAddress", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelImage に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelImage {
+            get {
+                return ResourceManager.GetString("LabelImage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelInformation に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelInformation {
+            get {
+                return ResourceManager.GetString("LabelInformation", resourceCulture);
             }
         }
 
@@ -675,11 +1296,173 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  LabelInsert に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelInsert {
+            get {
+                return ResourceManager.GetString("LabelInsert", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelInterferenceProtection に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelInterferenceProtection {
+            get {
+                return ResourceManager.GetString("LabelInterferenceProtection", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelInterval に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelInterval {
+            get {
+                return ResourceManager.GetString("LabelInterval", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelLabel に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelLabel {
+            get {
+                return ResourceManager.GetString("LabelLabel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelLaserStop に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelLaserStop {
+            get {
+                return ResourceManager.GetString("LabelLaserStop", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelLogData に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelLogData {
+            get {
+                return ResourceManager.GetString("LabelLogData", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelLow に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelLow {
+            get {
+                return ResourceManager.GetString("LabelLow", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelLowBottom に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelLowBottom {
+            get {
+                return ResourceManager.GetString("LabelLowBottom", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelMaintenance に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelMaintenance {
+            get {
+                return ResourceManager.GetString("LabelMaintenance", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  LabelMake に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string LabelMake {
             get {
                 return ResourceManager.GetString("LabelMake", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelMask に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelMask {
+            get {
+                return ResourceManager.GetString("LabelMask", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelMeasureCycle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelMeasureCycle {
+            get {
+                return ResourceManager.GetString("LabelMeasureCycle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelMeasureDirection に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelMeasureDirection {
+            get {
+                return ResourceManager.GetString("LabelMeasureDirection", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelMeasureMode に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelMeasureMode {
+            get {
+                return ResourceManager.GetString("LabelMeasureMode", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelMinimumSize に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelMinimumSize {
+            get {
+                return ResourceManager.GetString("LabelMinimumSize", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelModified に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelModified {
+            get {
+                return ResourceManager.GetString("LabelModified", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelMonitor に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelMonitor {
+            get {
+                return ResourceManager.GetString("LabelMonitor", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelMotorCycle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelMotorCycle {
+            get {
+                return ResourceManager.GetString("LabelMotorCycle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelMountAngle に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelMountAngle {
+            get {
+                return ResourceManager.GetString("LabelMountAngle", resourceCulture);
             }
         }
 
@@ -711,6 +1494,15 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  LabelNo に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelNo {
+            get {
+                return ResourceManager.GetString("LabelNo", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  LabelOK に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string LabelOK {
@@ -729,11 +1521,137 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  LabelOffDelay に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelOffDelay {
+            get {
+                return ResourceManager.GetString("LabelOffDelay", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelOnDelay に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelOnDelay {
+            get {
+                return ResourceManager.GetString("LabelOnDelay", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelOutputMode に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelOutputMode {
+            get {
+                return ResourceManager.GetString("LabelOutputMode", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelOutputZone に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelOutputZone {
+            get {
+                return ResourceManager.GetString("LabelOutputZone", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelOval に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelOval {
+            get {
+                return ResourceManager.GetString("LabelOval", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelPanelDisplay に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelPanelDisplay {
+            get {
+                return ResourceManager.GetString("LabelPanelDisplay", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  LabelParity に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string LabelParity {
             get {
                 return ResourceManager.GetString("LabelParity", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelPause に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelPause {
+            get {
+                return ResourceManager.GetString("LabelPause", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelPlay に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelPlay {
+            get {
+                return ResourceManager.GetString("LabelPlay", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelPolygon に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelPolygon {
+            get {
+                return ResourceManager.GetString("LabelPolygon", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelPort に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelPort {
+            get {
+                return ResourceManager.GetString("LabelPort", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelPreset に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelPreset {
+            get {
+                return ResourceManager.GetString("LabelPreset", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelPresetData に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelPresetData {
+            get {
+                return ResourceManager.GetString("LabelPresetData", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelPresetValue に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelPresetValue {
+            get {
+                return ResourceManager.GetString("LabelPresetValue", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelProcessDataOutHex に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelProcessDataOutHex {
+            get {
+                return ResourceManager.GetString("LabelProcessDataOutHex", resourceCulture);
             }
         }
 
@@ -765,6 +1683,33 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  LabelReceive に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelReceive {
+            get {
+                return ResourceManager.GetString("LabelReceive", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelRecordStartupCount に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelRecordStartupCount {
+            get {
+                return ResourceManager.GetString("LabelRecordStartupCount", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelRedo に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelRedo {
+            get {
+                return ResourceManager.GetString("LabelRedo", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  LabelRequestCode に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string LabelRequestCode {
@@ -783,11 +1728,137 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  LabelResponseSpeed に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelResponseSpeed {
+            get {
+                return ResourceManager.GetString("LabelResponseSpeed", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelRestart に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelRestart {
+            get {
+                return ResourceManager.GetString("LabelRestart", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelReverse に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelReverse {
+            get {
+                return ResourceManager.GetString("LabelReverse", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelReverseInsertionCheck に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelReverseInsertionCheck {
+            get {
+                return ResourceManager.GetString("LabelReverseInsertionCheck", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelReverseMeasuredValue に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelReverseMeasuredValue {
+            get {
+                return ResourceManager.GetString("LabelReverseMeasuredValue", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  LabelSave に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string LabelSave {
             get {
                 return ResourceManager.GetString("LabelSave", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelSaveUserZone に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelSaveUserZone {
+            get {
+                return ResourceManager.GetString("LabelSaveUserZone", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelScaling に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelScaling {
+            get {
+                return ResourceManager.GetString("LabelScaling", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelSend に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelSend {
+            get {
+                return ResourceManager.GetString("LabelSend", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelSensitivityAdjustment に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelSensitivityAdjustment {
+            get {
+                return ResourceManager.GetString("LabelSensitivityAdjustment", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelShutterLevel に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelShutterLevel {
+            get {
+                return ResourceManager.GetString("LabelShutterLevel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelSpan に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelSpan {
+            get {
+                return ResourceManager.GetString("LabelSpan", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelStart に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelStart {
+            get {
+                return ResourceManager.GetString("LabelStart", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelState に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelState {
+            get {
+                return ResourceManager.GetString("LabelState", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelStop に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelStop {
+            get {
+                return ResourceManager.GetString("LabelStop", resourceCulture);
             }
         }
 
@@ -810,11 +1881,110 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  LabelTabCancel に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelTabCancel {
+            get {
+                return ResourceManager.GetString("LabelTabCancel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelTabDetectionTime に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelTabDetectionTime {
+            get {
+                return ResourceManager.GetString("LabelTabDetectionTime", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelTabSampling に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelTabSampling {
+            get {
+                return ResourceManager.GetString("LabelTabSampling", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelTabThreshold に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelTabThreshold {
+            get {
+                return ResourceManager.GetString("LabelTabThreshold", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelTeaching に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelTeaching {
+            get {
+                return ResourceManager.GetString("LabelTeaching", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelTeachingMode に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelTeachingMode {
+            get {
+                return ResourceManager.GetString("LabelTeachingMode", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelTeachingTolerance に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelTeachingTolerance {
+            get {
+                return ResourceManager.GetString("LabelTeachingTolerance", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelThresholdA に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelThresholdA {
+            get {
+                return ResourceManager.GetString("LabelThresholdA", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelThresholdB に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelThresholdB {
+            get {
+                return ResourceManager.GetString("LabelThresholdB", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelTiming に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelTiming {
+            get {
+                return ResourceManager.GetString("LabelTiming", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  LabelTransfer に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string LabelTransfer {
             get {
                 return ResourceManager.GetString("LabelTransfer", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelUndo に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelUndo {
+            get {
+                return ResourceManager.GetString("LabelUndo", resourceCulture);
             }
         }
 
@@ -837,11 +2007,38 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  LabelUpsideDown に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelUpsideDown {
+            get {
+                return ResourceManager.GetString("LabelUpsideDown", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelValue に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelValue {
+            get {
+                return ResourceManager.GetString("LabelValue", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  LabelWaterMarkText に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string LabelWaterMarkText {
             get {
                 return ResourceManager.GetString("LabelWaterMarkText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelWorkInsertDirection に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelWorkInsertDirection {
+            get {
+                return ResourceManager.GetString("LabelWorkInsertDirection", resourceCulture);
             }
         }
 
@@ -873,6 +2070,33 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  LabelZone に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelZone {
+            get {
+                return ResourceManager.GetString("LabelZone", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  LabelZoneSwitching に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string LabelZoneSwitching {
+            get {
+                return ResourceManager.GetString("LabelZoneSwitching", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuAddDevice に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuAddDevice {
+            get {
+                return ResourceManager.GetString("MainMenuAddDevice", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  MainMenuCopy に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string MainMenuCopy {
@@ -882,11 +2106,83 @@ namespace HGEngineeringTool.Properties {
         }
 
         /// <summary>
+        ///  MainMenuDeleteUnit に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuDeleteUnit {
+            get {
+                return ResourceManager.GetString("MainMenuDeleteUnit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuDevice に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuDevice {
+            get {
+                return ResourceManager.GetString("MainMenuDevice", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuEdit に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuEdit {
+            get {
+                return ResourceManager.GetString("MainMenuEdit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuExit に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuExit {
+            get {
+                return ResourceManager.GetString("MainMenuExit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuFile に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuFile {
+            get {
+                return ResourceManager.GetString("MainMenuFile", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///  MainMenuFromComUnitLoad に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string MainMenuFromComUnitLoad {
             get {
                 return ResourceManager.GetString("MainMenuFromComUnitLoad", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuGoOnline に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuGoOnline {
+            get {
+                return ResourceManager.GetString("MainMenuGoOnline", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuHelp に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuHelp {
+            get {
+                return ResourceManager.GetString("MainMenuHelp", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuLanguage に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuLanguage {
+            get {
+                return ResourceManager.GetString("MainMenuLanguage", resourceCulture);
             }
         }
 
@@ -914,6 +2210,15 @@ namespace HGEngineeringTool.Properties {
         public static string MainMenuOpenFile {
             get {
                 return ResourceManager.GetString("MainMenuOpenFile", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuOption に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuOption {
+            get {
+                return ResourceManager.GetString("MainMenuOption", resourceCulture);
             }
         }
 
@@ -950,6 +2255,15 @@ namespace HGEngineeringTool.Properties {
         public static string MainMenuSaveAs {
             get {
                 return ResourceManager.GetString("MainMenuSaveAs", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///  MainMenuVersion に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string MainMenuVersion {
+            get {
+                return ResourceManager.GetString("MainMenuVersion", resourceCulture);
             }
         }
 
