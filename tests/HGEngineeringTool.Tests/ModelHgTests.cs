@@ -323,7 +323,7 @@ namespace HGEngineeringTool.Tests
             var searchedHlg = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.UsbHLG2, SerialOptions = { Port = "COM8", DeviceAddress = 6 } };
             manager.AppendRs485Device(new Device(new DeviceId(new byte[] { 3, 0x40, 0, 0, 6, 6, 6, 6, 6, 6, 6, 6 }), "HL-G2", searchedHlg, new HardwareInfo(), new DeviceStatus()));
 
-            Assert.Equal(new[] { 5, 6 }, manager.GetScannedRs485DeviceAddresses("COM8"));
+            Assert.Equal(new[] { 5, 6 }, manager.GetScannedRs485DeviceAddresses("COM8").OrderBy(address => address));
         }
 
         /// <summary>
