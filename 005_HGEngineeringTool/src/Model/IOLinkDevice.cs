@@ -55,6 +55,7 @@ namespace HGEngineeringTool.Model
 		private Byte[] processDataOut;
 		private DeviceTypes deviceType = DeviceTypes.Real;
 		private readonly Dictionary<(UInt16, Byte), Datatype_t> parameterDatatypes = new Dictionary<(UInt16, Byte), Datatype_t>();	/// パラメータ(インデックス, サブインデックス)のデータ型
+		private readonly HashSet<(UInt16, Byte)> writeOnlyParameters = new HashSet<(UInt16, Byte)>();	/// 読み出せない(書き込み専用の)パラメータ(インデックス, サブインデックス)
 
 		public IOLinkDevice(Func<EZSCommandBase, bool> sendCommand, Solriro.Models.Device device, IODDInfo iodd, string productId, Int32 port)
 			: base(device)
@@ -933,6 +934,7 @@ namespace HGEngineeringTool.Model
 			// user role never remain.
 			Parameters.Clear();
 			this.parameterDatatypes.Clear();
+			this.writeOnlyParameters.Clear();
 			// The menu depends on the static UserRole, so every device shares one role and must
 			// rebuild after it changes.
 			foreach (var model in this.IODD.CurrentDescription.BuildMenuRole(UserRole))
@@ -1157,7 +1159,9 @@ namespace HGEngineeringTool.Model
 		{
 			foreach (var propertyGridItem in propertyGridItems)
 			{
-				if (propertyGridItem.Identity != null && this.parameterDatatypes.TryGetValue((propertyGridItem.Identity.Index, propertyGridItem.Identity.Subindex), out var dataType) && CreateBitExtractor(dataType, 0) is BitExtractorBase extractor)
+				// 書き込み専用の項目はデバイスから読み出せない
+				if (propertyGridItem.Identity != null && !this.writeOnlyParameters.Contains((propertyGridItem.Identity.Index, propertyGridItem.Identity.Subindex))
+					&& this.parameterDatatypes.TryGetValue((propertyGridItem.Identity.Index, propertyGridItem.Identity.Subindex), out var dataType) && CreateBitExtractor(dataType, 0) is BitExtractorBase extractor)
 				{
 					var command = new IOLinkParameterCommand() { Port = this.Port, Index = propertyGridItem.Identity.Index, SubIndex = propertyGridItem.Identity.Subindex };
 					if (sendCommand(command) == false)
@@ -1279,6 +1283,10 @@ namespace HGEngineeringTool.Model
 					if (model is AbstractParameterBase_t parameter)
 					{
 						this.parameterDatatypes[(identity.Index, identity.Subindex)] = parameter.GetDatatype();
+						if (parameter.GetAccessRights() == AccessRights.wo)
+						{
+							this.writeOnlyParameters.Add((identity.Index, identity.Subindex));
+						}
 					}
 				}
 
