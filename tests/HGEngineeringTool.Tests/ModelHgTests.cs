@@ -354,6 +354,27 @@ namespace HGEngineeringTool.Tests
         }
 
         [Fact]
+        public void ProjectFileOfHgUnitsOnlyWrittenBeforeStillOpens()
+        {
+            var unit = new HGUnit(new Product { Key = 131840, Name = "SC-HG1-485", Thumbnail = "none.png" });
+            unit.AddController(new HGController(new Product { Key = 204800, Name = "HG-TC101", Thumbnail = "none.png" }) { ControllerNo = 0 });
+            var path = Path.Combine(Path.GetTempPath(), "modelhg-" + Guid.NewGuid().ToString("N") + ".xml");
+            Assert.True(FileHelper.Serialize(new Dictionary<string, HGUnit> { { unit.Id, unit } }, path, FileHelper.SerializeFormat.Indent, new Version("1.1.0.0")));
+            StartedAppManager().ClearDevices();
+            try
+            {
+                Assert.True(AppManager.Instance.ProjectFileOpen(path, error => false));
+                Assert.Equal(204800, AppManager.Instance.EditDevices.OfType<HGUnit>().Single().Children_.Single().ProductInfo.Key);
+            }
+            finally
+            {
+                AppManager.Instance.ClearDevices();
+                File.Delete(path);
+                File.Delete(Path.ChangeExtension(path, ".lock"));
+            }
+        }
+
+        [Fact]
         public void ProjectOfHgUnitPxAndHlg2SavedAndOpenedBackEqual()
         {
             var unit = new HGUnit(new Product { Key = 131840, Name = "SC-HG1-485", Thumbnail = "none.png" });

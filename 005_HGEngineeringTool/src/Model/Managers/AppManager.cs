@@ -723,7 +723,7 @@ namespace HGEngineeringTool.Model.Managers
                             return false;
                         }
 
-                        readResult = FileHelper.Deserialize<Dictionary<string, ConetDevice>>(tempFilePath, ref readObject, FileHelper.SerializeFormat.Normal, ProjectFileVersion, knownTypes: ProjectFileDeviceTypes);
+                        readResult = ReadProjectDevices(tempFilePath, ref readObject, FileHelper.SerializeFormat.Normal);
                     }
                     finally
                     {
@@ -737,7 +737,7 @@ namespace HGEngineeringTool.Model.Managers
                 }
                 else
                 {
-                    readResult = FileHelper.Deserialize<Dictionary<string, ConetDevice>>(filePath, ref readObject, FileHelper.SerializeFormat.Indent, ProjectFileVersion, knownTypes: ProjectFileDeviceTypes);
+                    readResult = ReadProjectDevices(filePath, ref readObject, FileHelper.SerializeFormat.Indent);
                 }
 
                 // 読み込みでエラーを発生した際にユーザに選択を求める.
@@ -1080,6 +1080,26 @@ namespace HGEngineeringTool.Model.Managers
                                                                             { HgtRs485ProductId, Solriro.Types.ConetEnums.ConnectionTypes.RS485_T2_Without34Gds },
                                                                             { Px300UsbProductId, Solriro.Types.ConetEnums.ConnectionTypes.USB }, { Hlg2IPv4ProductId, Solriro.Types.ConetEnums.ConnectionTypes.IPv4FE1 },
                                                                             { Hlg2Rs485ProductId, Solriro.Types.ConetEnums.ConnectionTypes.SC_HG1_485 }, { ScLg2CefProductId, Solriro.Types.ConetEnums.ConnectionTypes.IO_LINK } };
+
+        /// <summary>
+        /// プロジェクトファイルのデバイスを読み込みます。HGユニットだけを持つ以前のファイルも読み込みます。
+        /// </summary>
+        private static FileHelper.DeserializeErrors ReadProjectDevices(string path, ref object readObject, FileHelper.SerializeFormat format)
+        {
+            var result = FileHelper.Deserialize<Dictionary<string, ConetDevice>>(path, ref readObject, format, ProjectFileVersion, knownTypes: ProjectFileDeviceTypes);
+            if (result != FileHelper.DeserializeErrors.SymbolNotFound)
+            {
+                return result;
+            }
+
+            result = FileHelper.Deserialize<Dictionary<string, HGUnit>>(path, ref readObject, format, ProjectFileVersion);
+            if (readObject is Dictionary<string, HGUnit> units)
+            {
+                readObject = units.ToDictionary(unit => unit.Key, unit => (ConetDevice)unit.Value);
+            }
+
+            return result;
+        }
 
         /// <summary>
         /// 指定のデバイス情報をシリアライズします。
