@@ -282,6 +282,10 @@ namespace HGEngineeringTool.Tests
             Assert.Equal(new[] { 96, 160 }, edges.Edges);
             Assert.True(measured.SetData(reply("%01$RD" + "C01DFEFF")));
             Assert.Equal(-123456, measured.Value);
+            // the reference range word 0x0AF0 (points 10 to 240) is sent as "F00A", as over Modbus
+            var range = new HgtCommand.ComReferenceWaveInfo();
+            Assert.True(range.SetData(reply("%01$RD" + "F00A" + "0000")));
+            Assert.Equal(new byte[] { 10, 240 }, new[] { range.FirstPoint, range.EndPoint });
         }
 
         [Fact]

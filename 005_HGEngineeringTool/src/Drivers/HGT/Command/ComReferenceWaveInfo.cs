@@ -90,16 +90,17 @@ namespace HGEngineeringTool.Drivers.HGT.Command
             if (!base.SetData(data))
                 return false;
 
-            var nIndex = 6;
+            var nIndex = 8;
 
-            // The first hex pair is the first point and the second pair the end point; the second
-            // register's characters are not parsed.
+            // A word is sent low byte first, so the second hex pair (the high byte) is the first
+            // point and the first pair the end point; the second register's characters are not
+            // parsed.
             var firstPoint = Convert.ToByte(Encoding.ASCII.GetString(data, nIndex, 1), 16);
             firstPoint = Convert.ToByte(firstPoint << 4);
             nIndex++;
             firstPoint |= Convert.ToByte(Encoding.ASCII.GetString(data, nIndex, 1), 16);
             FirstPoint = firstPoint;
-            nIndex++;
+            nIndex = 6;
 
             var endPoint = Convert.ToByte(Encoding.ASCII.GetString(data, nIndex, 1), 16);
             endPoint = Convert.ToByte(endPoint << 4);
