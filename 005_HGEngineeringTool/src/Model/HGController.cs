@@ -79,7 +79,7 @@ namespace HGEngineeringTool.Model
         };
 
         /// <summary>
-        /// 設定項目ごとのコピー処理（指定して貼付、未対応項目の判定で使う）
+        /// 設定項目ごとのコピー処理（指定して貼付で使う）
         /// </summary>
         private static readonly Dictionary<ParameterTypes, Action<HGControllerSetting, HGControllerSetting>> ParameterCopiers =
             new Dictionary<ParameterTypes, Action<HGControllerSetting, HGControllerSetting>>
@@ -1590,7 +1590,7 @@ namespace HGEngineeringTool.Model
         /// <summary>
         /// 画面に結び付いた表示をUIスレッドで更新する（WPFのアプリケーションが無いときはその場で）
         /// </summary>
-        private static void OnUiThread(Action action)
+        private void OnUiThread(Action action)
         {
             if (Application.Current != null)
             {
@@ -1600,11 +1600,6 @@ namespace HGEngineeringTool.Model
             {
                 action();
             }
-        }
-
-        private static void InvokeOnUiThread(Action action)
-        {
-            Application.Current.Dispatcher.Invoke(action);
         }
 
         /// <summary>
