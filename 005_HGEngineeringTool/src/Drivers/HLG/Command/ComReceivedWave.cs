@@ -42,7 +42,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
             this.block = block;
             CodeType = FunctionCodeTypes.ReadHoldingRegister;
             StartAddres = WaveStartAddress + block * BlockCellCount;
-            // The last block holds the remaining 16 cells, then the peak value and the peak cell.
+            // The last block holds the remaining 32 cells, then the peak value and the peak cell.
             RegisterCount = block < LastBlock ? BlockCellCount : CellCount - LastBlock * BlockCellCount + 2;
         }
 
