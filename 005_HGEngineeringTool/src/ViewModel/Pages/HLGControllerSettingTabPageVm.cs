@@ -820,9 +820,11 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 ((MainWindowVm)Application.Current.MainWindow.DataContext).ShowMessageDialog(Resources.MsgComErrorSensor, MessageDialog.MessageTypes.Error);
             }
-            else
+            else if (!this.HLGController.IsModified)
             {
-                // A successful write leaves nothing modified; the bound state is read again.
+                // The bound state is read again once the write left nothing modified. WriteSettings
+                // carries no command for some settings (measure mode, span, …); re-reading while
+                // those differ would send again in auto mode, without end.
                 this.OnPropertyChanged(() => this.IsModified);
             }
 
