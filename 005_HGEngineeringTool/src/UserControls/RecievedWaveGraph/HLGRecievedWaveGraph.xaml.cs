@@ -122,7 +122,7 @@ namespace HGEngineeringTool.UserControls.RecievedWaveGraph
         /// </summary>
         public static readonly DependencyProperty PeekPointProperty =
             DependencyProperty.Register("PeekPoint", typeof(DataPoint), typeof(HLGRecievedWaveGraph),
-            new FrameworkPropertyMetadata(null));
+            new FrameworkPropertyMetadata(default(DataPoint)));
 
         /// <summary>
         /// 受信光量グラフの矢印表示するデータ
@@ -137,7 +137,7 @@ namespace HGEngineeringTool.UserControls.RecievedWaveGraph
         /// </summary>
         public static readonly DependencyProperty PeekCellPointProperty =
             DependencyProperty.Register("PeekCellPoint", typeof(DataPoint), typeof(HLGRecievedWaveGraph),
-            new FrameworkPropertyMetadata(null));
+            new FrameworkPropertyMetadata(default(DataPoint)));
 
         /// <summary>
         /// 矢印の始点座標
@@ -152,7 +152,7 @@ namespace HGEngineeringTool.UserControls.RecievedWaveGraph
         /// </summary>
         public static readonly DependencyProperty ArrowStartPointProperty =
             DependencyProperty.Register("ArrowStartPoint", typeof(DataPoint), typeof(HLGRecievedWaveGraph),
-            new FrameworkPropertyMetadata(null));
+            new FrameworkPropertyMetadata(default(DataPoint)));
 
         /// <summary>
         /// 矢印の終点座標
@@ -167,7 +167,7 @@ namespace HGEngineeringTool.UserControls.RecievedWaveGraph
         /// </summary>
         public static readonly DependencyProperty ArrowEndPointProperty =
             DependencyProperty.Register("ArrowEndPoint", typeof(DataPoint), typeof(HLGRecievedWaveGraph),
-            new FrameworkPropertyMetadata(null));
+            new FrameworkPropertyMetadata(default(DataPoint)));
 
         /// <summary>
         /// 矢印に添えるテキストの座標
@@ -182,7 +182,7 @@ namespace HGEngineeringTool.UserControls.RecievedWaveGraph
         /// </summary>
         public static readonly DependencyProperty ArrowTextPointProperty =
             DependencyProperty.Register("ArrowTextPoint", typeof(DataPoint), typeof(HLGRecievedWaveGraph),
-            new FrameworkPropertyMetadata(null));
+            new FrameworkPropertyMetadata(default(DataPoint)));
 
         /// <summary>
         /// 矢印に添えるテキスト
