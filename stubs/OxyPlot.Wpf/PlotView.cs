@@ -12,7 +12,15 @@ namespace OxyPlot.Wpf
         /// <summary>Model dependency property.</summary>
         public static readonly DependencyProperty ModelProperty = DependencyProperty.Register(
             nameof(Model), typeof(PlotModel), typeof(PlotView),
-            new PropertyMetadata(null, (d, e) => ((PlotView)d).AttachModel((PlotModel)e.OldValue, (PlotModel)e.NewValue)));
+            new PropertyMetadata(null, (d, e) =>
+            {
+                ((PlotView)d).actualModel = (PlotModel)e.NewValue;
+                ((PlotView)d).AttachModel((PlotModel)e.OldValue, (PlotModel)e.NewValue);
+            }));
+
+        // The model as last set: a model invalidated from another thread reads it without the
+        // dispatcher, which the dependency property would refuse.
+        private PlotModel actualModel;
 
         /// <summary>Controller dependency property.</summary>
         public static readonly DependencyProperty ControllerProperty = DependencyProperty.Register(
@@ -33,7 +41,7 @@ namespace OxyPlot.Wpf
         }
 
         /// <inheritdoc/>
-        public override PlotModel ActualModel => this.Model;
+        public override PlotModel ActualModel => this.actualModel;
 
         /// <inheritdoc/>
         public override IPlotController ActualController => this.Controller ?? this.DefaultController;
