@@ -255,6 +255,14 @@ namespace HGEngineeringTool.UserControls.MeasuredValueGraph
         /// </summary>
         private void HgController_EventMeasuredValueGraphBackgroundUpdated(object sender, AnnotationEventArgs e)
         {
+            // The settings page's graph timer raises this on a pool thread; the plot's annotations
+            // are made and added on the UI thread.
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.Invoke(() => HgController_EventMeasuredValueGraphBackgroundUpdated(sender, e));
+                return;
+            }
+
             Color color;
             switch (e.BackgroundColorType)
             {
