@@ -689,6 +689,7 @@ namespace HGEngineeringTool.ViewModel.Pages {
 			}
 			set {
 				HgController.SetWorkInsertDirection(value);
+				OnPropertyChanged(() => IsModified);
 				OnPropertyChanged(() => WorkInsertDirection);
 			}
 		}
