@@ -3,6 +3,8 @@ using HGEngineeringTool.Drivers.HGT;
 using HGEngineeringTool.Drivers.HGT.Command;
 using HGEngineeringTool.Model;
 using HGEngineeringTool.Model.Managers;
+using HGEngineeringTool.ViewModel.Dialogs;
+using HGEngineeringTool.ViewModel.Pages;
 using Solriro.Models;
 using Solriro.Types;
 using System;
@@ -186,6 +188,60 @@ namespace HGEngineeringTool.Tests
             peer.Controllers[0][2730] = 7 << 13;
             Assert.True(controller.ReadOpticalAxisAdjustmentAndCalibrationStatus());
             Assert.Equal(Status2.ExecuteOpticalAxisAdjustment, controller.OpticalAxisAdjustmentAndCalibrationStatus);
+        }
+
+        [Theory]
+        [InlineData(ReferenceWaveRegistStatus.Done)]
+        [InlineData(ReferenceWaveRegistStatus.Failure)]
+        public void HgtAxisAdjustmentGivesTheInternalReferenceWaveMemoryBack(ReferenceWaveRegistStatus outcome)
+        {
+            // Internal memory (2550 = 0); the registration state (2734) ends as given.
+            var peer = new ModbusUnitPeer();
+            peer.Controllers[0] = new Dictionary<int, ushort> { { 2550, 0 }, { 2734, (ushort)outcome } };
+            var controller = ControllerOf(OnlineUnit(peer), 0);
+            var closed = new System.Threading.ManualResetEventSlim();
+            string message = null;
+            // The dialog's constructor clears the graph's arrows, whose count the WPF graph control
+            // holds, which Mono can't load: the dialog is set up as its constructor leaves it, with
+            // its graph timer running at an interval it never reaches.
+            var vm = (AxisAdjustmentDialogVm)FormatterServices.GetUninitializedObject(typeof(AxisAdjustmentDialogVm));
+            typeof(AxisAdjustmentDialogVm).GetField("graphUpdateTimer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(vm, new System.Timers.Timer(int.MaxValue) { Enabled = true });
+            typeof(AxisAdjustmentDialogVm).GetProperty("HgController").SetValue(vm, controller);
+            vm.ShowSplash = (text, cancel) => { };
+            vm.CloseSplash = () => { };
+            vm.ShowMessageDialog = (text, type) => { message = text; return System.Windows.MessageBoxResult.OK; };
+            vm.CloseDialogWindow = closed.Set;
+
+            typeof(AxisAdjustmentDialogVm).GetMethod("ExecuteWriteReferenceWaveCommandAsync", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, null);
+
+            Assert.True(closed.Wait(10000));
+            Assert.Contains(peer.Frames, f => f[1] == 0x06 && (f[2] << 8 | f[3]) == 2550 && f[5] == 1);
+            Assert.Equal(0, peer.Controllers[0][2550]);
+            Assert.False(controller.Settings.IsExInReferenceWaveMemory);
+            Assert.Equal(outcome == ReferenceWaveRegistStatus.Done ? Properties.Resources.MsgAdjustmentRegistSuccess : Properties.Resources.MsgAdjustmentRegistFailure, message);
+        }
+
+        [Fact]
+        public void HgtSettingsPageKeepsPresetHysteresisAndDelayWithinTheirLimits()
+        {
+            var peer = new ModbusUnitPeer();
+            peer.Controllers[0] = new Dictionary<int, ushort>();
+            var controller = ControllerOf(OnlineUnit(peer), 0);
+            var vm = new ControllerSettingTabPageVm();
+            // The page's controller, as entering it sets it (entering also starts the polling, which
+            // another test watches).
+            typeof(ControllerSettingTabPageVm).GetProperty("ConetDevice").SetValue(vm, controller);
+
+            vm.PresetValue = 300000;
+            vm.Hysteresis = -5;
+            vm.DelayTimer = 70000;
+            Assert.True(controller.WriteSettings(new List<string>()));
+
+            var reader = ControllerOf(OnlineUnit(peer), 0);
+            Assert.True(reader.ReadSettings());
+            Assert.Equal(199.999, reader.Settings.PresetValue);
+            Assert.Equal(0, reader.Settings.Hysteresis);
+            Assert.Equal(9999, reader.Settings.DelayTimer);
         }
 
         [Fact]

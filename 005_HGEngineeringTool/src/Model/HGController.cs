@@ -819,6 +819,7 @@ namespace HGEngineeringTool.Model
                 {
                     return false;
                 }
+                Settings.IsExInReferenceWaveMemory = display.IsExInReferenceWaveMemory;
             }
 
             if (display.TabThresholdValue != Settings.TabThresholdValue)
@@ -1059,14 +1060,7 @@ namespace HGEngineeringTool.Model
         /// </summary>
         public bool WriteReferenceWaveMemory(bool isExternal)
         {
-            if (!WriteCommand(new ComReferenceWaveMemory { ReferenceWaveMemory = isExternal }, "基準波形メモリ"))
-            {
-                return false;
-            }
-
-            Settings.IsExInReferenceWaveMemory = isExternal;
-            DisplaySettings.IsExInReferenceWaveMemory = isExternal;
-            return true;
+            return WriteCommand(new ComReferenceWaveMemory { ReferenceWaveMemory = isExternal }, "基準波形メモリ");
         }
 
         /// <summary>

@@ -318,11 +318,8 @@ namespace HGEngineeringTool.ViewModel.Dialogs
                         && referenceWaveRegistStatus != ReferenceWaveRegistStatus.Registering)
                     {
                         // The loop ends on the first state read that is no longer Registering; a
-                        // registration that did not end Done is reported as failed.
-                        if (referenceWaveRegistStatus != ReferenceWaveRegistStatus.Done)
-                        {
-                            return false;
-                        }
+                        // registration that did not end Done is reported as failed once the memory
+                        // is given back.
                         break;
                     }
 
@@ -334,7 +331,7 @@ namespace HGEngineeringTool.ViewModel.Dialogs
                 if (HgController.Settings.IsExInReferenceWaveMemory)
                 {
                     // Memory was already external, so nothing needs restoring.
-                    return true;
+                    return referenceWaveRegistStatus == ReferenceWaveRegistStatus.Done;
                 }
 
                 // 基準波形メモリが内部に戻す。
@@ -348,7 +345,7 @@ namespace HGEngineeringTool.ViewModel.Dialogs
                 // 反映待機
                 Thread.Sleep(100);
 
-                return true;
+                return referenceWaveRegistStatus == ReferenceWaveRegistStatus.Done;
             });
 
             CloseSplash();

@@ -756,6 +756,7 @@ namespace HGEngineeringTool.ViewModel.Pages {
 				return HgController == null ? 0 : HgController.DisplaySettings.PresetValue;
 			}
 			set {
+				value = Math.Max(PresetValueMinimum, Math.Min(PresetValueMaximum, value));
 				if (value != PresetValue) {
 					HgController.DisplaySettings.PresetValue = value;
 					OnPropertyChanged(() => IsModified);
@@ -1393,6 +1394,7 @@ namespace HGEngineeringTool.ViewModel.Pages {
 				return HgController == null ? 0 : HgController.DisplaySettings.Hysteresis;
 			}
 			set {
+				value = Math.Max(HysteresisMinimum, Math.Min(HysteresisMaximum, value));
 				if (value != Hysteresis) {
 					HgController.DisplaySettings.Hysteresis = value;
 					OnPropertyChanged(() => IsModified);
@@ -1527,6 +1529,7 @@ namespace HGEngineeringTool.ViewModel.Pages {
 				return HgController == null ? 0 : HgController.DisplaySettings.DelayTimer;
 			}
 			set {
+				value = Math.Max(DelayTimerMinimum, Math.Min(DelayTimesMaximum, value));
 				if (value != DelayTimer) {
 					HgController.DisplaySettings.DelayTimer = value;
 					OnPropertyChanged(() => IsModified);
