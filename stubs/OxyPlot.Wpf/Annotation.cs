@@ -27,8 +27,64 @@ namespace OxyPlot.Wpf
     /// </summary>
     public class ArrowAnnotation : Annotation
     {
+        /// <summary>StartPoint dependency property.</summary>
+        public static readonly DependencyProperty StartPointProperty = DependencyProperty.Register(
+            nameof(StartPoint), typeof(DataPoint), typeof(ArrowAnnotation), new PropertyMetadata(default(DataPoint), AppearanceChanged));
+
+        /// <summary>EndPoint dependency property.</summary>
+        public static readonly DependencyProperty EndPointProperty = DependencyProperty.Register(
+            nameof(EndPoint), typeof(DataPoint), typeof(ArrowAnnotation), new PropertyMetadata(default(DataPoint), AppearanceChanged));
+
+        /// <summary>Text dependency property.</summary>
+        public static readonly DependencyProperty TextProperty = DependencyProperty.Register(
+            nameof(Text), typeof(string), typeof(ArrowAnnotation), new PropertyMetadata(null, AppearanceChanged));
+
+        /// <summary>TextPosition dependency property.</summary>
+        public static readonly DependencyProperty TextPositionProperty = DependencyProperty.Register(
+            nameof(TextPosition), typeof(DataPoint), typeof(ArrowAnnotation), new PropertyMetadata(DataPoint.Undefined, AppearanceChanged));
+
+        private readonly OxyPlot.Annotations.ArrowAnnotation arrow = new OxyPlot.Annotations.ArrowAnnotation();
+
+        /// <summary>The tail of the arrow.</summary>
+        public DataPoint StartPoint
+        {
+            get { return (DataPoint)this.GetValue(StartPointProperty); }
+            set { this.SetValue(StartPointProperty, value); }
+        }
+
+        /// <summary>The head of the arrow.</summary>
+        public DataPoint EndPoint
+        {
+            get { return (DataPoint)this.GetValue(EndPointProperty); }
+            set { this.SetValue(EndPointProperty, value); }
+        }
+
+        /// <summary>The text shown at the arrow.</summary>
+        public string Text
+        {
+            get { return (string)this.GetValue(TextProperty); }
+            set { this.SetValue(TextProperty, value); }
+        }
+
+        /// <summary>Where the text is placed (undefined: at the tail).</summary>
+        public DataPoint TextPosition
+        {
+            get { return (DataPoint)this.GetValue(TextPositionProperty); }
+            set { this.SetValue(TextPositionProperty, value); }
+        }
+
         /// <inheritdoc/>
-        protected override OxyPlot.Annotations.Annotation InternalAnnotation { get; } = new OxyPlot.Annotations.ArrowAnnotation();
+        protected override OxyPlot.Annotations.Annotation InternalAnnotation => this.arrow;
+
+        /// <inheritdoc/>
+        public override OxyPlot.Annotations.Annotation CreateModel()
+        {
+            this.arrow.StartPoint = this.StartPoint;
+            this.arrow.EndPoint = this.EndPoint;
+            this.arrow.Text = this.Text;
+            this.arrow.TextPosition = this.TextPosition;
+            return this.arrow;
+        }
     }
 
     /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for OxyPlot.Wpf: the axis elements used in XAML (only Position is set there).
+// Stand-in for OxyPlot.Wpf: the axis elements used in XAML (Position, Minimum and Maximum are set there).
 using System.Windows;
 using OxyPlot.Axes;
 
@@ -20,6 +20,28 @@ namespace OxyPlot.Wpf
             set { this.SetValue(PositionProperty, value); }
         }
 
+        /// <summary>Minimum dependency property.</summary>
+        public static readonly DependencyProperty MinimumProperty = DependencyProperty.Register(
+            nameof(Minimum), typeof(double), typeof(Axis), new PropertyMetadata(double.NaN, AppearanceChanged));
+
+        /// <summary>Maximum dependency property.</summary>
+        public static readonly DependencyProperty MaximumProperty = DependencyProperty.Register(
+            nameof(Maximum), typeof(double), typeof(Axis), new PropertyMetadata(double.NaN, AppearanceChanged));
+
+        /// <summary>The shown minimum (NaN: from the data).</summary>
+        public double Minimum
+        {
+            get { return (double)this.GetValue(MinimumProperty); }
+            set { this.SetValue(MinimumProperty, value); }
+        }
+
+        /// <summary>The shown maximum (NaN: from the data).</summary>
+        public double Maximum
+        {
+            get { return (double)this.GetValue(MaximumProperty); }
+            set { this.SetValue(MaximumProperty, value); }
+        }
+
         /// <summary>The Core axis.</summary>
         protected abstract OxyPlot.Axes.Axis InternalAxis { get; }
 
@@ -27,6 +49,8 @@ namespace OxyPlot.Wpf
         public OxyPlot.Axes.Axis CreateModel()
         {
             this.InternalAxis.Position = this.Position;
+            this.InternalAxis.Minimum = this.Minimum;
+            this.InternalAxis.Maximum = this.Maximum;
             return this.InternalAxis;
         }
 
