@@ -6,7 +6,8 @@
 // request is framed by its MBAP length. Writes to the unit's command registers act on the map:
 // 220 (bank) keeps the settings 150-189 of the bank left and loads those of the bank chosen,
 // 4000 (zero set) takes the measured value 250-251 as the correction 255-256 (0 clears it), and
-// 6000 (initialise) gives every register back the value it had when the stand-in started.
+// 6000 (initialise) gives every register back the value it had when the stand-in started; coil
+// 10 (laser) sets or clears the emitting bit 0x0400 of the sensor status 252.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -109,6 +110,7 @@ namespace HLG2ModbusTcpStandIn
                         if (!Known(address, 1)) return Exception(unit, function, 2);
                         if (function == 0x06) Act(address, (ushort)value);
                         Registers[address] = function == 0x05 ? (ushort)(value == 0xFF00 ? 1 : 0) : (ushort)value;
+                        if (function == 0x05 && address == 10 && Known(252, 1)) Registers[252] = (ushort)(value == 0xFF00 ? Registers[252] | 0x0400 : Registers[252] & ~0x0400);
                         break;
                     case 0x10:
                         if (!Known(address, value)) return Exception(unit, function, 2);

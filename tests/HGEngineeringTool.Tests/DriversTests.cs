@@ -1,7 +1,9 @@
 using HGEngineeringTool.Drivers.HLG;
 using HGEngineeringTool.Drivers.HLG.Command;
 using HGEngineeringTool.Drivers.PX.Commnad;
+using HGEngineeringTool.Model;
 using Solriro.Models;
+using Solriro.Types;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -132,6 +134,35 @@ namespace HGEngineeringTool.Tests
                 Assert.Equal(new object[] { 12345, -8000, 300, OffDelayLevels.Level_40, AlarmDigitalOutputTypes.FixedValue, (ushort)5, HLGDigitTypes.Digit4, (ushort)30, LuminanceModes.High, true, -70000, true },
                     new object[] { threshold.ThresholdA, threshold.ThresholdB, hysteresis.Hysteresis, offDelay.OffDelay, alarmType.Type, alarmDelay.Count, panel.Type, elTime.Time, elLuminance.Mode, elReverse.IsReverse, offSet.OffSetValue, preSet.IsPreSetOn });
                 comm.Close();
+            }
+        }
+
+        [Fact]
+        public void HlgControllerSendsMeasureCycleAndLaserStopAndReadsThemBack()
+        {
+            using (var unit = Unit())
+            {
+                // measure cycle 100μs, laser emitting
+                unit.Registers[252] = 0x0400;
+                var connection = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.Tcp };
+                connection.IPv4[0].IpAddress = "127.0.0.1";
+                connection.IPv4[0].Port1.Number = (ushort)unit.Port;
+                var hlg = new HLGController(new Device(new DeviceId(new byte[] { 0, 0, 0, 0, 1, 2, 3, 4, 5, 6, 7, 8 }), "HL-G2", connection, new HardwareInfo(), new DeviceStatus()));
+                Assert.True(hlg.ReadSettings());
+                Assert.False(hlg.Settings.IsLaserStop);
+
+                hlg.DisplaySettings.SamplingCycle = SamplingCycleModes.Cycle_1000;
+                hlg.DisplaySettings.IsLaserStop = true;
+                Assert.True(hlg.WriteSettings());
+                Assert.False(hlg.IsModified);
+
+                // forget what was written, so the values read come from the unit
+                hlg.Settings.SamplingCycle = SamplingCycleModes.Cycle_100;
+                hlg.Settings.IsLaserStop = false;
+                Assert.True(hlg.ReadSettings());
+                Assert.Equal(new object[] { SamplingCycleModes.Cycle_1000, true, (ushort)3, (ushort)0 },
+                    new object[] { hlg.Settings.SamplingCycle, hlg.Settings.IsLaserStop, unit.Registers[150], unit.Registers[10] });
+                Assert.False(hlg.IsModified);
             }
         }
 

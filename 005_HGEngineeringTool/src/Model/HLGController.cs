@@ -1711,6 +1711,28 @@ namespace HGEngineeringTool.Model
 
             Settings.IsReverse = organicElExtinctionInversionModeTask.IsReverse;
 
+            // 測定周期取得
+            var samplingCycleTask = new ComSamplingCycle();
+
+            if (SendCommand(samplingCycleTask) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.IG, "設定読込み時に測定周期取得に失敗しました");
+                return false;
+            }
+
+            Settings.SamplingCycle = (SamplingCycleModes)samplingCycleTask.SamplingCycle;
+
+            // レーザー停止取得 (発光していなければ停止)
+            var sensorStatusTask = new ComSensorStatus();
+
+            if (SendCommand(sensorStatusTask) == false)
+            {
+                ConetLog.Print(LogLevels.Error, LogTypes.IG, "設定読込み時にレーザー停止取得に失敗しました");
+                return false;
+            }
+
+            Settings.IsLaserStop = sensorStatusTask.State.HasFlag(HLGStatus.Lazer) == false;
+
             // 目標値設定のオフセット値取得
             var offSetValueTask = new ComOffSetValue();
 
@@ -1965,6 +1987,33 @@ namespace HGEngineeringTool.Model
                 }
 
                 Settings.IsReverse = displaySettings.IsReverse;
+            }
+
+            if (displaySettings.SamplingCycle != Settings.SamplingCycle)
+            {
+                var samplingCycleTask = new ComSamplingCycle((SamplingCycleTypes)displaySettings.SamplingCycle);
+
+                if (SendCommand(samplingCycleTask) is false)
+                {
+                    ConetLog.Print(LogLevels.Error, LogTypes.IG, "設定書き込み時に測定周期設定に失敗しました");
+                    return false;
+                }
+
+                Settings.SamplingCycle = displaySettings.SamplingCycle;
+            }
+
+            // コイルONで発光、OFFでレーザー停止
+            if (displaySettings.IsLaserStop != Settings.IsLaserStop)
+            {
+                var laserTask = new ComSensorStatus(displaySettings.IsLaserStop == false);
+
+                if (SendCommand(laserTask) is false)
+                {
+                    ConetLog.Print(LogLevels.Error, LogTypes.IG, "設定書き込み時にレーザー停止設定に失敗しました");
+                    return false;
+                }
+
+                Settings.IsLaserStop = displaySettings.IsLaserStop;
             }
 
             // A zero set is triggered before the target offset is written in preset mode. The
