@@ -166,6 +166,34 @@ namespace HGEngineeringTool.Tests
             Assert.Equal(new[] { 1000.0, 1000, 1000 }, source.DataPoints.Select(p => p.R));
         }
 
+        /// <summary>
+        /// A zone saved as a preset keeps the preset apart from the zone, and one preset loaded
+        /// into two zones leaves each its own points. (The load's confirmation names the main
+        /// window, which Mono lacks, so the load after it is run by name.)
+        /// </summary>
+        [Fact]
+        public void ZonePresetSavedAndLoadedHoldsItsOwnPoints()
+        {
+            var px = new PXController(new Product { Key = 262912, Name = "PX300 (USB)", Thumbnail = "none.png" });
+            var area = px.DisplaySettings.ZoneSetting[0].AreaSettings[0];
+            var dialog = new UserZoneDataDialogVm(px.DisplaySettings.ZoneSetting[0], false, 0) { ZoneDataNo = UserZoneDataNos.Data2, SaveName = "preset", CloseDialogWindow = () => { } };
+            typeof(UserZoneDataDialogVm).GetMethod("ExecuteSaveCommand", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, null);
+            area.DataPoints[0].R = area.ArcPoints[0].R = 1234;
+            Assert.Equal(1000, AppSettings.Instance.PXUserZoneSetting.UserZoneDataPoints[3][0].R);
+            Assert.Equal(1000, AppSettings.Instance.PXUserZoneSetting.UserZoneDataPointsArc[3][0].R);
+
+            var vm = EnteredPxSettingPage(px);
+            foreach (var zone in new[] { 1, 2 })
+            {
+                vm.SelectedZoneIndex = zone;
+                typeof(PXControllerSettingTabPageVm).GetMethod("LoadUserZoneData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, new object[] { 1 });
+            }
+            area = px.DisplaySettings.ZoneSetting[1].AreaSettings[0];
+            area.DataPoints[0].R = area.ArcPoints[0].R = 1500;
+            Assert.Equal(1000, px.DisplaySettings.ZoneSetting[2].AreaSettings[0].DataPoints[0].R);
+            Assert.Equal(1000, px.DisplaySettings.ZoneSetting[2].AreaSettings[0].ArcPoints[0].R);
+        }
+
         [Fact]
         public void PxSettingPageTellsItsViewOfEachNewScanFrame()
         {

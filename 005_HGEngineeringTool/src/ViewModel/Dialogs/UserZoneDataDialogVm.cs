@@ -303,8 +303,8 @@ namespace HGEngineeringTool.ViewModel.Dialogs
 				userZoneSetting.UserZoneDataOffDelayTimes[dataIndex * 3 + areaNumber] = Setting.AreaSettings[areaNumber].OffDelayTime;
 				userZoneSetting.UserZoneDataMinimumDetectionSize[dataIndex * 3 + areaNumber] = Setting.AreaSettings[areaNumber].MinimumDetectionSize;
 				userZoneSetting.UserZoneDataAreaSettingMode[dataIndex * 3 + areaNumber] = Setting.AreaSettings[areaNumber].AreaSettingMode;
-				userZoneSetting.UserZoneDataPoints[dataIndex * 3 + areaNumber] = Setting.AreaSettings[areaNumber].DataPoints.ToList();
-				userZoneSetting.UserZoneDataPointsArc[dataIndex * 3 + areaNumber] = Setting.AreaSettings[areaNumber].ArcPoints.ToList();
+				userZoneSetting.UserZoneDataPoints[dataIndex * 3 + areaNumber] = Setting.AreaSettings[areaNumber].DataPoints.Select(p => new PXPoint(p)).ToList();
+				userZoneSetting.UserZoneDataPointsArc[dataIndex * 3 + areaNumber] = Setting.AreaSettings[areaNumber].ArcPoints.Select(p => new PXPoint(p)).ToList();
 			}
 
 			userZoneSetting.UserZoneDataName[dataIndex] = SaveName;

@@ -1949,7 +1949,14 @@ namespace HGEngineeringTool.ViewModel.Pages
                 return;
             }
 
+            LoadUserZoneData(userZoneDataIndex);
+        }
 
+        /// <summary>
+        /// Puts copies of a preset's areas into the selected zone.
+        /// </summary>
+        void LoadUserZoneData(int userZoneDataIndex)
+        {
             var tmp = PXController.DisplaySettings.ZoneSetting[selectedZoneIndex];
 
             for(int i = 0; i < 3; ++i)
@@ -1972,11 +1979,11 @@ namespace HGEngineeringTool.ViewModel.Pages
                 tmp.AreaSettings[i].MinimumDetectionSize = userZoneSetting.UserZoneDataMinimumDetectionSize[userZoneDataIndex * 3 + i];
 
                 tmp.AreaSettings[i].AreaSettingMode = userZoneSetting.UserZoneDataAreaSettingMode[userZoneDataIndex * 3 + i];
-                tmp.AreaSettings[i].DataPoints = new ObservableCollection<PXPoint>(userZoneSetting.UserZoneDataPoints[userZoneDataIndex * 3 + i]);
-                // The preset's arc point objects are placed directly into the area. The Th0 loop
+                tmp.AreaSettings[i].DataPoints = new ObservableCollection<PXPoint>(userZoneSetting.UserZoneDataPoints[userZoneDataIndex * 3 + i].Select(p => new PXPoint(p)));
+                // Copies of the preset's arc points are placed into the area. The Th0 loop
                 // below then sets the current mount angle on them.
-                tmp.AreaSettings[i].ArcPoints[0] = userZoneSetting.UserZoneDataPointsArc[userZoneDataIndex * 3 + i][0];
-                tmp.AreaSettings[i].ArcPoints[1] = userZoneSetting.UserZoneDataPointsArc[userZoneDataIndex * 3 + i][1];
+                tmp.AreaSettings[i].ArcPoints[0] = new PXPoint(userZoneSetting.UserZoneDataPointsArc[userZoneDataIndex * 3 + i][0]);
+                tmp.AreaSettings[i].ArcPoints[1] = new PXPoint(userZoneSetting.UserZoneDataPointsArc[userZoneDataIndex * 3 + i][1]);
 
                 foreach(var p in tmp.AreaSettings[i].DataPoints)
                 {
