@@ -194,6 +194,34 @@ namespace HGEngineeringTool.Tests
             Assert.Equal(1000, px.DisplaySettings.ZoneSetting[2].AreaSettings[0].ArcPoints[0].R);
         }
 
+        /// <summary>
+        /// The write lock and its password, set as the option dialog sets them, are both in the
+        /// settings file when it is next loaded, however the file watcher's own reload falls.
+        /// </summary>
+        [Fact]
+        public void WriteLockAndItsPasswordOutlastTheSettingsReload()
+        {
+            var settings = AppSettings.Instance;
+            try
+            {
+                for (int i = 0; i < 20; i++)
+                {
+                    settings.IsWriteLock = true;
+                    settings.WriteLockPassword = "pass" + i;
+                    System.Threading.Thread.Sleep(i * 5);
+
+                    Assert.True(settings.Load());
+                    Assert.True(settings.IsWriteLock);
+                    Assert.Equal("pass" + i, settings.WriteLockPassword);
+                }
+            }
+            finally
+            {
+                settings.IsWriteLock = false;
+                settings.WriteLockPassword = string.Empty;
+            }
+        }
+
         [Fact]
         public void PxSettingPageTellsItsViewOfEachNewScanFrame()
         {

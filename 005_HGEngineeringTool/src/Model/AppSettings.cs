@@ -19,8 +19,8 @@ namespace HGEngineeringTool.Model
         #region メンバ変数
 
         /// <summary>
-        /// Serializes Save across threads; the watcher's Changed handler runs on a thread-pool
-        /// thread and can reach Save through Load's setters.
+        /// Serializes Save, Load and the persisted setters across threads; the watcher's Changed
+        /// handler runs Load on a thread-pool thread.
         /// </summary>
         private static readonly object FileLockObject = new object();
 
@@ -255,12 +255,15 @@ namespace HGEngineeringTool.Model
             get { return this.displayLanguage; }
             set
             {
-                this.displayLanguage = value;
-                // Each setter saves immediately once loaded; the same pattern holds for every
-                // persisted property.
-                if (this.isLoad)
+                lock (FileLockObject)
                 {
-                    this.Save();
+                    this.displayLanguage = value;
+                    // Each setter saves immediately once loaded; the same pattern holds for every
+                    // persisted property.
+                    if (this.isLoad)
+                    {
+                        this.Save();
+                    }
                 }
             }
         }
@@ -274,10 +277,13 @@ namespace HGEngineeringTool.Model
             get { return this.isWriteLock; }
             set
             {
-                this.isWriteLock = value;
-                if (this.isLoad)
+                lock (FileLockObject)
                 {
-                    this.Save();
+                    this.isWriteLock = value;
+                    if (this.isLoad)
+                    {
+                        this.Save();
+                    }
                 }
             }
         }
@@ -294,10 +300,13 @@ namespace HGEngineeringTool.Model
             }
             set
             {
-                this.writeLockPassword = value;
-                if (this.isLoad)
+                lock (FileLockObject)
                 {
-                    this.Save();
+                    this.writeLockPassword = value;
+                    if (this.isLoad)
+                    {
+                        this.Save();
+                    }
                 }
             }
         }
@@ -314,10 +323,13 @@ namespace HGEngineeringTool.Model
             }
             set
             {
-                this.quickAccessMenuCheckStatus = value;
-                if (this.isLoad)
+                lock (FileLockObject)
                 {
-                    this.Save();
+                    this.quickAccessMenuCheckStatus = value;
+                    if (this.isLoad)
+                    {
+                        this.Save();
+                    }
                 }
             }
         }
@@ -341,10 +353,13 @@ namespace HGEngineeringTool.Model
             }
             set
             {
-                this.pxUserZoneSetting = value;
-                if (this.isLoad)
+                lock (FileLockObject)
                 {
-                    this.Save();
+                    this.pxUserZoneSetting = value;
+                    if (this.isLoad)
+                    {
+                        this.Save();
+                    }
                 }
             }
         }
@@ -387,23 +402,26 @@ namespace HGEngineeringTool.Model
         /// <param name="label">Conet 機器ラベル</param>
         public void SetLabel(string key, string label)
         {
-            if (ConetDeviceLabelDictionary == null)
+            lock (FileLockObject)
             {
-                ConetDeviceLabelDictionary = new Dictionary<string, string>();
-            }
+                if (ConetDeviceLabelDictionary == null)
+                {
+                    ConetDeviceLabelDictionary = new Dictionary<string, string>();
+                }
 
-            if (!ConetDeviceLabelDictionary.ContainsKey(key))
-            {
-                ConetDeviceLabelDictionary.Add(key, label);
-            }
-            else
-            {
-                ConetDeviceLabelDictionary[key] = label;
-            }
+                if (!ConetDeviceLabelDictionary.ContainsKey(key))
+                {
+                    ConetDeviceLabelDictionary.Add(key, label);
+                }
+                else
+                {
+                    ConetDeviceLabelDictionary[key] = label;
+                }
 
-            if (this.isLoad)
-            {
-                this.Save();
+                if (this.isLoad)
+                {
+                    this.Save();
+                }
             }
         }
 
@@ -413,55 +431,58 @@ namespace HGEngineeringTool.Model
         /// <returns>読込成否</returns>
         public bool Load()
         {
-            byte i = 0;
-            while (i < 3)
+            lock (FileLockObject)
             {
-                try
+                byte i = 0;
+                while (i < 3)
                 {
-                    i++;
-                    var loadSetting = FileHelper.Deserialize<AppSettings>(FilePath ?? string.Empty) as AppSettings;
-                    if (loadSetting != null)
+                    try
                     {
-                        // isLoad is cleared so assigning the loaded values does not call Save,
-                        // which would rewrite the file and fire the watcher again.
-                        instance.isLoad = false;
-                        instance.DisplayLanguage = loadSetting.DisplayLanguage;
-                        instance.IsWriteLock = loadSetting.IsWriteLock;
-                        instance.WriteLockPassword = loadSetting.WriteLockPassword;
-                        instance.QuickAccessMenuCheckStatus = loadSetting.QuickAccessMenuCheckStatus;
-                        instance.PXUserZoneSetting = loadSetting.PXUserZoneSetting;
-                        instance.ConetDeviceLabelDictionary = loadSetting.ConetDeviceLabelDictionary;
-                        break;
+                        i++;
+                        var loadSetting = FileHelper.Deserialize<AppSettings>(FilePath ?? string.Empty) as AppSettings;
+                        if (loadSetting != null)
+                        {
+                            // isLoad is cleared so assigning the loaded values does not call Save,
+                            // which would rewrite the file and fire the watcher again.
+                            instance.isLoad = false;
+                            instance.DisplayLanguage = loadSetting.DisplayLanguage;
+                            instance.IsWriteLock = loadSetting.IsWriteLock;
+                            instance.WriteLockPassword = loadSetting.WriteLockPassword;
+                            instance.QuickAccessMenuCheckStatus = loadSetting.QuickAccessMenuCheckStatus;
+                            instance.PXUserZoneSetting = loadSetting.PXUserZoneSetting;
+                            instance.ConetDeviceLabelDictionary = loadSetting.ConetDeviceLabelDictionary;
+                            break;
+                        }
+                        else
+                        {
+                            // A null result, such as a half-written file, waits 100 ms and tries
+                            // again, up to three attempts in all.
+                            Thread.Sleep(100);
+                            continue;
+                        }
                     }
-                    else
+                    catch (Exception ex)
                     {
-                        // A null result, such as a half-written file, waits 100 ms and tries
-                        // again, up to three attempts in all.
-                        Thread.Sleep(100);
-                        continue;
+                        if (ex as IOException != null)
+                        {
+                            Thread.Sleep(100);
+                            continue;
+                        }
+                        ConetLog.Print(LogLevels.Error, LogTypes.Normal, "読み込み時にエラー発生\r\nmsg" + ex.Message);
+                        return false;
                     }
-                }
-                catch (Exception ex)
-                {
-                    if (ex as IOException != null)
+                    finally
                     {
-                        Thread.Sleep(100);
-                        continue;
+                        // Runs on every exit, including return false, so auto-save is always
+                        // re-enabled.
+                        instance.isLoad = true;
                     }
-                    ConetLog.Print(LogLevels.Error, LogTypes.Normal, "読み込み時にエラー発生\r\nmsg" + ex.Message);
-                    return false;
-                }
-                finally
-                {
-                    // Runs on every exit, including return false, so auto-save is always
-                    // re-enabled.
-                    instance.isLoad = true;
+
                 }
 
+                // Also returns true when all three attempts failed to read anything.
+                return true;
             }
-
-            // Also returns true when all three attempts failed to read anything.
-            return true;
         }
 
         /// <summary>
