@@ -150,6 +150,20 @@ namespace HGEngineeringTool.Tests
         }
 
         [Fact]
+        public void PasteBetweenUnreadDevicesWritesTheSourceValues()
+        {
+            using (var online = new OnlineMaster())
+            {
+                online.StandIn.Parameters[(0, 65, 0)] = new byte[] { 0x01, 0x2C };
+                Assert.All(new[] { online.Port(0), online.Port(1) }, d => Assert.Empty(d.Parameters));
+
+                Assert.True(online.Port(0).Paste(online.Port(1)));
+                Assert.True(online.Port(1).WriteSettings());
+                Assert.Equal(new byte[] { 0x01, 0x2C }, online.StandIn.Parameters[(1, 65, 0)]);
+            }
+        }
+
+        [Fact]
         public void RefusedValueMakesTheWriteFail()
         {
             using (var online = new OnlineMaster())

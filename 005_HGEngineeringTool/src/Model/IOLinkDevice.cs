@@ -892,6 +892,11 @@ namespace HGEngineeringTool.Model
 			{
 				return false;
 			}
+			// Parameters not yet read (the device page reads them on entry) are read first, as that page does.
+			if (new[] { this, (IOLinkDevice)sourceObject }.Any(x => x.Parameters.Count == 0 && !x.ReadSettings()))
+			{
+				return false;
+			}
 			PasteParameters(Parameters, ((IOLinkDevice)sourceObject).Parameters);
 			return true;
 		}
