@@ -318,6 +318,8 @@ namespace CommonUI.UserControls.PropertyGrid
             // conditions are not re-evaluated until a value next changes.
             IsVisible = true;
             IsEnabled = true;
+
+            ConditionCheckEvent += ConditionCheck;
         }
     }
 }
