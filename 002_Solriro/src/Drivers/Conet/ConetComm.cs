@@ -115,11 +115,14 @@ namespace Solriro.Drivers.Conet
         }
 
         /// <summary>
-        /// There is no lock around this call, while CommThread dequeues on another thread.
+        /// The send queue is locked here, because CommThread dequeues on another thread.
         /// </summary>
         public void EnqueueSendCommand(BroadcastCommand c)
         {
-            sendQueue.Enqueue(c);
+            lock (sendQueue)
+            {
+                sendQueue.Enqueue(c);
+            }
         }
 
         public BroadcastCommand DeqeueRecvQueue(ConetEnums.ConetCommandCode code)
@@ -185,6 +188,14 @@ namespace Solriro.Drivers.Conet
             }
         }
 
+        void EnqueueRecvQueue(UInt16 key, BroadcastCommand c)
+        {
+            lock (recvQueueLockObjects[key])
+            {
+                recvQueues[key].Enqueue(c);
+            }
+        }
+
         /// <summary>
         /// Conet codes go into the low byte with 0x30 in the high byte. WD codes go into the high
         /// byte with a zero low byte. For example, code 0x05 gives 0x3005 and 0x0500, so the two
@@ -236,52 +247,59 @@ namespace Solriro.Drivers.Conet
                         // frame takes it, and a frame matching none is dropped.
                         if (WdSearchCommand.ValidResponse(recvedBytes))
                         {
-                            // This enqueue is not inside the per-queue lock that DeqeueRecvQueue
+                            // This enqueue takes the same per-queue lock that DeqeueRecvQueue
                             // takes.
-                            recvQueues[GetQueueAccessKey(ConetEnums.WdCommandCode.WdSearchCommand)].Enqueue(new WdSearchCommand(recvedBytes, timeStamp));
+                            EnqueueRecvQueue(GetQueueAccessKey(ConetEnums.WdCommandCode.WdSearchCommand), new WdSearchCommand(recvedBytes, timeStamp));
                         }
                         else if (WdIpSettingCommand.ValidResponse(recvedBytes))
                         {
-                            recvQueues[GetQueueAccessKey(ConetEnums.WdCommandCode.WdIpSettingCommand)].Enqueue(new WdIpSettingCommand(recvedBytes, timeStamp));
+                            EnqueueRecvQueue(GetQueueAccessKey(ConetEnums.WdCommandCode.WdIpSettingCommand), new WdIpSettingCommand(recvedBytes, timeStamp));
                         }
                         else if (ConetSearchCommand.ValidResponse(recvedBytes))
                         {
-                            recvQueues[GetQueueAccessKey(ConetEnums.ConetCommandCode.ConetSearchCommand)].Enqueue(new ConetSearchCommand(recvedBytes, timeStamp));
+                            EnqueueRecvQueue(GetQueueAccessKey(ConetEnums.ConetCommandCode.ConetSearchCommand), new ConetSearchCommand(recvedBytes, timeStamp));
                         }
                         else if (ConetSimpleSearchCommand.ValidResponse(recvedBytes))
                         {
-                            recvQueues[GetQueueAccessKey(ConetEnums.ConetCommandCode.ConetSimpleSearchCommand)].Enqueue(new ConetSimpleSearchCommand(recvedBytes, timeStamp));
+                            EnqueueRecvQueue(GetQueueAccessKey(ConetEnums.ConetCommandCode.ConetSimpleSearchCommand), new ConetSimpleSearchCommand(recvedBytes, timeStamp));
                         }
                         else if (ConetRegisterWriteCommand.ValidResponse(recvedBytes))
                         {
-                            recvQueues[GetQueueAccessKey(ConetEnums.ConetCommandCode.ConetRegisterWriteCommand)].Enqueue(new ConetRegisterWriteCommand(recvedBytes, timeStamp));
+                            EnqueueRecvQueue(GetQueueAccessKey(ConetEnums.ConetCommandCode.ConetRegisterWriteCommand), new ConetRegisterWriteCommand(recvedBytes, timeStamp));
                         }
                         else if (ConetRegisterReadCommand.ValidResponse(recvedBytes))
                         {
-                            recvQueues[GetQueueAccessKey(ConetEnums.ConetCommandCode.ConetRegisterReadCommand)].Enqueue(new ConetRegisterReadCommand(recvedBytes, timeStamp));
+                            EnqueueRecvQueue(GetQueueAccessKey(ConetEnums.ConetCommandCode.ConetRegisterReadCommand), new ConetRegisterReadCommand(recvedBytes, timeStamp));
                         }
                         else if (ConetFileGetListCommand.ValidResponse(recvedBytes))
                         {
-                            recvQueues[GetQueueAccessKey(ConetEnums.ConetCommandCode.ConetFileGetListCommand)].Enqueue(new ConetFileGetListCommand(recvedBytes, timeStamp));
+                            EnqueueRecvQueue(GetQueueAccessKey(ConetEnums.ConetCommandCode.ConetFileGetListCommand), new ConetFileGetListCommand(recvedBytes, timeStamp));
                         }
                         else if (ConetFileDownloadCommand.ValidResponse(recvedBytes))
                         {
-                            recvQueues[GetQueueAccessKey(ConetEnums.ConetCommandCode.ConetFileDownloadCommand)].Enqueue(new ConetFileDownloadCommand(recvedBytes, timeStamp));
+                            EnqueueRecvQueue(GetQueueAccessKey(ConetEnums.ConetCommandCode.ConetFileDownloadCommand), new ConetFileDownloadCommand(recvedBytes, timeStamp));
                         }
                         else if (ConetFileUploadCommand.ValidResponse(recvedBytes))
                         {
-                            recvQueues[GetQueueAccessKey(ConetEnums.ConetCommandCode.ConetFileUploadCommand)].Enqueue(new ConetFileUploadCommand(recvedBytes, timeStamp));
+                            EnqueueRecvQueue(GetQueueAccessKey(ConetEnums.ConetCommandCode.ConetFileUploadCommand), new ConetFileUploadCommand(recvedBytes, timeStamp));
                         }
                         else if (ConetFileDeleteCommand.ValidResponse(recvedBytes))
                         {
-                            recvQueues[GetQueueAccessKey(ConetEnums.ConetCommandCode.ConetFileDeleteCommand)].Enqueue(new ConetFileDeleteCommand(recvedBytes, timeStamp));
+                            EnqueueRecvQueue(GetQueueAccessKey(ConetEnums.ConetCommandCode.ConetFileDeleteCommand), new ConetFileDeleteCommand(recvedBytes, timeStamp));
                         }
 
                     }
 
-                    if (sendQueue.Count != 0)
+                    BroadcastCommand cmd = null;
+                    lock (sendQueue)
                     {
-                        BroadcastCommand cmd = sendQueue.Dequeue();
+                        if (sendQueue.Count != 0)
+                        {
+                            cmd = sendQueue.Dequeue();
+                        }
+                    }
+                    if (cmd != null)
+                    {
                         Broadcast(cmd.GetBytes());
                     }
 
