@@ -44,15 +44,9 @@ namespace SolveRex {
                                         new PropertyMetadata(null)
                                         );
 
-        private static SpeedMenuBar thisMenuBar;
-
         public SpeedMenuBar() {
             this.InitializeComponent();
             this.SwitchSelectedCommand = new(this.ExecuteSwitchSelectedCommand);
-
-            // The static collection-changed handlers act on this field, so they affect the most
-            // recently constructed bar.
-            thisMenuBar = this;
 
             this.MenuItems = new ObservableCollection<MenuItem>();
             this.CustomItems = new ObservableCollection<MenuItem>();
@@ -94,23 +88,21 @@ namespace SolveRex {
             if (d is SpeedMenuBar speedMenuBar && speedMenuBar.MenuItems is not null) {
                 // Removing before adding keeps a collection that is assigned again from getting a
                 // second subscription.
-                speedMenuBar.MenuItems.CollectionChanged -= MenuItemsCollectionChanged;
-                speedMenuBar.MenuItems.CollectionChanged += MenuItemsCollectionChanged;
+                speedMenuBar.MenuItems.CollectionChanged -= speedMenuBar.MenuItemsCollectionChanged;
+                speedMenuBar.MenuItems.CollectionChanged += speedMenuBar.MenuItemsCollectionChanged;
 
                 speedMenuBar.MenuButton.ContextMenu.ItemsSource = speedMenuBar.MenuItems;
             }
         }
 
-        private static void MenuItemsCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e) {
-            if (thisMenuBar is not null) {
-                thisMenuBar.MenuButton.ContextMenu.ItemsSource = thisMenuBar.MenuItems;
-            }
+        private void MenuItemsCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e) {
+            this.MenuButton.ContextMenu.ItemsSource = this.MenuItems;
         }
 
         private static void OnCustomItemsChange(DependencyObject d, DependencyPropertyChangedEventArgs e) {
             if (d is SpeedMenuBar speedMenuBar && speedMenuBar.CustomItems is not null) {
-                speedMenuBar.CustomItems.CollectionChanged -= CustomMenuItemsCollectionChanged;
-                speedMenuBar.CustomItems.CollectionChanged += CustomMenuItemsCollectionChanged;
+                speedMenuBar.CustomItems.CollectionChanged -= speedMenuBar.CustomMenuItemsCollectionChanged;
+                speedMenuBar.CustomItems.CollectionChanged += speedMenuBar.CustomMenuItemsCollectionChanged;
 
                 speedMenuBar.SetCustomMenu();
             }
@@ -120,16 +112,29 @@ namespace SolveRex {
             if (d is SpeedMenuBar speedMenuBar && speedMenuBar.SpeedButtonItems is not null) {
                 // Changes to the quick-access list rebuild the customize menu so its ticks follow
                 // the list.
-                speedMenuBar.SpeedButtonItems.CollectionChanged -= CustomMenuItemsCollectionChanged;
-                speedMenuBar.SpeedButtonItems.CollectionChanged += CustomMenuItemsCollectionChanged;
+                speedMenuBar.SpeedButtonItems.CollectionChanged -= speedMenuBar.CustomMenuItemsCollectionChanged;
+                speedMenuBar.SpeedButtonItems.CollectionChanged += speedMenuBar.CustomMenuItemsCollectionChanged;
+                speedMenuBar.SpeedButtonItems.CollectionChanged -= speedMenuBar.SpeedButtonItemsCollectionChanged;
+                speedMenuBar.SpeedButtonItems.CollectionChanged += speedMenuBar.SpeedButtonItemsCollectionChanged;
 
                 speedMenuBar.SetCustomMenu();
             }
         }
 
-        private static void CustomMenuItemsCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e) {
-            if (thisMenuBar is not null) {
-                thisMenuBar.SetCustomMenu();
+        private void CustomMenuItemsCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e) {
+            this.SetCustomMenu();
+        }
+
+        private void SpeedButtonItemsCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e) {
+            if (e.NewItems is null) {
+                return;
+            }
+
+            foreach (var item in e.NewItems.OfType<MenuItem>()) {
+                item.RemoveHandler(UIElement.PreviewMouseLeftButtonDownEvent, new MouseButtonEventHandler(this.SpeedMenuItem_MouseLeftButtonDown));
+                item.RemoveHandler(UIElement.PreviewMouseLeftButtonUpEvent, new MouseButtonEventHandler(this.SpeedMenuItem_MouseLeftButtonUp));
+                item.AddHandler(UIElement.PreviewMouseLeftButtonDownEvent, new MouseButtonEventHandler(this.SpeedMenuItem_MouseLeftButtonDown), true);
+                item.AddHandler(UIElement.PreviewMouseLeftButtonUpEvent, new MouseButtonEventHandler(this.SpeedMenuItem_MouseLeftButtonUp), true);
             }
         }
 
