@@ -65,7 +65,7 @@ namespace SolveRex
                 "CaptionButtonVisibility",
                 typeof(ButtonVisibility),
                 typeof(SpeedMenuTitle),
-                new PropertyMetadata(ButtonVisibility.AllButton));
+                new PropertyMetadata(ButtonVisibility.AllButton, CaptionButtonVisibilityPropertyChanged));
 
         /// <summary>
         /// 加速按钮状态
@@ -200,8 +200,8 @@ namespace SolveRex
         {
             this.InitializeComponent();
             this.SwitchSelectedCommand = new DelegateCommand(this.ExecuteSwitchSelectedCommand);
-            // The collection-changed handlers are static, so they reach the control only through
-            // this field. They always act on the most recently constructed SpeedMenuTitle.
+            // Static handlers reach the control only through this field, so they act on the most
+            // recently constructed SpeedMenuTitle.
             thisSpeedMenuTitle = this;
             this.SpeedButtonState = new ObservableCollection<int>();
             this.MenuItems = new ObservableCollection<Control>();
@@ -315,8 +315,8 @@ namespace SolveRex
             {
                 // Removing before adding keeps the handler attached once, however often this
                 // callback runs.
-                s.MenuItems.CollectionChanged -= MenuItemsCollectionChanged;
-                s.MenuItems.CollectionChanged += MenuItemsCollectionChanged;
+                s.MenuItems.CollectionChanged -= s.MenuItemsCollectionChanged;
+                s.MenuItems.CollectionChanged += s.MenuItemsCollectionChanged;
                 s.SetCustomMenu();
             }
         }
@@ -326,15 +326,12 @@ namespace SolveRex
         /// </summary>
         /// <param name="sender">事件发送方</param>
         /// <param name="e">事件参数</param>
-        private static void MenuItemsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        private void MenuItemsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (thisSpeedMenuTitle != null)
-            {
-                // The icon button's context menu then lists the caller's items in place of the
-                // built-in system entries.
-                thisSpeedMenuTitle.MenuButton.ContextMenu.ItemsSource = thisSpeedMenuTitle.MenuItems;
-                thisSpeedMenuTitle.SetCustomMenu();
-            }
+            // The icon button's context menu then lists the caller's items in place of the
+            // built-in system entries.
+            this.MenuButton.ContextMenu.ItemsSource = this.MenuItems;
+            this.SetCustomMenu();
         }
 
         /// <summary>
@@ -349,8 +346,8 @@ namespace SolveRex
             {
                 // Removing before adding keeps the handler attached once, however often the
                 // property is set to the same collection.
-                s.SpeedButtonState.CollectionChanged -= SpeedButtonState_CollectionChanged;
-                s.SpeedButtonState.CollectionChanged += SpeedButtonState_CollectionChanged;
+                s.SpeedButtonState.CollectionChanged -= s.SpeedButtonState_CollectionChanged;
+                s.SpeedButtonState.CollectionChanged += s.SpeedButtonState_CollectionChanged;
             }
 
             if (s != null && s.MenuItems != null && s.SpeedButtonState != null)
@@ -364,14 +361,14 @@ namespace SolveRex
         /// </summary>
         /// <param name="sender">时间发送方</param>
         /// <param name="e">事件参数</param>
-        private static void SpeedButtonState_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        private void SpeedButtonState_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             // A drag reorders SpeedButtonState in step with the visible items. Rebuilding the
             // buttons while the left button is held would replace the items being dragged, so
             // changes are applied only once it is released.
-            if (thisSpeedMenuTitle != null && Mouse.LeftButton != MouseButtonState.Pressed)
+            if (Mouse.LeftButton != MouseButtonState.Pressed)
             {
-                thisSpeedMenuTitle.ResetSpeedButtonState();
+                this.ResetSpeedButtonState();
             }
         }
 
@@ -396,7 +393,7 @@ namespace SolveRex
         private static void CaptionButtonVisibilityPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var s = d as SpeedMenuTitle;
-            if (s != null)
+            if (s != null && s.IsLoaded && !DesignerProperties.GetIsInDesignMode(s))
             {
                 s.SetCaptionButtonVisibility();
             }
@@ -1006,7 +1003,7 @@ namespace SolveRex
             const uint WmSyscommand = 0x0112;
 
             // 0xF120 = RESTORE
-            SolriroNativeMethods.SendMessage(new WindowInteropHelper(Application.Current.MainWindow).Handle, WmSyscommand, new IntPtr(0xF120), IntPtr.Zero);
+            SolriroNativeMethods.SendMessage(new WindowInteropHelper(Window.GetWindow(this)).Handle, WmSyscommand, new IntPtr(0xF120), IntPtr.Zero);
         }
 
         /// <summary>
@@ -1019,7 +1016,7 @@ namespace SolveRex
             const uint WmSyscommand = 0x0112;
 
             // 0xF010 = Move
-            SolriroNativeMethods.SendMessage(new WindowInteropHelper(Application.Current.MainWindow).Handle, WmSyscommand, new IntPtr(0xF010), IntPtr.Zero);
+            SolriroNativeMethods.SendMessage(new WindowInteropHelper(Window.GetWindow(this)).Handle, WmSyscommand, new IntPtr(0xF010), IntPtr.Zero);
         }
 
         /// <summary>
@@ -1032,7 +1029,7 @@ namespace SolveRex
             const uint WmSyscommand = 0x0112;
 
             // 0xF000 = SIZE
-            SolriroNativeMethods.SendMessage(new WindowInteropHelper(Application.Current.MainWindow).Handle, WmSyscommand, new IntPtr(0xF000), IntPtr.Zero);
+            SolriroNativeMethods.SendMessage(new WindowInteropHelper(Window.GetWindow(this)).Handle, WmSyscommand, new IntPtr(0xF000), IntPtr.Zero);
         }
 
         /// <summary>
@@ -1045,7 +1042,7 @@ namespace SolveRex
             const uint WmSyscommand = 0x0112;
 
             // 0xF020 = MINIMISED
-            SolriroNativeMethods.SendMessage(new WindowInteropHelper(Application.Current.MainWindow).Handle, WmSyscommand, new IntPtr(0xF020), IntPtr.Zero);
+            SolriroNativeMethods.SendMessage(new WindowInteropHelper(Window.GetWindow(this)).Handle, WmSyscommand, new IntPtr(0xF020), IntPtr.Zero);
         }
 
         /// <summary>
@@ -1058,7 +1055,7 @@ namespace SolveRex
             const uint WmSyscommand = 0x0112;
 
             // 0xF030 = MAXIMISED
-            SolriroNativeMethods.SendMessage(new WindowInteropHelper(Application.Current.MainWindow).Handle, WmSyscommand, new IntPtr(0xF030), IntPtr.Zero);
+            SolriroNativeMethods.SendMessage(new WindowInteropHelper(Window.GetWindow(this)).Handle, WmSyscommand, new IntPtr(0xF030), IntPtr.Zero);
         }
 
         /// <summary>
@@ -1071,7 +1068,7 @@ namespace SolveRex
             const uint WmSyscommand = 0x0112;
 
             // 0xF060 = CLOSE
-            SolriroNativeMethods.SendMessage(new WindowInteropHelper(Application.Current.MainWindow).Handle, WmSyscommand, new IntPtr(0xF060), IntPtr.Zero);
+            SolriroNativeMethods.SendMessage(new WindowInteropHelper(Window.GetWindow(this)).Handle, WmSyscommand, new IntPtr(0xF060), IntPtr.Zero);
         }
 
         /// <summary>
@@ -1369,11 +1366,15 @@ namespace SolveRex
                     tempItem.CommandParameter = menuItem.CommandParameter;
                     // Removing before adding keeps one subscription per command, although this
                     // method runs on every rebuild and resize.
-                    tempItem.Command.CanExecuteChanged -= this.Command_CanExecuteChanged;
-                    tempItem.Command.CanExecuteChanged += this.Command_CanExecuteChanged;
-                    // A command that cannot run makes its copy non-checkable.
+                    if (tempItem.Command != null)
+                    {
+                        tempItem.Command.CanExecuteChanged -= this.Command_CanExecuteChanged;
+                        tempItem.Command.CanExecuteChanged += this.Command_CanExecuteChanged;
+                    }
+
+                    // A missing command, or one that cannot run, makes its copy non-checkable.
                     // Command_CanExecuteChanged keeps this in step later.
-                    if (menuItem.Command.CanExecute(menuItem.CommandParameter))
+                    if (menuItem.Command != null && menuItem.Command.CanExecute(menuItem.CommandParameter))
                     {
                         tempItem.IsCheckable = true;
                     }
@@ -1576,7 +1577,7 @@ namespace SolveRex
                     var newItem = speedItems.FirstOrDefault(i => (string)i.Header == (string)item.Header);
                     if (newItem != null)
                     {
-                        if (item.Command.CanExecute(item.CommandParameter))
+                        if (item.Command != null && item.Command.CanExecute(item.CommandParameter))
                         {
                             newItem.Command = item.Command;
                             newItem.CommandParameter = item.CommandParameter;
@@ -1597,7 +1598,7 @@ namespace SolveRex
                         newItem = hiddenItems.FirstOrDefault(i => (string)i.Header == (string)item.Header);
                         if (newItem != null)
                         {
-                            if (item.Command.CanExecute(item.CommandParameter))
+                            if (item.Command != null && item.Command.CanExecute(item.CommandParameter))
                             {
                                 newItem.Command = item.Command;
                                 newItem.CommandParameter = item.CommandParameter;
