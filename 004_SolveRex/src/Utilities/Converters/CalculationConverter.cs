@@ -68,6 +68,10 @@ namespace SolveRex.Utilities.Converters
 			{
 				return 0;
 			}
+			catch (ArgumentException)
+			{
+				return 0;
+			}
 		}
 
 		public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
