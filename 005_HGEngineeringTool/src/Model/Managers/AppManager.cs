@@ -461,15 +461,14 @@ namespace HGEngineeringTool.Model.Managers
                     conetDevice = new HLGController(device);
                     break;
 
-                // An unrecognised ProductId leaves conetDevice null, and the add below still
-                // stores it. GetComPorts checks entries for null.
+                // An unrecognised ProductId leaves conetDevice null, and the add below skips it.
                 default:
                     ConetLog.Assert(false, LogTypes.Application, $"想定外のProductIDを検出しました Id:{device.DeviceId.ProductId}");
                     break;
             }
 
             // The first device with a given DeviceCodeString wins; repeats are ignored.
-            if (!this.foundDevices.ContainsKey(device.DeviceId.DeviceCodeString))
+            if (conetDevice != null && !this.foundDevices.ContainsKey(device.DeviceId.DeviceCodeString))
             {
                 this.foundDevices.Add(device.DeviceId.DeviceCodeString, conetDevice);
             }
