@@ -1897,6 +1897,8 @@ namespace HGEngineeringTool.UserControls.PXViewGraph
             }
 
             PXPoint.ConvertPolygon(pxPoints, graphDataPoints);
+            insertPoint = null;
+            this.InsertCommand.RaiseCanExecuteChanged();
 
             //挿入されたアイテムをアクティブ化を挿入したポインタを行うための処理
             for (int j = 0; j < pxPoints.Count(); j++)
@@ -1954,6 +1956,8 @@ namespace HGEngineeringTool.UserControls.PXViewGraph
             PXPoint.ConvertPolygon(pxPoints, graphDataPoints);
 
             SelectedPointItem = pxPoints[index];
+            deletePoint = null;
+            this.DeleteCommand.RaiseCanExecuteChanged();
 
             this.Model.InvalidatePlot(true);
             GraphDataModified();
