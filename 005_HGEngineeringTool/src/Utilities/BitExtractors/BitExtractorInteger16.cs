@@ -46,8 +46,8 @@ namespace HGEngineeringTool.Utilities.BitExtractors
                 throw new ArgumentException(string.Format("For Integer16 type, specify {0}~{1} for BitLength. BitLength was {2}", ValidMinBitLength, ValidMaxBitLength, bitLength));
             }
 
-            // 初期値（ビットシフトを考慮して2バイト分）
-            this.InitBytes = BitConverter.GetBytes((short)~(this.Mask << this.BitShift));
+            // 初期値（ビットシフトを考慮して3バイト分）
+            this.InitBytes = BitConverter.GetBytes((int)~(this.Mask << this.BitShift));
 
             // 値の範囲を取得
             minValue = this.CalcMinValue(bitLength);
@@ -104,7 +104,12 @@ namespace HGEngineeringTool.Utilities.BitExtractors
         /// <returns>値</returns>
         protected override object Extract()
         {
-            var value = (short)((BitConverter.ToInt16(Data, ByteOffset) >> BitShift) & Mask);
+            var raw = (int)BitConverter.ToUInt16(Data, ByteOffset);
+            if ((Mask << BitShift) > 0xFFFF)
+            {
+                raw |= Data[ByteOffset + 2] << 16;
+            }
+            var value = (short)((raw >> BitShift) & Mask);
             // Sign-extends: if the field's top bit is set, all higher bits are filled with ones.
             return (value & signedMask) != 0 ? (Int16)(value | signedMask) : value;
         }
@@ -121,11 +126,12 @@ namespace HGEngineeringTool.Utilities.BitExtractors
                 throw new ArgumentException(string.Format("Invalid value specified, valid values are {0}~{1}", minValue, maxValue));
             }
             // byte配列を取得する
-            var values = BitConverter.GetBytes((short)((value & Mask) << BitShift));
+            var values = BitConverter.GetBytes((int)((value & Mask) << BitShift));
+            var byteCount = (Mask << BitShift) > 0xFFFF ? 3 : 2;
 
-            // Clears the field's bits in each of the two bytes, then ORs in the new value, leaving
+            // Clears the field's bits in each byte the field covers, then ORs in the new value, leaving
             // neighbouring bits intact.
-            for (var i = 1; i >= 0; i--)
+            for (var i = byteCount - 1; i >= 0; i--)
             {
                 Data[ByteOffset + i] &= InitBytes[i];
                 Data[ByteOffset + i] |= values[i];
