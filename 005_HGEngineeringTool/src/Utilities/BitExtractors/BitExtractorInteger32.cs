@@ -100,13 +100,12 @@ namespace HGEngineeringTool.Utilities.BitExtractors
             {
                 var bytesArray = (byte[])Data.Clone();
                 var byteCount = bytesArray.Length - ByteOffset;
-                // Pads to at least 4 bytes so ToInt32 can read a field near the end of Data.
-                var bytes = byteCount > 4 ? new byte[byteCount] : new byte[4];  // 4byteに満たしておく
+                // Pads to at least 8 bytes so ToInt64 can read a field near the end of Data.
+                var bytes = byteCount > 8 ? new byte[byteCount] : new byte[8];  // 8byteに満たしておく
                 Buffer.BlockCopy(bytesArray, ByteOffset, bytes, 0, byteCount);
 
-                // For 32 bits with a shift the long mask is cast to int; with a signed right shift
-                // the top bits can come out wrong.
-                var value = (int)((BitConverter.ToInt32(bytes, 0) >> BitShift) & Mask);
+                // Reads 64 bits so a field spanning five bytes is taken whole before the long mask is applied.
+                var value = (int)((BitConverter.ToInt64(bytes, 0) >> BitShift) & Mask);
 
                 // Sign-extends using the minimum value as the sign-bit mask.
                 return (value & signedMask) != 0 ? value | signedMask : value;
@@ -129,11 +128,11 @@ namespace HGEngineeringTool.Utilities.BitExtractors
                 throw new ArgumentException(string.Format("Invalid value specified, valid values are {0}~{1}", minValue, maxValue));
             }
             // byte配列を取得する
-            var values = BitConverter.GetBytes((int)((value & Mask) << BitShift));
+            var values = BitConverter.GetBytes((value & Mask) << BitShift);
 
-            for (var i = 0; i < 4; i++)
+            for (var i = 0; i < values.Length; i++)
             {
-                // Stops at the end of Data, so a field that fits in fewer than 4 trailing bytes is
+                // Stops at the end of Data, so a field that fits in fewer than 8 trailing bytes is
                 // written only as far as it goes.
                 if (ByteOffset + i >= Data.Length)
                 {
