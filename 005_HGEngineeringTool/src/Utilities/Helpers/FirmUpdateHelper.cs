@@ -57,6 +57,10 @@ namespace HGEngineeringTool.Utilities.Helpers
                                 for (int i = 0; i < buff.Length - 2; i += 2)
                                 {
                                     // 16進文字列を8ビット符号なし整数に変換
+                                    if (size == ushort.MaxValue)
+                                    {
+                                        return FirmwareUpdateErrorTypes.Unknown;
+                                    }
                                     bytes[size++] = Convert.ToByte(buff.Substring(i, 2), 16);
                                 }
                             }
@@ -81,6 +85,10 @@ namespace HGEngineeringTool.Utilities.Helpers
                 {
                     // Pads the image to a multiple of 4 with 0xFF, for example 1021 bytes become
                     // 1024.
+                    if (size == ushort.MaxValue)
+                    {
+                        return FirmwareUpdateErrorTypes.Unknown;
+                    }
                     bytes[size++] = 0xFF;
                 }
 
