@@ -154,8 +154,8 @@ namespace HGEngineeringTool.View
                     w.ShowInTaskbar = true;
                 }
 
-            // ダイアログウィンドウが設定されている場合のみオーバーレイを非表示
-            if (dialogWindow != null)
+            // ダイアログウィンドウが設定されていない場合のみオーバーレイを非表示
+            if (dialogWindow == null)
             {
                 overlay.ControlVisibility = false;
             }
