@@ -293,7 +293,7 @@ namespace HGEngineeringTool.ViewModel.Dialogs
             {
                 case DragEventArgs eArgs:
                     // Null if the drag data holds no HGControllerProductItem; the assert logs it
-                    // but execution continues.
+                    // and the drop is ignored.
                     gridItem = eArgs.Data.GetData(typeof(HGControllerProductItem)) as HGControllerProductItem;
                     break;
 
@@ -303,6 +303,10 @@ namespace HGEngineeringTool.ViewModel.Dialogs
             }
 
             ConetLog.Assert(gridItem != null, LogTypes.User1, "gridItem != null");
+            if (gridItem == null)
+            {
+                return;
+            }
 
             if (!JudgeDropItem(gridItem))
             {
