@@ -86,7 +86,7 @@ namespace HGEngineeringTool
                 return false;
             }
 
-            string gateway = args.Length > 5 ? " gateway=" + args[5] : string.Empty;
+            string gateway = args.Length > 5 && args[5].Length > 0 ? " gateway=" + args[5] : string.Empty;
             var psi = new ProcessStartInfo("netsh",
                 "interface ipv4 set address name=\"" + args[2] + "\" source=static address=" + args[3] + " mask=" + args[4] + gateway)
             {

@@ -40,9 +40,11 @@ namespace HGEngineeringTool.ViewModel.Dialogs
                 && (w.NetworkInterfaceType != NetworkInterfaceType.Tunnel)
                 ).ToList();
 
-            // Items[0] throws when no adapter passes the filter, so the dialog cannot be built on
-            // a PC with no active adapter.
-            SelectedItem = Items[0];
+            // The first adapter is selected only when at least one adapter passes the filter.
+            if (Items.Count > 0)
+            {
+                SelectedItem = Items[0];
+            }
         }
 
         /// <summary>
@@ -204,11 +206,11 @@ namespace HGEngineeringTool.ViewModel.Dialogs
         /// <returns></returns>
         private static string QuoteArgument(string value)
         {
-            // Null or empty is returned unquoted, so that argument disappears from the command
-            // line and the later ones shift left.
+            // Null or empty is returned as an empty quoted pair, so that argument keeps its place
+            // on the command line.
             if (string.IsNullOrEmpty(value))
             {
-                return value;
+                return "\"\"";
             }
             // Backslashes just before a quote are doubled and the quote gets a backslash,
             // following the Windows command-line parsing rules. For example a\"b becomes a\\\"b.
@@ -243,6 +245,12 @@ namespace HGEngineeringTool.ViewModel.Dialogs
         /// </summary>
         private async void ExecuteOkCommandAsync()
         {
+            // With no adapter to select there is nothing to change.
+            if (selectedItem == null)
+            {
+                return;
+            }
+
             if (ShowMessageDialog.Invoke(Resources.MsgPCEthernetSetting, MessageDialog.MessageTypes.OkNg) != MessageBoxResult.Yes)
             {
                 return;
