@@ -34,6 +34,11 @@ namespace HGEngineeringTool.ViewModel.Dialogs
 		/// </summary>
 		private bool isTimerEventExecuting;
 
+		/// <summary>
+		/// ティーチングデータ取得の排他用
+		/// </summary>
+		private readonly object viewDataLock = new object();
+
 		private readonly int normalCycle = 200;
 		private int area1 = 50;
 		private int area2 = 70;
@@ -375,13 +380,16 @@ namespace HGEngineeringTool.ViewModel.Dialogs
 
 			// The list is filled on the timer thread, but a new collection is built on the UI
 			// thread so that bindings never see a list while it is being changed.
-			if (controller.TeachingGetViewData(CurrentViewDataItems))
+			lock (viewDataLock)
 			{
-				Application.Current.Dispatcher.Invoke(() =>
+				if (controller.TeachingGetViewData(CurrentViewDataItems))
 				{
-					CurrentViewData = new ObservableCollection<PXPoint>(CurrentViewDataItems);
-					OnPropertyChanged(() => CurrentViewData);
-				});
+					Application.Current.Dispatcher.Invoke(() =>
+					{
+						CurrentViewData = new ObservableCollection<PXPoint>(CurrentViewDataItems);
+						OnPropertyChanged(() => CurrentViewData);
+					});
+				}
 			}
 
 			isTimerEventExecuting = false;
@@ -399,6 +407,11 @@ namespace HGEngineeringTool.ViewModel.Dialogs
 			isButtonClicked = true;
 			try
 			{
+				if (CurrentViewData.Count == 0)
+				{
+					return;
+				}
+
 				ViewData = new ObservableCollection<PXPoint>(CurrentViewData);
 				// Repeating the first point closes the outline, so the drawn line returns to where
 				// it started.
@@ -408,8 +421,13 @@ namespace HGEngineeringTool.ViewModel.Dialogs
 				{
 					// 補正なしのティーチング生データをラジアン表示引き数に変換
 					baseData = PXPoint.PolarConverterForTeaching(ViewData);
-					// This closes the converted outline the same way. The empty-outline case is
-					// not guarded; with no points, indexing [0] throws.
+					// This closes the converted outline the same way. A view with no point in the
+					// detection range gives no outline, and nothing is made.
+					if (baseData.Count == 0)
+					{
+						return;
+					}
+
 					baseData.Add(baseData[0]);
 
 					ZoneGraphDataItems[0].Clear();
