@@ -664,6 +664,7 @@ namespace HGEngineeringTool.ViewModel.Dialogs
             IsFixedMeasuredValueChecked[4] = false;
             IsFixedMeasuredValueChecked[5] = false;
             IsThresholdAreaEnabled = false;
+            tempFixedWorkInsertDirection = WorkInsertDirections.Non;
             RecruitCommand.RaiseCanExecuteChanged();
         }
 
@@ -739,10 +740,11 @@ namespace HGEngineeringTool.ViewModel.Dialogs
             else
             {
                 // Unchecking: the recorded direction is cleared only when no other slot of the
-                // current mode is still fixed. Point1 has a single slot, so nothing is done here.
+                // current mode is still fixed. Point1 has a single slot, so it is always cleared.
                 switch (SelectedMode)
                 {
                     case Drivers.HGT.Command.TeachingModes.Point1:
+                        tempFixedWorkInsertDirection = WorkInsertDirections.Non;
                         break;
                     // 情報飛ばしを１つにする。
                     case Drivers.HGT.Command.TeachingModes.Point2:
