@@ -46,6 +46,7 @@ namespace HGEngineeringTool.ViewModel.Pages {
 		bool isTeaching;
 		GridLength gridColWidthLeft = GridLength.Auto;
 		bool isVisibleMonitorMask;
+		bool isCsvOutputFailed;
 
 		/// <summary>
 		/// モニタ画面上部のマスク領域に表示するメッセージ文言
@@ -2437,6 +2438,7 @@ namespace HGEngineeringTool.ViewModel.Pages {
 		/// 測定値CSVエクスポート処理
 		/// </summary>
 		void MeasuredCSVOutput() {
+			isCsvOutputFailed = false;
 			try {
 				((MainWindowVm)Application.Current.MainWindow.DataContext).OverlayVisiblity = true;
 
@@ -2476,8 +2478,10 @@ namespace HGEngineeringTool.ViewModel.Pages {
 					}
 				}
 			} catch (Exception exception) {
-				// 例外が発生しても失敗をログに残す以外の動作はない
+				// 例外が発生した場合は失敗をログに残し、ユーザーに通知する
 				ConetLog.Print(LogLevels.Error, LogTypes.Program, exception.Message);
+				isCsvOutputFailed = true;
+				((MainWindowVm)Application.Current.MainWindow.DataContext).ShowMessageDialog(Properties.Resources.MsgFileSaveFailure, MessageDialog.MessageTypes.Error);
 			} finally {
 				((MainWindowVm)Application.Current.MainWindow.DataContext).OverlayVisiblity = false;
 			}
@@ -2526,6 +2530,9 @@ namespace HGEngineeringTool.ViewModel.Pages {
 				// The CSV is written before the list is cleared below, since the export reads
 				// LoggingDataList.
 				MeasuredCSVOutput();
+				if (isCsvOutputFailed) {
+					return;
+				}
 				break;
 			case MessageBoxResult.Cancel:
 				return;
@@ -2650,7 +2657,7 @@ namespace HGEngineeringTool.ViewModel.Pages {
 
 			// リストが最後に到達したら測定値ロギング停止
 			if (loggingIndex == HgController.LoggingDataList.Count - 1) {
-				StopMeasureGraphUpdateTimer();
+				Application.Current.Dispatcher.Invoke(() => StopMeasureGraphUpdateTimer());
 
 				// The dialog and the reset run on the UI thread, while this handler runs on a
 				// timer thread.
