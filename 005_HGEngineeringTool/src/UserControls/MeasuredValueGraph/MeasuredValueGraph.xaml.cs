@@ -102,6 +102,7 @@ namespace HGEngineeringTool.UserControls.MeasuredValueGraph
             // Bindings in the grid, such as the button texts and commands, resolve against this
             // control. The UserControl's own DataContext is left for the host.
             mainGrid.DataContext = this;
+            Unloaded += UserControl_Unloaded;
 
             // Alpha 100 of 255 makes the shading translucent so the curve stays visible. Struct
             // fields marked readonly can still be changed here because this is the constructor.
@@ -242,8 +243,19 @@ namespace HGEngineeringTool.UserControls.MeasuredValueGraph
         {
             if (HgController != null)
             {
+                HgController.MeasuredValues.CollectionChanged -= MeasuredValues_CollectionChanged;
+                HgController.EventMeasuredValueGraphBackgroundUpdated -= HgController_EventMeasuredValueGraphBackgroundUpdated;
                 HgController.MeasuredValues.CollectionChanged += MeasuredValues_CollectionChanged;
                 HgController.EventMeasuredValueGraphBackgroundUpdated += HgController_EventMeasuredValueGraphBackgroundUpdated;
+            }
+        }
+
+        private void UserControl_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (HgController != null)
+            {
+                HgController.MeasuredValues.CollectionChanged -= MeasuredValues_CollectionChanged;
+                HgController.EventMeasuredValueGraphBackgroundUpdated -= HgController_EventMeasuredValueGraphBackgroundUpdated;
             }
         }
 
