@@ -378,6 +378,8 @@ namespace HGEngineeringTool.Tests
             manager.AppendRs485Device(new Device(new DeviceId(new byte[] { 2, 3, 0, 0, 5, 5, 5, 5, 5, 5, 5, 5 }), "SC-HG1-485", searched, new HardwareInfo(), new DeviceStatus()));
             var searchedHlg = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.UsbHLG2, SerialOptions = { Port = "COM8", DeviceAddress = 6 } };
             manager.AppendRs485Device(new Device(new DeviceId(new byte[] { 3, 0x40, 0, 0, 6, 6, 6, 6, 6, 6, 6, 6 }), "HL-G2", searchedHlg, new HardwareInfo(), new DeviceStatus()));
+            // A unit of a product this tool does not know is not kept.
+            manager.AppendRs485Device(new Device(new DeviceId(new byte[] { 9, 9, 0, 0, 7, 7, 7, 7, 7, 7, 7, 7 }), "?", searched, new HardwareInfo(), new DeviceStatus()));
 
             Assert.Equal(new[] { 5, 6 }, manager.GetScannedRs485DeviceAddresses("COM8").OrderBy(address => address));
         }

@@ -121,6 +121,16 @@ namespace HGEngineeringTool.Tests
             Assert.Equal((sbyte)-3, extractor.GetValue<sbyte>());
             Assert.Equal(0x7F, extractor.Data[0]);
             Assert.Equal(0xFE, extractor.Data[1] & 0xFE);
+
+            // A 12-bit field at bit 6 spans three bytes, a 32-bit field at bit 3 five.
+            var int16 = new BitExtractorInteger16(12, 6, new byte[] { 0x3F, 0x00, 0xFC });
+            int16.SetValue(-1000);
+            Assert.Equal((short)-1000, int16.GetValue<short>());
+            Assert.Equal(0x3F, int16.Data[0] & 0x3F);
+            Assert.Equal(0xFC, int16.Data[2] & 0xFC);
+            var int32 = new BitExtractorInteger32(32, 3);
+            int32.SetValue(int.MinValue + 5);
+            Assert.Equal(int.MinValue + 5, int32.GetValue<int>());
         }
     }
 }
