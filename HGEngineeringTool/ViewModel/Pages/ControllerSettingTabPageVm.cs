@@ -1898,7 +1898,7 @@ namespace HGEngineeringTool.ViewModel.Pages {
 					case Solriro.Types.ConetEnums.ConnectionStatus.UsbConvertor:
 						// 最後に自動書き込みで変更したのとは違うコントローラが選択されていた場合の救済処理
 						if (IsModified) {
-							// [Issue#129657] 設定の画面遷移時は POST/EXECUTE すると想定外のタイミングで書き込めたりするので
+							// 設定の画面遷移時は POST/EXECUTE すると想定外のタイミングで書き込めたりするので
 							// 設定書き込みコマンドに変更する
 							SendDeviceCommand.Execute(null);
 						}
