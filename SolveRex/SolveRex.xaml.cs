@@ -342,7 +342,7 @@ namespace SolveRex
             Command = clickCommand;
             // The source MenuItem is passed as the parameter, so the click command receives the
             // original item rather than this copy.
-            CommandParameter = menuItem as MenuItem;
+            CommandParameter = menuItem;
             IsSelected = isSelected;
             HorizontalContentAlignment = System.Windows.HorizontalAlignment.Left;
             VerticalContentAlignment = System.Windows.VerticalAlignment.Top;

@@ -1445,7 +1445,7 @@ namespace SolveRex
                 var items = this.GetCustomMenuItems();
                 if (item.IsSelected == true)
                 {
-                    var newItem = items.FirstOrDefault(i => (string)i.Header == (string)item.Header) as MenuItem;
+                    var newItem = items.FirstOrDefault(i => (string)i.Header == (string)item.Header);
 
                     // A newly selected item becomes a speed button only while nothing overflows.
                     // Otherwise it joins the end of the hidden list, keeping that list's order

@@ -74,7 +74,7 @@ namespace CommonUI.UserControls.PropertyGrid
                 return false;
             }
 
-            return Convert.ToBoolean((int)intValue);
+            return Convert.ToBoolean(intValue);
         }
 
         /// <summary>

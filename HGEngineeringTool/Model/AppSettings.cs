@@ -129,7 +129,7 @@ namespace HGEngineeringTool.Model
                         try
                         {
                             i++;
-                            instance = FileHelper.Deserialize<AppSettings>(FilePath ?? string.Empty) as AppSettings;
+                            instance = FileHelper.Deserialize<AppSettings>(FilePath ?? string.Empty);
 
                             // A null result with the file present is treated as a file written
                             // under the old "HGCore.AppSetting" namespace, which is rewritten in
@@ -148,7 +148,7 @@ namespace HGEngineeringTool.Model
                                 {
                                     xmlns.InnerText = xmlns.InnerText.Replace("HGCore.AppSetting", "HGEngineeringTool.Model");
                                     doc.Save(FilePath);
-                                    instance = FileHelper.Deserialize<AppSettings>(FilePath ?? string.Empty) as AppSettings;
+                                    instance = FileHelper.Deserialize<AppSettings>(FilePath ?? string.Empty);
                                 }
                             }
 
@@ -439,7 +439,7 @@ namespace HGEngineeringTool.Model
                     try
                     {
                         i++;
-                        var loadSetting = FileHelper.Deserialize<AppSettings>(FilePath ?? string.Empty) as AppSettings;
+                        var loadSetting = FileHelper.Deserialize<AppSettings>(FilePath ?? string.Empty);
                         if (loadSetting != null)
                         {
                             // isLoad is cleared so assigning the loaded values does not call Save,

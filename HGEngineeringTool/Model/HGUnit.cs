@@ -307,7 +307,7 @@ namespace HGEngineeringTool.Model
         /// <returns>応答があればtrue</returns>
         public bool SearchForRs485Device()
         {
-            var probe = new HGController((Product)null) { ControllerNo = 0 };
+            var probe = new HGController(null) { ControllerNo = 0 };
             probe.AttachUnit(this);
             return probe.ReadSettings();
         }
@@ -320,7 +320,7 @@ namespace HGEngineeringTool.Model
         {
             for (byte no = (byte)children.Count; no < MaxControllerCount; no++)
             {
-                var controller = new HGController((Product)null) { ControllerNo = no };
+                var controller = new HGController(null) { ControllerNo = no };
                 controller.AttachUnit(this);
                 var connectionState = ConnectionState;
                 if (!controller.ReadSettings())

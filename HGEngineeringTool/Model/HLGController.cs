@@ -1070,7 +1070,7 @@ namespace HGEngineeringTool.Model
             if (loggingIndex > 0)
             {
                 // データのアップデート間隔
-                ushort updateSpan = (ushort)(AppManager.Instance.SamplingCycle / (ushort)10);
+                ushort updateSpan = (ushort)(AppManager.Instance.SamplingCycle / 10);
 
                 // データの取得
                 var loggingData = ReadLoggingData();
@@ -1857,7 +1857,7 @@ namespace HGEngineeringTool.Model
             {
                 if (displaySettings.IsAlarmDelay == false)
                 {
-                    var alarmDelayCountTask = new ComAlarmDelayCount((ushort)0);
+                    var alarmDelayCountTask = new ComAlarmDelayCount(0);
 
                     if (SendCommand(alarmDelayCountTask) is false)
                     {
@@ -1921,7 +1921,7 @@ namespace HGEngineeringTool.Model
             {
                 if (displaySettings.IsEcoMode == false)
                 {
-                    var organicElExtinctionTimeTask = new ComOrganicElExtinctionTime((ushort)0);
+                    var organicElExtinctionTimeTask = new ComOrganicElExtinctionTime(0);
 
                     if (SendCommand(organicElExtinctionTimeTask) is false)
                     {
@@ -2643,7 +2643,7 @@ namespace HGEngineeringTool.Model
 
             AxisXMin = 0;
             AxisXMax = 120 * plotInterval;
-            AxisXMajorStep = 120 * plotInterval / (double)4;
+            AxisXMajorStep = 120 * plotInterval / 4;
 
             plottedCount = 0;
 

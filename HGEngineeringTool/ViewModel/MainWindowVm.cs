@@ -857,7 +857,7 @@ namespace HGEngineeringTool.ViewModel
                 {
                     foreach (var user in ((HGEngineeringTool.Model.HGUnit)baseDevice).Children_)
                     {
-                        ((HGEngineeringTool.Model.HGController)user).IsWriteConfirmation = true;
+                        user.IsWriteConfirmation = true;
                     }
 
                     var comUnit = baseDevice as HGUnit;
@@ -924,7 +924,7 @@ namespace HGEngineeringTool.ViewModel
                             {
                                 foreach (var user in ((HGEngineeringTool.Model.HGUnit)baseDevice).Children_)
                                 {
-                                    ((HGEngineeringTool.Model.HGController)user).IsWriteConfirmation = false;
+                                    user.IsWriteConfirmation = false;
                                 }
                             }
                         }
@@ -2917,7 +2917,7 @@ namespace HGEngineeringTool.ViewModel
                     this.CloseSplash();
                     // The new unit is selected only after the splash is closed. If it could not be
                     // read, it is not in the project, and the tree does not show it.
-                    this.SelectedItem = unit as IDeviceTreeItem;
+                    this.SelectedItem = unit;
                 }));
             }
             else if (device.ConnectionInfo.Type == ConetEnums.ConnectionTypes.IO_LINK)
@@ -2944,7 +2944,7 @@ namespace HGEngineeringTool.ViewModel
                     }
 
                     this.CloseSplash();
-                    this.SelectedItem = master as IDeviceTreeItem;
+                    this.SelectedItem = master;
                 }));
             }
         }

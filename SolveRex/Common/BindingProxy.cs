@@ -18,7 +18,7 @@ namespace SolveRex.Common
 		{
 			// As a Freezable in Resources it inherits the DataContext, so elements outside the
 			// visual tree can bind to Data.
-			get { return (object)this.GetValue(DataProperty); }
+			get { return this.GetValue(DataProperty); }
 			set { this.SetValue(DataProperty, value); }
 		}
 

@@ -90,7 +90,7 @@ namespace HGEngineeringTool.Tests
 
         private static HGController ControllerOf(HGUnit unit, byte no)
         {
-            var controller = new HGController((Product)null) { ControllerNo = no };
+            var controller = new HGController(null) { ControllerNo = no };
             unit.AddController(controller);
             return controller;
         }
@@ -265,7 +265,7 @@ namespace HGEngineeringTool.Tests
         {
             var connection = new ConnectionInfo { Type = type };
             var unit = new HGUnit(new Device(new DeviceId(new byte[] { 2, 2, 0, 0, 1, 2, 3, 4, 5, 6, 7, 8 }), "SC-HG1", connection, new HardwareInfo(), new DeviceStatus()), comm);
-            var controller = new HGController((Product)null) { ControllerNo = 1 };
+            var controller = new HGController(null) { ControllerNo = 1 };
             unit.AddController(controller);
             return controller;
         }

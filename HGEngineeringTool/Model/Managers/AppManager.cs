@@ -1163,7 +1163,7 @@ namespace HGEngineeringTool.Model.Managers
                 else
                 {
                     // USB_DEVICEが認識されているとき
-                    if (this.foundDevices.Values.Any(device => device != null && ((Solriro.Types.ConetEnums.ConnectionTypes)device.DeviceInfo.ConnectionInfo.Type).HasFlag(Solriro.Types.ConetEnums.ConnectionTypes.Usb)) == true)
+                    if (this.foundDevices.Values.Any(device => device != null && device.DeviceInfo.ConnectionInfo.Type.HasFlag(Solriro.Types.ConetEnums.ConnectionTypes.Usb)) == true)
                     {
                         try
                         {

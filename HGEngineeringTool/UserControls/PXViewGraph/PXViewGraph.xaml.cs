@@ -1550,7 +1550,7 @@ namespace HGEngineeringTool.UserControls.PXViewGraph
 
             // Draws the -40° to 40° sector, out to 4000 mm, as a filled undetectable area,
             // matching the 40°–320° editing limit.
-            for (int i = (int)-40; i <= (int)40; ++i)
+            for (int i = -40; i <= 40; ++i)
             {
                 空間をもつポイント.Add(new PXPoint(0, 0, (i), 4000, (i + 0), MountAngle));
             }

@@ -82,7 +82,7 @@ namespace HGEngineeringTool.Utilities.BitExtractors
         protected override object Extract()
         {
             // Bytes are read in the platform byte order used by BitConverter.
-            return ((IComparable)BitConverter.ToSingle(Data, ByteOffset));
+            return BitConverter.ToSingle(Data, ByteOffset);
         }
 
         /// <summary>

@@ -43,7 +43,7 @@ namespace HGEngineeringTool.Utilities.BitExtractors
         protected override object Extract()
         {
             var raw = BitConverter.ToUInt64(Data, ByteOffset);
-            return Epoch.AddSeconds(raw >> 32).AddTicks((long)(((raw & 0xFFFFFFFF) * (ulong)TimeSpan.TicksPerSecond) >> 32));
+            return Epoch.AddSeconds(raw >> 32).AddTicks((long)(((raw & 0xFFFFFFFF) * TimeSpan.TicksPerSecond) >> 32));
         }
     }
 }

@@ -43,13 +43,13 @@ namespace HGEngineeringTool.Utilities.BitExtractors
 
             // 範囲外
             var number = Convert.ToUInt32(value);
-            if ((ulong)number > (ulong)Mask)
+            if (number > (ulong)Mask)
             {
                 throw new ArgumentException(string.Format("Invalid value specified, valid values are 0~{0}", (ulong)Mask));
             }
 
             // Clears the field's bits, then ORs in the new value, leaving neighbouring bits intact.
-            var values = BitConverter.GetBytes(((ulong)number & (ulong)Mask) << BitShift);
+            var values = BitConverter.GetBytes((number & (ulong)Mask) << BitShift);
             var init = BitConverter.GetBytes(~((ulong)Mask << BitShift));
             for (var i = 0; i < 8 && ByteOffset + i < Data.Length; i++)
             {

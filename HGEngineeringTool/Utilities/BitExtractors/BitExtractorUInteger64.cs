@@ -43,13 +43,13 @@ namespace HGEngineeringTool.Utilities.BitExtractors
 
             // 範囲外
             var number = Convert.ToUInt64(value);
-            if ((ulong)number > (ulong)Mask)
+            if (number > (ulong)Mask)
             {
                 throw new ArgumentException(string.Format("Invalid value specified, valid values are 0~{0}", (ulong)Mask));
             }
 
             // Clears the field's bits, then ORs in the new value, leaving neighbouring bits intact.
-            var values = BitConverter.GetBytes(((ulong)number & (ulong)Mask) << BitShift);
+            var values = BitConverter.GetBytes((number & (ulong)Mask) << BitShift);
             var init = BitConverter.GetBytes(~((ulong)Mask << BitShift));
             for (var i = 0; i < 8 && ByteOffset + i < Data.Length; i++)
             {
@@ -67,7 +67,7 @@ namespace HGEngineeringTool.Utilities.BitExtractors
             // Pads to 8 bytes so a field near the end of Data can be read.
             var bytes = new byte[8];
             Buffer.BlockCopy(Data, ByteOffset, bytes, 0, Math.Min(8, Data.Length - ByteOffset));
-            return (UInt64)((BitConverter.ToUInt64(bytes, 0) >> BitShift) & (ulong)Mask);
+            return (BitConverter.ToUInt64(bytes, 0) >> BitShift) & (ulong)Mask;
         }
     }
 }

@@ -1700,7 +1700,7 @@ namespace HGEngineeringTool.ViewModel.Pages
                             if (!this.IsForcedZoneSwitching)
                             {
                                 var lastsel = this.SliderItems.Last();
-                                if (this.SelectedZoneIndex != (int?)lastsel.ViewDatas?[0].ZoneSetNo)
+                                if (this.SelectedZoneIndex != lastsel.ViewDatas?[0].ZoneSetNo)
                                 {
                                     this.SelectedZoneIndex = this.PXController.ViewDatas[0].ZoneSetNo;
                                 }

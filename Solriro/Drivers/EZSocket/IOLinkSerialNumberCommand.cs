@@ -232,10 +232,10 @@ namespace Solriro.Drivers.EZSocket
                 BitConverter.GetBytes(commandDataLength)[1],
                 BitConverter.GetBytes((ushort)(0x0000))[0],   // MonitorTimer
                 BitConverter.GetBytes((ushort)(0x0000))[1],
-                BitConverter.GetBytes((ushort)(ReadCommandCode))[0],   // CommandCode
-                BitConverter.GetBytes((ushort)(ReadCommandCode))[1],
-                BitConverter.GetBytes((ushort)(CommandSubCode))[0],    // Subcode
-                BitConverter.GetBytes((ushort)(CommandSubCode))[1]
+                BitConverter.GetBytes(ReadCommandCode)[0],   // CommandCode
+                BitConverter.GetBytes(ReadCommandCode)[1],
+                BitConverter.GetBytes(CommandSubCode)[0],    // Subcode
+                BitConverter.GetBytes(CommandSubCode)[1]
            };
 
             return header.Concat(sendData).ToArray();

@@ -256,7 +256,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
         {
             var result = new byte[parameterSize];
 
-            result[UnitIdIndex] = (byte)(UnitId);
+            result[UnitIdIndex] = UnitId;
             result[FunctionCodeIndex] = (byte)(CodeType);
 
             switch (CodeType)
