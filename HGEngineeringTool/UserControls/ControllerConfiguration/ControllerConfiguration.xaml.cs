@@ -40,8 +40,7 @@ namespace HGEngineeringTool.UserControls.ControllerConfiguration
         {
             get
             {
-                var value = (ObservableCollection<HGControllerProductItem>) GetValue(ConfigurationsProperty);
-                return value;
+                return (ObservableCollection<HGControllerProductItem>) GetValue(ConfigurationsProperty);
             }
             set
             {

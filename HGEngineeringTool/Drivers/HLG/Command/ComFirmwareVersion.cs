@@ -35,8 +35,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
 
         public override byte[] GetData()
         {
-            var bytes = CreateCommandBuffer();
-            return bytes;
+            return CreateCommandBuffer();
         }
 
         /// <summary>

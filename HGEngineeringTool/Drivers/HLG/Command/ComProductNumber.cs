@@ -42,8 +42,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
 
         public override byte[] GetData()
         {
-            var result = CreateCommandBuffer();
-            return result;
+            return CreateCommandBuffer();
         }
 
         public override void DummyResponse(string serialNo)

@@ -45,8 +45,7 @@ namespace HGEngineeringTool.Drivers.HLG.Command
         /// </summary>
         public override byte[] GetData()
         {
-            var result = CreateCommandBuffer();
-            return result;
+            return CreateCommandBuffer();
         }
 
         public override void DummyResponse(string serialNo)
