@@ -46,7 +46,6 @@ namespace HGEngineeringTool.ViewModel.Pages {
 		bool isTeaching;
 		GridLength gridColWidthLeft = GridLength.Auto;
 		bool isVisibleMonitorMask;
-		bool isCsvOutputFailed;
 
 		/// <summary>
 		/// モニタ画面上部のマスク領域に表示するメッセージ文言
@@ -2437,8 +2436,8 @@ namespace HGEngineeringTool.ViewModel.Pages {
 		/// <summary>
 		/// 測定値CSVエクスポート処理
 		/// </summary>
-		void MeasuredCSVOutput() {
-			isCsvOutputFailed = false;
+		/// <returns>書き込みに失敗したときfalse（保存しないときはtrue）</returns>
+		bool MeasuredCSVOutput() {
 			try {
 				((MainWindowVm)Application.Current.MainWindow.DataContext).OverlayVisiblity = true;
 
@@ -2448,7 +2447,7 @@ namespace HGEngineeringTool.ViewModel.Pages {
 				};
 				bool? result = saveFileDialog.ShowDialog();
 				if (result == false) {
-					return;
+					return true;
 				}
 				fileName = saveFileDialog.FileName;
 
@@ -2480,11 +2479,13 @@ namespace HGEngineeringTool.ViewModel.Pages {
 			} catch (Exception exception) {
 				// 例外が発生した場合は失敗をログに残し、ユーザーに通知する
 				ConetLog.Print(LogLevels.Error, LogTypes.Program, exception.Message);
-				isCsvOutputFailed = true;
 				((MainWindowVm)Application.Current.MainWindow.DataContext).ShowMessageDialog(Properties.Resources.MsgFileSaveFailure, MessageDialog.MessageTypes.Error);
+				return false;
 			} finally {
 				((MainWindowVm)Application.Current.MainWindow.DataContext).OverlayVisiblity = false;
 			}
+
+			return true;
 		}
 
 		/// <summary>
@@ -2529,8 +2530,7 @@ namespace HGEngineeringTool.ViewModel.Pages {
 			case MessageBoxResult.Yes:
 				// The CSV is written before the list is cleared below, since the export reads
 				// LoggingDataList.
-				MeasuredCSVOutput();
-				if (isCsvOutputFailed) {
+				if (!MeasuredCSVOutput()) {
 					return;
 				}
 				break;
