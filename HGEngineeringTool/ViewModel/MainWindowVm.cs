@@ -1605,11 +1605,12 @@ namespace HGEngineeringTool.ViewModel
                 {
                     case MessageBoxResult.Yes:
                         // Yes saves through FileSave, which falls back to Save As for a project
-                        // that has never been saved.
+                        // that has never been saved. Only a save that was written marks the
+                        // project saved, so a cancelled Save As, a refused overwrite or a failure
+                        // that Save As has reported keeps it open.
                         if (this.FileSave())
                         {
-                            AppManager.Instance.IsSaved = true;
-                            return true;
+                            return AppManager.Instance.IsSaved;
                         }
                         else
                         {

@@ -102,16 +102,13 @@ namespace HGEngineeringTool.ViewModel.Pages
 
             // ファイルセーブ未実施の場合、保存確認するか選択
             var result = ((MainWindowVm)System.Windows.Application.Current.MainWindow.DataContext).ShowMessageDialog(Resources.MsgInitSensorFileSave, MessageDialog.MessageTypes.YesNoCancel);
-            // Yes runs Save As and then marks the project as saved; No continues without saving;
-            // Cancel aborts before any device traffic takes place.
+            // Yes runs Save As, which marks the project saved only when the file is written; No
+            // continues without saving; Cancel aborts before any device traffic takes place.
             switch (result)
             {
                 case MessageBoxResult.Yes:
                     // よろしければ名前を付けて保存実施
                     ((MainWindowVm)System.Windows.Application.Current.MainWindow.DataContext).SaveFileAsCommand.Execute(null);
-                    // IsSaved is set right after Execute returns, whatever the result of the save
-                    // dialog.
-                    AppManager.Instance.IsSaved = true;
                     break;
                 case MessageBoxResult.No:
                     break;
