@@ -1109,7 +1109,9 @@ namespace HGEngineeringTool.Model
                     niaMaxList.Add(getData.First());
                 }
 
-                foreach (var data in niaMaxList)
+                // Only as many samples as slots remain are stored; the rest would run past the
+                // buffer, which reports BufferFull below.
+                foreach (var data in niaMaxList.Take(logginDataMax - loggingIndex))
                 {
                     LoggingDataList[loggingIndex].AcquiredTime = DateTime.Now; // ロギング取得開始時刻
 
@@ -1121,6 +1123,7 @@ namespace HGEngineeringTool.Model
                         UpdateLoggingData(loggingIndex, data.Value, data.ErrorCode, true);
                     }
                     ++loggingIndex;
+                    nowLoggingNo = data.No;
                 }
             }
             else
