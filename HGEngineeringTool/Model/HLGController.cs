@@ -1572,6 +1572,11 @@ namespace HGEngineeringTool.Model
                 return false;
             }
 
+            // The unit is on the new bank now, so selecting the previous bank again before the next
+            // info poll is sent as well.
+            SelectedBank = number;
+            OnPropertyChanged(() => MeasuredValueDetailText);
+
             // A pause gives the controller time to switch banks before the settings are read back.
             Thread.Sleep(100);
 

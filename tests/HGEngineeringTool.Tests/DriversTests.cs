@@ -204,6 +204,30 @@ namespace HGEngineeringTool.Tests
             }
         }
 
+        /// <summary>
+        /// The bank dialog's load on an HL-G2 that goes to bank 1 and straight back to bank 0,
+        /// before an info poll has read the bank: the unit ends on bank 0.
+        /// </summary>
+        [Fact]
+        public void HlgControllerLoadsTheBankItJustLeft()
+        {
+            using (var unit = Unit())
+            {
+                var connection = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.Tcp };
+                connection.IPv4[0].IpAddress = "127.0.0.1";
+                connection.IPv4[0].Port1.Number = (ushort)unit.Port;
+                var hlg = new HLGController(new Device(new DeviceId(new byte[] { 0, 0, 0, 0, 1, 2, 3, 4, 5, 6, 7, 8 }), "HL-G2", connection, new HardwareInfo(), new DeviceStatus()));
+                Assert.True(hlg.ReadBank(BankNumbers.Bank1));
+                Assert.True(hlg.ReadBank(BankNumbers.Bank0));
+
+                var comm = TcpTo(unit);
+                var bank = new ComBankSetting();
+                Send(comm, bank);
+                Assert.Equal(BankNumbers.Bank0, bank.BankNumber);
+                comm.Close();
+            }
+        }
+
         [Fact]
         public void HlgLabelWrittenIsReadBack()
         {
