@@ -1164,7 +1164,7 @@ namespace HGEngineeringTool.ViewModel.Pages
                 for (int i = (int)this.SliderValue; i < this.SliderItems.Count; i++)
                 {
                     var item = this.SliderItems[i];
-                    if (item.ViewDatas != null && item.ViewDatas.Length >= 0 && zoneNo != item.ViewDatas[0].ZoneSetNo)
+                    if (item.ViewDatas != null && item.ViewDatas.Length > 0 && zoneNo != item.ViewDatas[0].ZoneSetNo)
                     {
                         this.SliderValue = i;
                         this.OnPropertyChanged(() => this.SliderValue);
@@ -1255,7 +1255,7 @@ namespace HGEngineeringTool.ViewModel.Pages
                                 return;
                             }
 
-                            if (this.SliderItems[k].ViewDatas != null && this.SliderItems[k].ViewDatas.Length >= 0)
+                            if (this.SliderItems[k].ViewDatas != null && this.SliderItems[k].ViewDatas.Length > 0)
                             {
                                 var zoneNo = this.SliderItems[k].ViewDatas[0].ZoneSetNo;
                                 for (int j = k - 1; j >= 0; j--)
@@ -1376,11 +1376,13 @@ namespace HGEngineeringTool.ViewModel.Pages
                 // file: mode, versions, zone sets and frames.
                 lock (this.fileLockObject)
                 {
-                    // A failed serialization is only logged. The path is still added to the recent
-                    // list.
+                    // A failed serialization is reported as a thrown one is, and its path is not
+                    // added to the recent list.
                     if (!FileHelper.Serialize(this, new List<Type> { typeof(PXControllerMonitorTabPageVm) }, dlg.FileName, FileHelper.SerializeFormat.Binary))
                     {
                         ConetLog.Print(LogLevels.Error, LogTypes.App, "[ExecuteLogDataSaveCommand]FileWriteError");
+                        ((MainWindowVm)Application.Current.MainWindow.DataContext).ShowMessageDialog(Resources.MsgFileSaveFailure, MessageDialog.MessageTypes.Error);
+                        return;
                     }
                 }
 
