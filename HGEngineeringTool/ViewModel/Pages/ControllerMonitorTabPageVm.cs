@@ -314,6 +314,13 @@ namespace HGEngineeringTool.ViewModel.Pages
                     // 停止状態にすると、ロギングがないときはExecuteStopCommandで何もしない。開始中は停止通知の出力処理が行われる。
                     this.MeasuredValueGraphStopCommand.Execute(null);
 
+                    // Cancel in the stop command's save prompt keeps logging, and with it the
+                    // cycle and the logged values.
+                    if (this.currentState != StateFlag.Stop)
+                    {
+                        return;
+                    }
+
                     // サンプリング周期をグラフへ反映する。
                     AppManager.Instance.SamplingCycle = value;
                     this.OnPropertyChanged(() => this.SamplingCycle);
