@@ -2614,7 +2614,8 @@ namespace HGEngineeringTool.ViewModel
                     }
 
                     // Existing controllers, keyed by Id, let configurations that keep their Id
-                    // reuse the same controller object together with its settings.
+                    // reuse the same controller object together with its settings; a cut one is
+                    // kept too, as its cut is cancelled below.
                     var tmpControllers = new Dictionary<string, HGController>();
                     foreach (var controller in unit?.Children_)
                     {
@@ -2622,7 +2623,6 @@ namespace HGEngineeringTool.ViewModel
                         {
                             // 切り取られたことがある機器があった場合
                             copied = true;
-                            break;
                         }
 
                         tmpControllers[controller.Id] = controller;
