@@ -1062,6 +1062,7 @@ namespace HGEngineeringTool.Model
 					FirstWordNo = (uint)WriteIndexOut,
 					Data = data,
 					WordSize = (int)Math.Ceiling((decimal)data.Length / 2),
+					XyTop = XyTop,
 				};
 				sendCommand(command);
 			}

@@ -190,6 +190,15 @@ namespace HGEngineeringTool.Tests
 
                 Assert.True(device.WriteProcessData(new byte[] { 0x12, 0x34 }));
                 Assert.Equal(0x3412, online.StandIn.Memory[(uint)device.WriteIndexOut]);
+
+                // Behind a unit whose I/O starts elsewhere, the write names that start as the reads do.
+                device.XyTop = 0x20;
+                var field = typeof(IOLinkDevice).GetField("sendCommand", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                var send = (Func<Solriro.Drivers.EZSocket.EZSCommandBase, bool>)field.GetValue(device);
+                var tops = new System.Collections.Generic.List<int>();
+                field.SetValue(device, (Func<Solriro.Drivers.EZSocket.EZSCommandBase, bool>)(command => { tops.Add(((Solriro.Drivers.EZSocket.CPUBufferMemoryCommand)command).XyTop); return send(command); }));
+                Assert.True(device.WriteProcessData(new byte[] { 0x12, 0x34 }));
+                Assert.Equal(new[] { 0x20 }, tops);
             }
         }
 
