@@ -179,8 +179,9 @@ namespace HGEngineeringTool.ViewModel.Dialogs
             // 設定値をDarkColorに更新
             HgController.IsChangeColorRecievedWaveGraph = false;
 
-            // The timer is stopped only here and in the write command; if it is already stopped, a
-            // registration is either running or finished, so the mode-restore step is skipped.
+            // The timer is stopped only here and, while a registration runs, in the write command;
+            // if it is already stopped, a registration is running, so the mode-restore step is
+            // skipped.
             if (!graphUpdateTimer.Enabled)
             {
                 // このタイミングでは、必ずタイマーが動いていること。
@@ -368,8 +369,10 @@ namespace HGEngineeringTool.ViewModel.Dialogs
                 ShowMessageDialog(Resources.MsgComErrorController, MessageDialog.MessageTypes.Ok);
             }
 
-            // The dialog closes on success and on failure alike; the timer is left stopped, so
-            // ExitDialog returns early.
+            // The dialog closes on success and on failure alike. The timer runs again, so that
+            // ExitDialog stops it and, when nothing was registered, takes the controller out of
+            // axis-adjustment mode.
+            graphUpdateTimer.Start();
             CloseDialogWindow();
         }
 
