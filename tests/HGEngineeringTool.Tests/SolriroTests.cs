@@ -55,6 +55,12 @@ namespace HGEngineeringTool.Tests
                 Assert.Equal("SC-LG2", res.UnitName);
                 Assert.Equal(HGEngineeringTool.Model.Managers.AppManager.ScLg2CefProductId, res.DeviceId.ProductId);
             }
+
+            // A name longer than the frame holds goes out as its first 30 bytes, the port after it.
+            dev.Name = "SC-LG2 line 1 left side of the press";
+            var longName = new WdSearchCommand(new WdSearchResponceCommand(dev).GetBytes(), DateTime.Now);
+            Assert.Equal("SC-LG2 line 1 left side of the", longName.UnitName);
+            Assert.Equal(8080, longName.ConnectionInfo.IPv4[0].Port2.Number);
         }
 
         /// <summary>

@@ -35,8 +35,7 @@ namespace Solriro.Drivers.Conet
 
         /// <summary>
         /// The frame is fixed at 64 bytes, and unused trailing bytes stay zero. With 32 header
-        /// bytes and 2 port bytes, the name can be at most 30 Shift_JIS bytes before the copy
-        /// overruns.
+        /// bytes and 2 port bytes, the name carries at most its first 30 Shift_JIS bytes.
         /// </summary>
         public override byte[] GetBytes()
         {
@@ -45,6 +44,7 @@ namespace Solriro.Drivers.Conet
             Encoding enc = Encoding.GetEncoding("Shift_JIS");
             int indexBase = 32;
             var name = enc.GetBytes(dev.Name);
+            Array.Resize(ref name, Math.Min(name.Length, cmdArray.Length - indexBase - 2));
 
             byte[] ip = Ipv4ToBytes(dev.ConnectionInfo.IPv4[0]);
 
