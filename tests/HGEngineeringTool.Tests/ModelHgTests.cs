@@ -219,6 +219,15 @@ namespace HGEngineeringTool.Tests
             Assert.Equal(0, peer.Controllers[0][2550]);
             Assert.False(controller.Settings.IsExInReferenceWaveMemory);
             Assert.Equal(outcome == ReferenceWaveRegistStatus.Done ? Properties.Resources.MsgAdjustmentRegistSuccess : Properties.Resources.MsgAdjustmentRegistFailure, message);
+
+            // The window's close runs ExitDialog (the count it gives back raised as EnterDialog
+            // raises it): with nothing registered the controller leaves axis-adjustment mode (2736).
+            var left = new System.Threading.ManualResetEventSlim();
+            vm.CloseSplash = left.Set;
+            PollingManager.Instance.ReadDeviceErrorAndAlarm++;
+            vm.ExitDialog();
+            Assert.Equal(outcome == ReferenceWaveRegistStatus.Failure, left.Wait(outcome == ReferenceWaveRegistStatus.Failure ? 10000 : 500));
+            Assert.Equal(outcome == ReferenceWaveRegistStatus.Failure, peer.Frames.Any(f => (f[2] << 8 | f[3]) == 2736));
         }
 
         [Fact]
