@@ -222,6 +222,25 @@ namespace HGEngineeringTool.Tests
             }
         }
 
+        /// <summary>
+        /// The HL-G2 settings page keeps a manual shutter level it is given, shows it as manual
+        /// adjustment, and its check box goes to Auto and back to that level. (The page's
+        /// constructor sizes its columns with WPF, which Mono lacks, so it is made without it.)
+        /// </summary>
+        [Fact]
+        public void HlgSettingsPageKeepsTheShutterLevelAndTogglesAuto()
+        {
+            var vm = (HLGControllerSettingTabPageVm)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(HLGControllerSettingTabPageVm));
+            vm.Settings = new HLGControllerSetting(Drivers.HLG.Command.HLG2RangeTypes.Range30) { ShutterValue = ShutterValueLevels.Speed3 };
+            Assert.Equal(new object[] { ShutterValueLevels.Speed3, true }, new object[] { vm.DecisionLevel, vm.SenseAdjustment });
+
+            var toggle = typeof(HLGControllerSettingTabPageVm).GetMethod("ExecuteSenseAdjustmentChangeCommand", BindingFlags.NonPublic | BindingFlags.Instance);
+            toggle.Invoke(vm, null);
+            Assert.Equal(new object[] { ShutterValueLevels.Auto, false }, new object[] { vm.DecisionLevel, vm.SenseAdjustment });
+            toggle.Invoke(vm, null);
+            Assert.Equal(new object[] { ShutterValueLevels.Speed3, true }, new object[] { vm.DecisionLevel, vm.SenseAdjustment });
+        }
+
         [Fact]
         public void PxSettingPageTellsItsViewOfEachNewScanFrame()
         {

@@ -139,10 +139,9 @@ namespace HGEngineeringTool.ViewModel.Pages
                         return;
                     }
 
-                    // This reads IsModified, which may already have sent the settings because auto
-                    // check is now on. Calling SendDeviceCommand here can then start a second
-                    // write.
-                    if (IsModified)
+                    // The controller's own flag is read: the page's IsModified already sends when
+                    // auto check is on, and a second write would follow.
+                    if (HLGController.IsModified)
                     {
                         this.SendDeviceCommand.Execute(null);
                     }
@@ -209,9 +208,8 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 settings = value;
                 // DecisionLevel and SenseAdjustment both read through Settings, so this line must
-                // come after the field is assigned. This setter changes ShutterValue: Auto becomes
-                // Speed1, and any other level becomes Auto.
-                this.SenseAdjustment = this.DecisionLevel == ShutterValueLevels.Auto ? false : true;
+                // come after the field is assigned. The shutter level itself is left as it is.
+                base.OnPropertyChanged("SenseAdjustment");
             }
         }
 
@@ -240,12 +238,12 @@ namespace HGEngineeringTool.ViewModel.Pages
         }
 
         /// <summary>
-        /// True means the shutter is Auto. Setting true stores Speed1, setting false stores Auto.
-        /// The setter therefore writes the opposite of what the getter reports.
+        /// True means a manual shutter level, not Auto. Setting true stores Speed1, setting false
+        /// stores Auto.
         /// </summary>
         public bool SenseAdjustment
         {
-            get { return Settings.ShutterValue == ShutterValueLevels.Auto; }
+            get { return Settings.ShutterValue != ShutterValueLevels.Auto; }
             set
             {
                 if(value)
@@ -267,6 +265,7 @@ namespace HGEngineeringTool.ViewModel.Pages
             {
                 Settings.ShutterValue = value;
                 base.OnPropertyChanged("DecisionLevel");
+                base.OnPropertyChanged("SenseAdjustment");
                 this.OnPropertyChanged(() => this.IsModified);
             }
         }
