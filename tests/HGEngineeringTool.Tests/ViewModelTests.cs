@@ -241,6 +241,33 @@ namespace HGEngineeringTool.Tests
             Assert.Equal(new object[] { ShutterValueLevels.Speed3, true }, new object[] { vm.DecisionLevel, vm.SenseAdjustment });
         }
 
+        /// <summary>
+        /// The settings file changes under the open PX settings page (a preset saved under another
+        /// name): the page's preset buttons take the name the file now holds.
+        /// </summary>
+        [Fact]
+        public void PxSettingPageTakesThePresetNamesOfTheChangedSettingsFile()
+        {
+            var vm = EnteredPxSettingPage(new PXController(new Product { Key = 262912, Name = "PX300 (USB)", Thumbnail = "none.png" }));
+            var settings = AppSettings.Instance;
+            var before = settings.PXUserZoneSetting;
+            try
+            {
+                var changed = settings.PXUserZoneSetting;
+                changed.UserZoneDataName[0] = "line B";
+                settings.PXUserZoneSetting = changed;
+                // The file watcher's handler: the file is read again and the change announced.
+                typeof(AppSettings).GetMethod("FileWatcher_Changed", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(settings, new object[] { null, null });
+
+                Assert.Equal("line B", vm.UserZoneDataName1);
+            }
+            finally
+            {
+                settings.PXUserZoneSetting = before;
+                settings.EventSettingsFileChanged -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), vm, "Instance_EventSettingsFileChanged");
+            }
+        }
+
         [Fact]
         public void PxSettingPageTellsItsViewOfEachNewScanFrame()
         {

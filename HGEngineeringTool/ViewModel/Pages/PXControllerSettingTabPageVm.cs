@@ -3003,6 +3003,12 @@ namespace HGEngineeringTool.ViewModel.Pages
         {
             userZoneSetting = AppSettings.Instance.PXUserZoneSetting;
 
+            // The preset buttons show the names of the file now read, as at construction.
+            UserZoneDataName1 = userZoneSetting.UserZoneDataName[0] ?? "name1";
+            UserZoneDataName2 = userZoneSetting.UserZoneDataName[1] ?? "name2";
+            UserZoneDataName3 = userZoneSetting.UserZoneDataName[2] ?? "name3";
+            UserZoneDataName4 = userZoneSetting.UserZoneDataName[3] ?? "name4";
+
             // The array is replaced, not refilled, so bindings must pick up the new instance from
             // the property change below.
             UserZoneDataGraphDataPoints = new ObservableCollection<PXPoint>[12];
@@ -3049,6 +3055,10 @@ namespace HGEngineeringTool.ViewModel.Pages
 
             OnPropertyChanged(() => UserZoneDataGraphDataPoints);
 
+            OnPropertyChanged(() => UserZoneDataName1);
+            OnPropertyChanged(() => UserZoneDataName2);
+            OnPropertyChanged(() => UserZoneDataName3);
+            OnPropertyChanged(() => UserZoneDataName4);
             OnPropertyChanged(() => IsEnableUserZoneData1);
             OnPropertyChanged(() => IsEnableUserZoneData2);
             OnPropertyChanged(() => IsEnableUserZoneData3);
