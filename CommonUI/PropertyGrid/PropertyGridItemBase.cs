@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Runtime.Serialization;
 using ConetCommon.Logs;
 using SolveRex;
@@ -66,9 +68,9 @@ namespace CommonUI.UserControls.PropertyGrid
             SettingValue = value;
             DisplayValue = value;
 
-            // Every instance subscribes to a static event and is never unsubscribed, so the static
-            // delegate keeps each item reachable and each one sees every other item's change.
-            ConditionCheckEvent += ConditionCheck;
+            // Every instance listens to every other item's change. It is held weakly, so an item
+            // that is discarded is collected and no longer told.
+            ListenConditionCheck();
         }
 
         /// <summary>
@@ -85,15 +87,15 @@ namespace CommonUI.UserControls.PropertyGrid
             // copied at all.
             Condition = source.Condition;
 
-            ConditionCheckEvent += ConditionCheck;
+            ListenConditionCheck();
         }
 
         #region Event
 
         /// <summary>
-        /// コンディションチェック処理
+        /// コンディションチェック処理を受ける項目（弱参照）
         /// </summary>
-        private static event EventHandler ConditionCheckEvent;
+        private static readonly List<WeakReference<PropertyGridItemBase>> ConditionCheckItems = new List<WeakReference<PropertyGridItemBase>>();
 
         #endregion Event
 
@@ -258,8 +260,29 @@ namespace CommonUI.UserControls.PropertyGrid
         /// </summary>
         private void OnConditionCheck()
         {
-            // For all listeners
-            ConditionCheckEvent?.Invoke(this, null);
+            // For all listeners still alive; the collected ones are dropped.
+            PropertyGridItemBase[] listeners;
+            lock (ConditionCheckItems)
+            {
+                ConditionCheckItems.RemoveAll(reference => !reference.TryGetTarget(out _));
+                listeners = ConditionCheckItems.Select(reference => reference.TryGetTarget(out var item) ? item : null).ToArray();
+            }
+
+            foreach (var listener in listeners)
+            {
+                listener?.ConditionCheck(this, null);
+            }
+        }
+
+        /// <summary>
+        /// コンディションチェックを受けるよう登録する
+        /// </summary>
+        private void ListenConditionCheck()
+        {
+            lock (ConditionCheckItems)
+            {
+                ConditionCheckItems.Add(new WeakReference<PropertyGridItemBase>(this));
+            }
         }
 
         /// <summary>
@@ -319,7 +342,7 @@ namespace CommonUI.UserControls.PropertyGrid
             IsVisible = true;
             IsEnabled = true;
 
-            ConditionCheckEvent += ConditionCheck;
+            ListenConditionCheck();
         }
     }
 }

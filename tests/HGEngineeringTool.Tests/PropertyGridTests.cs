@@ -1,5 +1,7 @@
+using System;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using CommonUI.UserControls.PropertyGrid;
 using Xunit;
@@ -30,6 +32,19 @@ namespace HGEngineeringTool.Tests
             Assert.False(dependent.IsVisible);
             watched.DisplayValue = "1";
             Assert.True(dependent.IsVisible);
+
+            // An item of a grid that was built and dropped is not kept by the condition check.
+            var dropped = DroppedItem();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            Assert.False(dropped.TryGetTarget(out _));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static WeakReference<PropertyGridItemBase> DroppedItem()
+        {
+            return new WeakReference<PropertyGridItemBase>(new PropertyGridItemString("cond-72", "Old", "x") { Condition = new PropertyGridCondition("cond-70", 1, PropertyGridCondition.ChangeActions.EnableOrVisible) });
         }
 
         [Fact]
