@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Linq;
 using System.Runtime.Serialization;
 using ConetCommon.Logs;
 using SolveRex;
@@ -260,17 +259,25 @@ namespace CommonUI.UserControls.PropertyGrid
         /// </summary>
         private void OnConditionCheck()
         {
-            // For all listeners still alive; the collected ones are dropped.
-            PropertyGridItemBase[] listeners;
+            // For all listeners still alive, taken in one pass that drops the collected ones.
+            var listeners = new List<PropertyGridItemBase>();
             lock (ConditionCheckItems)
             {
-                ConditionCheckItems.RemoveAll(reference => !reference.TryGetTarget(out _));
-                listeners = ConditionCheckItems.Select(reference => reference.TryGetTarget(out var item) ? item : null).ToArray();
+                ConditionCheckItems.RemoveAll(reference =>
+                {
+                    if (!reference.TryGetTarget(out var item))
+                    {
+                        return true;
+                    }
+
+                    listeners.Add(item);
+                    return false;
+                });
             }
 
             foreach (var listener in listeners)
             {
-                listener?.ConditionCheck(this, null);
+                listener.ConditionCheck(this, null);
             }
         }
 
