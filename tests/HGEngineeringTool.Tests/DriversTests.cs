@@ -36,6 +36,15 @@ namespace HGEngineeringTool.Tests
             return new StandIn(Enumerable.Range(0, 6001).ToDictionary(address => address, address => (ushort)0));
         }
 
+        /// <summary>An HL-G2 controller on the unit over TCP, as a found HL-G2 is made.</summary>
+        private static HLGController ControllerOn(StandIn unit)
+        {
+            var connection = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.Tcp };
+            connection.IPv4[0].IpAddress = "127.0.0.1";
+            connection.IPv4[0].Port1.Number = (ushort)unit.Port;
+            return new HLGController(new Device(new DeviceId(new byte[] { 0, 0, 0, 0, 1, 2, 3, 4, 5, 6, 7, 8 }), "HL-G2", connection, new HardwareInfo(), new DeviceStatus()));
+        }
+
         /// <summary>Sends the commands in order over one connection, as HLGController does; each must succeed.</summary>
         private static void Send(HLGModbusTcpComm comm, params HlgCommandBase[] commands)
         {
@@ -144,10 +153,7 @@ namespace HGEngineeringTool.Tests
             {
                 // measure cycle 100μs, laser emitting
                 unit.Registers[252] = 0x0400;
-                var connection = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.Tcp };
-                connection.IPv4[0].IpAddress = "127.0.0.1";
-                connection.IPv4[0].Port1.Number = (ushort)unit.Port;
-                var hlg = new HLGController(new Device(new DeviceId(new byte[] { 0, 0, 0, 0, 1, 2, 3, 4, 5, 6, 7, 8 }), "HL-G2", connection, new HardwareInfo(), new DeviceStatus()));
+                var hlg = ControllerOn(unit);
                 Assert.True(hlg.ReadSettings());
                 Assert.False(hlg.Settings.IsLaserStop);
 
@@ -213,10 +219,7 @@ namespace HGEngineeringTool.Tests
         {
             using (var unit = Unit())
             {
-                var connection = new ConnectionInfo { Type = ConetEnums.ConnectionTypes.Tcp };
-                connection.IPv4[0].IpAddress = "127.0.0.1";
-                connection.IPv4[0].Port1.Number = (ushort)unit.Port;
-                var hlg = new HLGController(new Device(new DeviceId(new byte[] { 0, 0, 0, 0, 1, 2, 3, 4, 5, 6, 7, 8 }), "HL-G2", connection, new HardwareInfo(), new DeviceStatus()));
+                var hlg = ControllerOn(unit);
                 Assert.True(hlg.ReadBank(BankNumbers.Bank1));
                 Assert.True(hlg.ReadBank(BankNumbers.Bank0));
 
